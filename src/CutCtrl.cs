@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty MonoBehaviour; it defines no fields, callbacks or behaviour of its own.
+/// </summary>
+public class CutCtrl : MonoBehaviour {
+	
+}
