@@ -14,12 +14,12 @@ public class DIRecover : DropItemBase
     {
         base.UseItem();
 
-        // The heal is applied before doubling, so for character id 3 only the label shows twice
-        // the amount.
+        // Character id 3 gets the heal a second time, so it heals twice and the label shows the
+        // sum.
         int recovedPoint = PlayerCtrl.Instance.Heal(hpPercentageToAdd, false);
         if (Game.instance.playerData.catId == 3)
         {
-            recovedPoint *= 2;
+            recovedPoint += PlayerCtrl.Instance.Heal(hpPercentageToAdd, false);
         }
         FieldUIManager.Instance.AddItemLabel(base.transform.position, recovedPoint, DamageType.itemRecover);
 	}

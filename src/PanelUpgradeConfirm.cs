@@ -115,6 +115,7 @@ public class PanelUpgradeConfirm : MonoBehaviour {
         if (!isUnlock)
         {
 			string coinS = "FREE";
+			isFreeForOldUsers = false;
             //the rocket level1 item
 			if (ballId == 7 && StoreInventory.GetItemBalance("rocket_ball") < 1 && level <= 1)
 				isFreeForOldUsers = true;

@@ -57,7 +57,7 @@ public class StatusLabelControl : MonoBehaviour
                 animator.SetTrigger("Trigger_BuffPopUp");
                 break;
             case EnemyStatus.AttackUp:
-                animator.SetTrigger("Trigger_BebuffPopUp");
+                animator.SetTrigger("Trigger_BuffPopUp");
                 break;
             case EnemyStatus.AttackDown:
                 animator.SetTrigger("Trigger_DebuffPopUp");

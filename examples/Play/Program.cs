@@ -1,0 +1,130 @@
+// The start: does the host's part (scenes, prefabs, frames, pointer) and reads commands from stdin.
+using System;
+using System.Collections;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityHost;
+
+public static class Program
+{
+	static int errorsShown;
+
+	public static int Main(string[] args)
+	{
+		string prefs = Environment.GetEnvironmentVariable("PLAY_PREFS");
+		Host.PlayerPrefsPath = string.IsNullOrEmpty(prefs) ? Path.Combine(AppContext.BaseDirectory, "playerprefs.txt") : prefs;
+		Scenes.RegisterAll();
+		Host.LoadScene(args.Length > 0 ? args[0] : Scenes.First);
+		Host.RunFrames(1);
+		ShowErrors();
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#"))
+				continue;
+			try
+			{
+				Run(line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("error: " + line + ": " + e.Message);
+			}
+			ShowErrors();
+		}
+		return 0;
+	}
+
+	static float F(string s)
+	{
+		return float.Parse(s, CultureInfo.InvariantCulture);
+	}
+
+	static Vector2 P(string[] a, int i)
+	{
+		return new Vector2(F(a[i]), F(a[i + 1]));
+	}
+
+	public static void Run(string[] a)
+	{
+		switch (a[0])
+		{
+			case "down": Host.PointerDown(P(a, 1)); break;
+			case "move": Host.PointerMove(P(a, 1)); break;
+			case "up": Host.PointerUp(P(a, 1)); break;
+			case "tap":
+				Host.PointerDown(P(a, 1));
+				Host.RunFrames(1);
+				Host.PointerUp(P(a, 1));
+				break;
+			case "swipe":
+				Vector2 from = P(a, 1), to = P(a, 3);
+				Host.PointerDown(from);
+				for (int i = 1; i <= 5; i++)
+				{
+					Host.RunFrames(1);
+					Host.PointerMove(Vector2.Lerp(from, to, i / 5f));
+				}
+				Host.RunFrames(1);
+				Host.PointerUp(to);
+				break;
+			case "click":
+				if (!Host.Click(a[1]))
+					Console.WriteLine("error: cannot click " + a[1]);
+				break;
+			case "press": Host.Press(a[1]); break;
+			case "release": Host.Release(a[1]); break;
+			case "wait": Host.RunSeconds(F(a[1])); break;
+			case "frames": Host.RunFrames(Math.Max(0, int.Parse(a[1]) - 1)); break;
+			case "scene": Host.LoadScene(a[1]); break;
+			case "print": Print(); break;
+			default: Console.WriteLine("error: unknown command " + a[0]); return;
+		}
+		Host.RunFrames(1);
+	}
+
+	public static void Print()
+	{
+		Console.WriteLine("scene: " + Application.loadedLevelName);
+		foreach (var t in Host.ActiveTexts())
+			Console.WriteLine(t.Key + " = " + t.Value.Replace("\n", "\\n"));
+		if (MainGameCtrl.instance && PlayerCtrl.Instance)
+			Console.WriteLine(BattleState());
+		Console.WriteLine("audio: " + AudioManager.Instance.ChannelSummary());
+	}
+
+	public static string BattleState()
+	{
+		PlayerCtrl p = PlayerCtrl.Instance;
+		string s = string.Format(CultureInfo.InvariantCulture, "battle: state {0} hp {1} sp {2:0.#}", MainGameCtrl.instance.state, p.hp, p.sp);
+		foreach (BallCtrl b in p.balls)
+			if (b)
+				s += string.Format(CultureInfo.InvariantCulture, " | ball {0} at ({1:0.#},{2:0.#}) speed {3:0.#}", b.name, b.tr.position.x, b.tr.position.z, b.ballVelocity.magnitude);
+		if (ComboIndicator.Instance)
+			s += " | combo " + ComboIndicator.Instance.getCombo();
+		StageManager sm = StageManager.Instance;
+		if (sm)
+		{
+			s += " | wave " + sm.waveCnt + " | enemies";
+			foreach (object o in sm.enemyList)
+			{
+				GameObject e = o as GameObject;
+				EnemyBase eb = e ? e.GetComponent<EnemyBase>() : null;
+				if (eb)
+					s += string.Format(CultureInfo.InvariantCulture, " {0}:{1:0}", e.name, eb.HP);
+			}
+		}
+		return s;
+	}
+
+	static void ShowErrors()
+	{
+		if (errorsShown > Host.Errors.Count)
+			errorsShown = 0;
+		for (; errorsShown < Host.Errors.Count; errorsShown++)
+			Console.WriteLine("error: " + Host.Errors[errorsShown].Replace("\n", " | "));
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Item buff icons shown by the batting zone.
+/// </summary>
+public enum BuffIconState
+{
+	SpeedUp,
+	PowerUp,
+}

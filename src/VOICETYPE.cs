@@ -1,0 +1,8 @@
+/// <summary>
+/// Kind of ball voice; indexes BallCtrl.voiceVariety.
+/// </summary>
+public enum VOICETYPE
+{
+	STRIKE,
+	SKILL,
+}
