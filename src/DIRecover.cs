@@ -14,8 +14,7 @@ public class DIRecover : DropItemBase
     {
         base.UseItem();
 
-        // Character id 3 gets the heal a second time, so it heals twice and the label shows the
-        // sum.
+        // Character id 3 gets the heal twice, and the label shows the sum.
         int recovedPoint = PlayerCtrl.Instance.Heal(hpPercentageToAdd, false);
         if (Game.instance.playerData.catId == 3)
         {

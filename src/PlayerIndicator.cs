@@ -46,7 +46,7 @@ public class PlayerIndicator : MonoBehaviour
 
 	public void SetHP(int hp)
 	{
-		int maxHp = player.getUserMaxHP();
+		int maxHp = PlayerCtrl.Instance.getUserMaxHP();
 		hpFill = (float)hp / maxHp;
 		hpText.text = hp + "/" + maxHp;
 	}

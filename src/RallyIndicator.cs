@@ -19,6 +19,7 @@ public class RallyIndicator : MonoBehaviour
 	{
 		_instance = this;
 		rallyText = GetComponentInChildren<Text>();
+		ResetRally();
 	}
 
 	/// <summary>

@@ -97,7 +97,7 @@ public static class B
 		{
 			string[] p = m.Split('>', '@');
 			Host.AddTransition(a, p[0], p[0]);
-			Host.AddClipEvent(a, p[0], p.Length > 2 ? float.Parse(p[2], System.Globalization.CultureInfo.InvariantCulture) : 0f, p[1][0] == '+' ? "Show" : "Hide", p[1].Substring(1));
+			Host.AddClipEvent(a, p[0], p.Length > 2 ? float.Parse(p[2], System.Globalization.CultureInfo.InvariantCulture) : 0f, p[1][0] == '+' ? "RelayShow" : "RelayHide", p[1].Substring(1));
 		}
 		return a;
 	}
@@ -127,12 +127,12 @@ public static class B
 // Stands in for animation clips: switches a panel on/off (through its ActivePanel/DeactivePanel if it has them) or calls a method.
 public class Relay : MonoBehaviour
 {
-	public void Show(string path)
+	public void RelayShow(string path)
 	{
 		Act(path, "ActivePanel", true);
 	}
 
-	public void Hide(string path)
+	public void RelayHide(string path)
 	{
 		Act(path, "DeactivePanel", false);
 	}

@@ -89,6 +89,7 @@ public static partial class Prefabs
 				Animator a = go.AddComponent<Animator>();
 				a.Play("Entry");
 				B.Ev(a, "Entry", 0.3f, "DoorOpen");
+				B.Ev(a, "Entry", 0.9f, "HitBall", 0.5f);
 				B.Ev(a, "Entry", 1f, "BallAnimationStart");
 				go.AddComponent<PlayerAnimationEventReceiver>();
 				go.AddComponent<WhiteCatCtrl>().VFXGetSoul = soul;

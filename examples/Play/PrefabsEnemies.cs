@@ -203,11 +203,11 @@ public static partial class Prefabs
 			GameObject model = B.Go(go, "model");
 			model.AddComponent<Animator>();
 			B.Go(model, "shadowsprite").AddComponent<SpriteRenderer>();
-			B.Go(model, "leftHand", new Vector3(-8f, 6f, -4f));
-			B.Go(model, "rightHand", new Vector3(8f, 6f, -4f));
+			B.Go(model, "leftHand", new Vector3(-8f, 6f, 4f));
+			B.Go(model, "rightHand", new Vector3(8f, 6f, 4f));
 			foreach (string d in new[] { "LA", "LB", "RA", "RB" })
 				B.Go(model, "ufoBoss:root/ufoBoss:device_" + d, new Vector3(d[0] == 'L' ? -10f : 10f, 7.2f, d[1] == 'A' ? -5f : 5f));
-			GameObject cover = B.Go(model, "ufoBoss:ufoBoss/ufoBoss:cover/Marker", new Vector3(0f, 5.4f, -16f));
+			GameObject cover = B.Go(model, "ufoBoss:ufoBoss/ufoBoss:cover/Marker", new Vector3(0f, 5.4f, 16f));
 			cover.AddComponent<SphereCollider>().radius = 3f;
 			cover.GetComponent<SphereCollider>().isTrigger = true;
 			GameObject ring = B.Go(model, "ufoBoss:ufoBoss/ufoBoss:aOnlyGrp");

@@ -102,7 +102,8 @@ public static class Program
 		string s = string.Format(CultureInfo.InvariantCulture, "battle: state {0} hp {1} sp {2:0.#}", MainGameCtrl.instance.state, p.hp, p.sp);
 		foreach (BallCtrl b in p.balls)
 			if (b)
-				s += string.Format(CultureInfo.InvariantCulture, " | ball {0} at ({1:0.#},{2:0.#}) speed {3:0.#}", b.name, b.tr.position.x, b.tr.position.z, b.ballVelocity.magnitude);
+				s += string.Format(CultureInfo.InvariantCulture, " | ball {0} at ({1:0.#},{2:0.#}) speed {3:0.#}", b.name, b.tr.position.x, b.tr.position.z, b.ballVelocity.magnitude)
+					+ (b.skillTimeLeft > 0f ? string.Format(CultureInfo.InvariantCulture, " skill {0:0.#}s size {1:0.#}", b.skillTimeLeft, b.tr.Find("ball").localScale.x) : "");
 		if (ComboIndicator.Instance)
 			s += " | combo " + ComboIndicator.Instance.getCombo();
 		StageManager sm = StageManager.Instance;

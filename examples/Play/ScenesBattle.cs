@@ -89,7 +89,7 @@ public static partial class Scenes
 		bg.AddComponent<FeverBackgroundAnimation>();
 		GameObject ground = B.Go(bg, "ground");
 		ground.AddComponent<SpriteRenderer>();
-		ground.AddComponent<FeverAdjustment>().feverColor = new Color(1f, 0.5f, 0.5f);
+		ground.AddComponent<FeverAdjustment>().feverColor = new Color(0.7f, 0.5f, 0.9f);
 		GameObject decor = B.Go(bg, "decor");
 		for (int p = 1; p <= 3; p++)
 			B.Go(decor, "part_" + p, new Vector3(p * 30f, 60f, 0f));

@@ -11,7 +11,7 @@ public static partial class Scenes
 		"Trigger_show_cats>+Panel_catshop:RefreshCatShopUI", "Trigger_hide_cats>-Panel_catshop",
 		"Trigger_show_transport>+Panel_transport", "Trigger_hide_transport>-Panel_transport@1.2",
 		"Trigger_showResume>+Resume", "Trigger_hideResume>-Resume",
-		"Trigger_show_rate>+Rate", "Trigger_hide_rate>-Rate",
+		"Trigger_show_rate>+Rate", "Trigger_hide_rate>-Rate@0.5",
 	};
 
 	public static void BuildStageSelect()

@@ -241,7 +241,14 @@ namespace UnityEngine
 			}
 			coroutines.RemoveAll(co => co.done || !co.owner);
 			foreach (Animator a in FindAll<Animator>()) a.Tick();
+			// Unity runs physics before Update: what Update destroyed is gone before the next triggers.
+			FlushDestroy();
 			Physics.Tick();
+			FlushDestroy();
+		}
+
+		static void FlushDestroy()
+		{
 			foreach (KeyValuePair<Object, float> kv in pendingDestroy.ToArray())
 				if (kv.Value <= Time.time)
 				{

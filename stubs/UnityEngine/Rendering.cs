@@ -206,7 +206,7 @@ namespace UnityEngine
 		public bool isPlaying => playing && !paused && (loop || clip == null || Elapsed <= clip.length);
 		public float time => playing ? Math.Max(0f, Elapsed) : 0f;
 		internal override void EngineAwake() { if (playOnAwake && clip != null) Play(); }
-		public void Play() => PlayDelayed(0f);
+		public void Play() { if (paused) UnPause(); else PlayDelayed(0f); }
 		public void PlayDelayed(float delay) { playing = true; paused = false; startAt = Time.realtimeSinceStartup + delay; }
 		public void Stop() { playing = false; paused = false; }
 		public void Pause() { if (playing && !paused) { paused = true; pausedAt = Time.realtimeSinceStartup; } }

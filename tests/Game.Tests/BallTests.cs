@@ -1,0 +1,143 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityHost;
+using Xunit;
+
+public class BallTests
+{
+	// A battle after its ready phase, ballId first; every tutorial done (they lock a new player's input).
+	static PlayerCtrl Battle(int ballId = 0)
+	{
+		Scenes.RegisterAll();
+		TestHost.Fresh();
+		Random.seed = 1;
+		PlayerData pd = Game.instance.playerData;
+		for (int i = 0; i < pd.tutorialDone.Length; i++)
+			pd.tutorialDone[i] = true;
+		pd.firstBallId = ballId;
+		pd.ball[ballId] = new BallData(0, 0);
+		Host.LoadScene("GameScene");
+		Host.RunSeconds(8f, 1f / 30f);
+		return PlayerCtrl.Instance;
+	}
+
+	// A start command; the top view maps the ball plane (x, z) to the screen (x * 7.1 + 320, z * 7.1 + 568).
+	static void Do(string command, params float[] fieldXZ)
+	{
+		for (int i = 0; i < fieldXZ.Length; i++)
+			command += " " + (int)(fieldXZ[i] * 7.1f + (i % 2 == 0 ? 320f : 568f));
+		Program.Run(command.Split(' '));
+	}
+
+	[Fact]
+	public void SwipeFromBehindTheLineToPastItSendsTheBallForward()
+	{
+		BallCtrl ball = Battle().getCurrentBall();
+		Assert.Equal(Vector3.zero, ball.ballVelocity);
+
+		Do("swipe 320 241 330 450");
+
+		Assert.True(ball.ballVelocity.z > 0.99f * ball.ballVelocity.magnitude);
+		Assert.Equal(Config.spdOfBall[0, 0] * 1.1f, ball.ballVelocity.magnitude, 2);
+		float z = ball.tr.position.z;
+		Host.RunSeconds(0.3f);
+		Assert.True(ball.tr.position.z > z + 25f);
+		Assert.Equal("1", Host.Find("ScreenUI_Canvas/RallyHUD/Text").GetComponent<Text>().text);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void AWallBounceKeepsTheBallInsideTheBounds()
+	{
+		BallCtrl ball = Battle().getCurrentBall();
+		Do("swipe 320 241 420 400");
+		Rect bounds = MainGameCtrl.instance.bounding;
+		bool atWall = false;
+		for (int i = 0; i < 60; i++)
+		{
+			Host.RunFrames(1);
+			Vector3 at = ball.tr.position;
+			Assert.True(at.x > bounds.xMin && at.x < bounds.xMax && at.z > bounds.yMin && at.z < bounds.yMax);
+			atWall |= at.x > bounds.xMax - 4f;
+		}
+		Assert.True(atWall);
+		Assert.True(ball.ballVelocity.x < 0f);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TapPastTheLineStrikesTheHomeBallThenInputIsLockedForASecond()
+	{
+		BallCtrl ball = Battle().getCurrentBall();
+		Do("tap", 25f, 20f);
+		Vector3 toTap = new Vector3(25f, 0f, 66f).normalized;
+		Assert.True(Vector3.Dot(toTap, ball.ballVelocity.normalized) > 0.999f);
+		Assert.Equal(Config.spdOfBall[0, 0] * 1.1f, ball.ballVelocity.magnitude, 2);
+
+		Do("tap", -25f, 20f);
+		Assert.True(ball.tr.position.z < -30f);
+		Assert.True(Vector3.Dot(toTap, ball.ballVelocity.normalized) > 0.999f);
+		Host.RunSeconds(1f);
+		Assert.True(MainGameCtrl.instance.canSwipe);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Theory]
+	[InlineData(1)]
+	[InlineData(2)]
+	[InlineData(3)]
+	[InlineData(4)]
+	[InlineData(5)]
+	public void FullSpAndATapOnTheWhiteGroundLaunchEachBallKindsSkill(int id)
+	{
+		PlayerCtrl p = Battle(id);
+		EnemyBase[] enemies = StageManager.Instance.enemyList.Cast<GameObject>().Select(g => g.GetComponent<EnemyBase>()).ToArray();
+		Do("tap", enemies[0].transform.position.x, enemies[0].transform.position.z);
+		Host.RunSeconds(0.3f);
+		BallCtrl ball = p.getCurrentBall();
+		Assert.True(ball.tr.position.z > -30f);
+		p.AddSp(300f);
+
+		Do("tap 320 150");
+
+		Assert.Equal(0f, p.sp);
+		Vector3 at = ball.tr.position;
+		switch (id)
+		{
+			case 1:
+				Host.RunSeconds(0.5f);
+				Assert.All(enemies, e => Assert.True(!e || e.HP < e.HPMax));
+				break;
+			case 2:
+				for (int i = 0; i < 420; i++)
+				{
+					Host.RunFrames(1);
+					Assert.DoesNotContain(enemies, e => e && e.HP < e.HPMax && e.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName("AttackCharge01"));
+				}
+				Assert.Contains(enemies, e => !e || e.HP < e.HPMax);
+				break;
+			case 3:
+				Host.RunFrames(2);
+				Assert.IsType<CloneBallCtrl>(p.balls[1]);
+				Assert.True(Host.Find("Field/BattingZone/SpecialWall").activeSelf);
+				Host.RunSeconds(5.5f);
+				Assert.Single(p.balls);
+				Assert.False(Host.Find("Field/BattingZone/SpecialWall").activeSelf);
+				break;
+			case 4:
+				Assert.Equal(3f, ball.tr.Find("ball").localScale.x, 3);
+				Assert.True(ball.tr.Find("ball/ball").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("fight"));
+				Host.RunSeconds(10.5f);
+				Assert.Equal(1.5f, ball.tr.Find("ball").localScale.x, 3);
+				break;
+			case 5:
+				Host.RunSeconds(0.3f);
+				Assert.Equal(at, ball.tr.position);
+				Host.RunSeconds(0.5f);
+				Assert.NotEqual(at, ball.tr.position);
+				break;
+		}
+		Assert.Empty(Host.Errors);
+	}
+}

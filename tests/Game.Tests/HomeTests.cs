@@ -1,0 +1,449 @@
+using System;
+using System.IO;
+using System.Linq;
+using LitJson;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityHost;
+using Xunit;
+
+public class HomeTests
+{
+	const string H = "Canvas/Panels/Home/", C = "Canvas/Panels/Config/", S = "Canvas/Panels/Panel_catshop/", F = "Canvas/Footer/";
+	const string P = "Canvas/Panels/Panel_ball/", U = "Canvas/Panels/PanelUpgradeConfirm/Content/", TR = "Canvas/Panels/Panel_transport/", R = "Canvas/Panels/Resume/";
+	static string prefs;
+
+	static PlayerData Load(string scene, Action<PlayerData> set = null)
+	{
+		Scenes.RegisterAll();
+		prefs = TestHost.Fresh();
+		set?.Invoke(Game.instance.playerData);
+		Game.instance.saveLocalUserData();
+		Host.LoadScene(scene);
+		Host.RunFrames(3);
+		return Game.instance.playerData;
+	}
+
+	static PlayerData Home(Action<PlayerData> set = null) => Load("StageSelectScene", set);
+
+	// A restart: every object gone, the save read again from its file.
+	static PlayerData Restart()
+	{
+		Host.Reset();
+		Host.PlayerPrefsPath = prefs;
+		return Game.instance.playerData;
+	}
+
+	static void Click(string path, int frames = 1)
+	{
+		Assert.True(Host.Click(path), path);
+		Host.RunFrames(frames);
+	}
+
+	// Clicks a button the code keeps hidden, as if it were shown.
+	static void ClickHidden(string path, string button = "")
+	{
+		Host.Find(path).SetActive(true);
+		Click(path + button);
+	}
+
+	static string T(string path) => Host.Find(path).GetComponent<Text>().text;
+	static bool On(string path) => Host.Find(path).activeInHierarchy;
+	static string L(string key) => LocalizationManager.dictionary[key];
+
+	static void In(string scene) => Assert.Equal(scene, Application.loadedLevelName);
+	static Sprite Spr(string path) => Host.Find(path).GetComponent<Image>().sprite;
+
+	static string Printed(Action a, float seconds = 0f)
+	{
+		TextWriter old = Console.Out, w = new StringWriter();
+		Console.SetOut(w);
+		a();
+		Host.RunSeconds(seconds);
+		Console.SetOut(old);
+		return w.ToString();
+	}
+
+	[Fact]
+	public void Settings_SwitchesAndTutorialResetAreSaved_LogoutShowsProcessing()
+	{
+		U8Controller.Instance.Login();
+		PlayerData pd = Home();
+		Click(H + "ConfigButton");
+		Click(C + "SettingBtnPush");
+		Assert.False(pd.settingPushOn);
+		int pushes = LocalPush.registrations;
+		Click(C + "SettingBtnPush");
+		Assert.Equal(pushes + 1, LocalPush.registrations);
+		Click(C + "SettingBtnSFX");
+		Assert.Contains("sfx=True", AudioManager.Instance.ChannelSummary());
+		Click(C + "SettingBtnTutorial");
+		Assert.True(On(C + "SettingBtnTutorial/Text"));
+		Assert.False(Host.Click(C + "SettingBtnTutorial"));
+		Assert.Equal(L("logout"), T(C + "ExitBtn/Label"));
+		Assert.False(On("Canvas/Processing"));
+		Click(C + "ExitBtn");
+		Assert.Equal(L("processing"), T("Canvas/Processing/Text"));
+		Assert.True(On("Canvas/Processing") && !U8Controller.hasLogined);
+		Click(C + "CloseBtn");
+		Assert.False(On(C));
+		Assert.Empty(Host.Errors);
+		pd = Restart();
+		Assert.False(pd.settingSfxOn);
+		Assert.True(pd.settingPushOn);
+		Assert.True(pd.settingTutorialOn);
+	}
+
+	[Fact]
+	public void Settings_LanguageWrapsRelabelsOpenPanels_SupportAndLinks()
+	{
+		PlayerData pd = Home();
+		Click(H + "ConfigButton");
+		Click(F + "BallTab");
+		string ball = T(P + "Detail/Name");
+		ClickHidden(C + "LanguageSelector", "/Left");
+		Assert.Equal("ZH_T", pd.settingLanguage);
+		Assert.Equal(L("config_menu_name"), T(C + "Base/MenuName"));
+		Assert.NotEqual(ball, T(P + "Detail/Name"));
+		Assert.Contains("weibo.com", Printed(() => ClickHidden(C + "WeiboBtn")));
+		ClickHidden(C + "LanguageSelector", "/Right");
+		Assert.Equal("EN", pd.settingLanguage);
+		Assert.Equal(ball, T(P + "Detail/Name"));
+		ClickHidden(C + "SupportBtn");
+		Assert.Equal(L("config_support_menu_name"), T(C + "Base/MenuName"));
+		Assert.Contains("OpenURL: https://www.facebook.com/", Printed(() => Click(C + "SupportDetail/FacebookBtn")));
+		Click(C + "CloseBtn");
+		Assert.False(On(C + "SupportDetail"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Settings_LeaderboardDialog_StaffRollOnlyWhenUnlocked()
+	{
+		PlayerData pd = Home(p => p.stageCleared[0] = 29);
+		Click(H + "ConfigButton");
+		Click(H + "LeaderboardButton");
+		Assert.False(On("Canvas/Dialog/Panel"));
+		Click(C + "StaffBtn", 30);
+		In("StageSelectScene");
+		Click(C + "CloseBtn");
+		Click(H + "LeaderboardButton");
+		Assert.Equal("制作中...", T("Canvas/Dialog/Panel/Message"));
+		Click("Canvas/Dialog/Panel/Ok");
+		pd.stageCleared[0] = 30;
+		Click(H + "ConfigButton");
+		Click(C + "StaffBtn", 30);
+		In("StaffRoll");
+		Assert.Equal(65534, Game.instance.ActiveStageId);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void CatShop_NeedsTwoVisibleCats_TurnsRefusesLockedAndSelects()
+	{
+		string[] secret = Config.Instance.secretCats;
+		PlayerData pd = Home();
+		Config.Instance.secretCats = new[] { "punk", "robot", "dog" };
+		Click(H + "CatButton");
+		Config.Instance.secretCats = secret;
+		Assert.False(On(S));
+		pd.avatarUnlocked[1] = true;
+		Click(H + "CatButton");
+		Assert.Equal(L("avatar_name_normal"), T(S + "Frame/UnlockSpecial"));
+		Action<string> turn = dir => { Click(S + dir); Host.RunSeconds(0.4f); };
+		Click(S + "Right");
+		turn("Right");
+		Assert.Equal("???", T(S + "Frame/UnlockSpecial"));
+		Assert.Equal(Color.black, Host.Find(S + "Base/Horizon/Icon3").GetComponent<Image>().color);
+		turn("Left");
+		turn("Left");
+		Assert.Equal(L("avatar_name_punk"), T(S + "Frame/UnlockSpecial"));
+		turn("Left");
+		Assert.Equal(LocalizationManager.GetReplacableString("unlock_condition", "5"), T(S + "Frame/UnlockSpecial"));
+		Assert.True(On(S + "Base/Horizon/Icon3/Lock"));
+		Assert.False(Host.Click(S + "Frame/ButtonOK"));
+		turn("Right");
+		Click(S + "Frame/ButtonOK");
+		Assert.False(On(S));
+		Assert.Equal(L("avatar_name_punk"), T(H + "HomeCat/Name"));
+		Assert.Equal(AtlasManager.dictSprites["punk"], Spr(H + "HomeCat"));
+		Assert.Empty(Host.Errors);
+		Assert.Equal(1, Restart().catId);
+	}
+
+	[Fact]
+	public void UpgradePopup_PreviewCommitSpendsAndRaisesLevel_RefusedWhenShort()
+	{
+		PlayerData pd = Home(p => { p.coin = 1500; p.fragment[1] = 25; });
+		Click(F + "BallTab");
+		Click(P + "Balls/Ball1");
+		Click(P + "UpgradeBtn");
+		Assert.Equal(L("upgrade_ball"), T(U + "Title"));
+		Assert.Equal("1000", T(U + "Coin"));
+		Assert.Equal("20", T(U + "Fragment"));
+		Assert.True(On(U + "Stars/Star1") && !On(U + "Stars/Star2"));
+		Click(U + "Ok");
+		Assert.Equal(500, pd.coin);
+		Assert.Equal(5, pd.fragment[1]);
+		Assert.Equal("Lv2", T(P + "Balls/Ball1/Level"));
+		Click(P + "UpgradeBtn");
+		Assert.Equal(Config.COLOR_RED, Host.Find(U + "Coin").GetComponent<Text>().color);
+		Click(U + "Ok");
+		Assert.Equal(500, pd.coin);
+		Assert.Empty(Host.Errors);
+		Assert.Equal(Config.Instance.ballSkillExp[1], Restart().ball[1].skillExp);
+	}
+
+	[Fact]
+	public void Transport_StepsAndCost_JumpAndSkipIntoGame()
+	{
+		PlayerData pd = Home(p => { p.stageCleared[0] = 25; p.coin = 500; });
+		int stamina = pd.stamina;
+		Click(F + "Play");
+		Assert.Equal("21", T(TR + "WaveText"));
+		Assert.Equal("0600", T(TR + "CoinText"));
+		Assert.False(Host.Click(TR + "Ok"));
+		Click(TR + "Plus");
+		Assert.Equal("21", T(TR + "WaveText"));
+		Click(TR + "Minus");
+		Assert.Equal("11", T(TR + "WaveText"));
+		Click(TR + "Ok", 80);
+		In("GameScene");
+		Assert.Equal(200, pd.coin);
+		Assert.Equal(11, StageManager.Instance.waveCnt);
+		Host.LoadScene("StageSelectScene");
+		Host.RunFrames(3);
+		Click(F + "Play");
+		Click(TR + "Skip", 60);
+		In("GameScene");
+		Assert.Equal(200, pd.coin);
+		Assert.Equal(stamina - 2, pd.stamina);
+		Assert.Empty(Host.Errors);
+	}
+
+	static void SaveRun()
+	{
+		PlayerPrefs.SetString("PlayerSaveData", JsonMapper.ToJson(new PlayerSaveData { HP = 50 }));
+		PlayerPrefs.SetString("StageSaveData", JsonMapper.ToJson(new StageSaveData
+		{
+			waveCnt = 9, firstBall = 1, secondBall = 0, coin = 40,
+			abilityLevel = new int[Config.Instance.endlessAbilityCount]
+		}));
+	}
+
+	[Fact]
+	public void ResumeMenu_DeleteThenResume()
+	{
+		Home(p => p.stageCleared[0] = 12);
+		SaveRun();
+		Click(F + "Play");
+		Assert.Equal("9", T(R + "Score/Current"));
+		Assert.Equal("12", T(R + "Score/Best"));
+		Assert.Equal(AtlasManager.dictSprites["BombBall"], Spr(R + "FirstBall"));
+		Click(R + "DeleteBtn");
+		Assert.False(PlayerPrefs.HasKey("StageSaveData") || On(R + "Score"));
+		Click(F + "Play");
+		Assert.True(On(TR));
+		Click(TR + "Close", 80);
+		SaveRun();
+		Click(F + "Play");
+		Click(R + "ResumeBtn", 20);
+		In("GameScene");
+		Host.RunFrames(3);
+		Assert.Equal(9, StageManager.Instance.waveCnt);
+		Assert.Equal(1, Game.instance.playerData.firstBallId);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void WaveBonus_AfterTheFifthWaveSwapsABallAndGrowsAnAbility()
+	{
+		PlayerData pd = Load("GameScene", p =>
+		{
+			p.tutorialDone = p.tutorialDone.Select(t => true).ToArray();
+			p.ball[2] = new BallData(0, 0);
+			Game.instance.jumpLevel[0] = 5;
+		});
+		Host.RunSeconds(8f, 1f / 30);
+		foreach (EnemyBase e in StageManager.Instance.enemyList.Cast<GameObject>().Select(o => o.GetComponent<EnemyBase>()).ToArray())
+			e.TakeDamage(e.HP, false, e.transform.position, e.transform.position);
+		Host.RunSeconds(3f, 1f / 30);
+		string w = "ScreenUI_Canvas/WaveBonus/";
+		Assert.True(On(w + "Ok"));
+		Assert.Equal(1, Game.instance.endlessInGameAbilityLevel.Sum());
+		Click(w + "Button1/Button", 60);
+		Assert.Equal(2, pd.firstBallId);
+		Assert.Equal(AtlasManager.dictSprites["ChaosBall"], Spr(w + "BallSwitcher/Ball1"));
+		Assert.Equal(AtlasManager.dictSprites["Ball"], Spr(w + "BallSwitcher/Panel/Content/NewBall1"));
+		Click(w + "Ok", 30);
+		Assert.False(On(w + "Ok"));
+		Assert.StartsWith("ChaosBall", PlayerCtrl.Instance.balls[0].name);
+		Assert.Equal(6, StageManager.Instance.waveCnt);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Missions_RoundStatsReachTiersGiveRewardsAndNotices()
+	{
+		PlayerData pd = Load("GameScene");
+		Host.RunSeconds(1f, 1f / 30);
+		StagePlayData d = Game.instance.stagePlayData;
+		d.StageScore = 55000;
+		d.StageSkillCount = 12;
+		int coin = pd.coin + d.StageCoin + 400, tokens = pd.item[5] + d.StageSoul + 2;
+		StageManager.Instance.Lose();
+		Host.RunSeconds(3.5f, 1f / 30);
+		In("StageSelectScene");
+		Assert.True(pd.mission[1].isDone && !pd.mission[2].isDone);
+		Assert.Equal(coin, pd.coin);
+		Assert.Equal(tokens, pd.item[5]);
+		string n = "Canvas/Notification/";
+		Assert.Equal(LocalizationManager.GetReplacableString("mission_notice", "Score 10000 points in total"), T(n + "Desc"));
+		Click(n + "Ok");
+		Assert.Contains("50000", T(n + "Desc"));
+		Click(n + "Ok");
+		Assert.Contains("Use skills 10", T(n + "Desc"));
+		Click(n + "Ok");
+		Assert.False(On(n));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void RatePrompt_ShownWhenDue_YesAndNoSaved()
+	{
+		Home(p => { p.freeCoinCount = 2; p.playCount = 4; p.stageCleared[0] = 10; });
+		while (Host.Click("Canvas/Notification/Ok")) { }
+		string r = "Canvas/Panels/Rate/";
+		Host.LoadScene("StageSelectScene");
+		Host.RunSeconds(1.2f);
+		Assert.Equal(L("rate_description"), T(r + "Desc"));
+		Assert.Contains("OpenURL: itms-apps://", Printed(() => Click(r + "Yes"), 0.5f));
+		PlayerData pd = Restart();
+		Assert.Equal(1, pd.rateFlag);
+		Host.LoadScene("StageSelectScene");
+		Host.RunSeconds(1.2f);
+		Assert.False(On(r));
+		pd.rateFlag = 0;
+		Host.LoadScene("StageSelectScene");
+		Host.RunSeconds(1.2f);
+		Click(r + "No");
+		Assert.Equal(1, Restart().rateFlag);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Replay_RecordsBlinkingThenStops()
+	{
+		Home();
+		Click(H + "Replay");
+		Assert.True(Replayer.IsRecording());
+		int rec = 0;
+		for (int i = 0; i < 60; i++, Host.RunFrames(1))
+			rec += On(H + "Replay/RecordingImage") ? 1 : 0;
+		Assert.InRange(rec, 20, 40);
+		Click(H + "Replay");
+		Assert.False(Replayer.IsRecording());
+		Assert.True(On(H + "Replay/StartImage") && !On(H + "Replay/RecordingImage"));
+	}
+
+	[Fact]
+	public void ShareScene_ShowsTheTwoBallsAndEnemies()
+	{
+		Load("ShareScene");
+		Func<string, Transform> child = p => Host.Find("Share/" + p).transform.GetChild(0);
+		Assert.Equal("Ball(Clone)", child("Balls/Catball1").name);
+		Assert.Equal("BombBall(Clone)", child("Balls/Catball4").name);
+		Transform boss = child("Enemies/Enemy2");
+		Assert.False(boss.GetComponent<EnemyBase>().enabled);
+		Assert.False(boss.Find("model/blackcatUfo1").gameObject.activeSelf);
+		Assert.Same(Resources.Load("ShareAnimation/BossUFOEnemyControl2"), boss.Find("model").GetComponent<Animator>().runtimeAnimatorController);
+		Assert.NotNull(child("Enemies/Enemy1").Find("model").GetComponent<Animator>().runtimeAnimatorController);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void Comic_TapsAdvanceItThenHome()
+	{
+		Load("ComicScene");
+		for (int i = 0; i < 8; i++)
+		{
+			Host.RunSeconds(i == 0 ? 0.2f : 4f, 1f / 30);
+			In("ComicScene");
+			Assert.Equal(i > 1, On("Comic/BlackCat2"));
+			Assert.Equal(i == 7, On("Comic/touches/T5") && !On("Comic/touches/T1"));
+			Program.Run(new[] { "tap", "320", "568" });
+		}
+		Host.RunSeconds(0.5f);
+		In("StageSelectScene");
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ButtonScript_SceneButtons()
+	{
+		Load("HomeScene");
+		Click("Canvas/Buttons/Cat3", 20);
+		In("UpgradeScene");
+		Assert.Equal(3, SquaishPersistence.Instance.GetSelectCatId());
+		Click("Canvas/Buttons/Back", 20);
+		In("HomeScene");
+		Click("Canvas/Buttons/Campaign", 20);
+		In("StageSelectScene");
+		Host.LoadScene("UpgradeScene");
+		Click("Canvas/Buttons/Play", 20);
+		In("GameScene");
+		Assert.Empty(Host.Errors);
+	}
+
+	static string Png(int w, int h)
+	{
+		string f = Path.Combine(Path.GetTempPath(), "img-" + Guid.NewGuid().ToString("N") + ".png");
+		File.WriteAllBytes(f, new byte[] { 0x89, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, (byte)w, 0, 0, 0, (byte)h });
+		return new Uri(f).AbsoluteUri;
+	}
+
+	[Fact]
+	public void WWWImage_LoadsFileUrlsOneAtATimeAndCaches()
+	{
+		TestHost.Fresh();
+		Image[] img = new Image[3];
+		WWWImage[] w = new WWWImage[3];
+		for (int i = 0; i < 3; i++)
+			w[i] = (img[i] = new GameObject("I" + i).AddComponent<Image>()).gameObject.AddComponent<WWWImage>();
+		string a = Png(4, 3);
+		w[0].SetImage(a);
+		w[1].SetImage(Png(2, 5));
+		for (DateTime end = DateTime.Now.AddSeconds(10); w[1].IsLoading && DateTime.Now < end; System.Threading.Thread.Sleep(1))
+		{
+			Assert.True(img[1].sprite == null || img[0].sprite != null);
+			Host.RunFrames(1);
+		}
+		Assert.Equal(3, img[0].sprite.texture.height);
+		Assert.Equal(2, img[1].sprite.texture.width);
+		w[2].SetImage(a);
+		Host.RunFrames(1);
+		Assert.Same(img[0].sprite, img[2].sprite);
+	}
+
+	[Fact]
+	public void InstanceUtility_PlacesCopiesUnderParent()
+	{
+		Load("HomeScene");
+		Transform parent = new GameObject("Parent").transform;
+		parent.position = new Vector3(5f, 0f, 0f);
+		Text label = InstanceUtility.LoadInstance<Text>("UI/DamageLabel", parent);
+		Assert.Same(parent, label.transform.parent);
+		Assert.Equal(parent.position, label.transform.position);
+		Assert.Null(InstanceUtility.GetInstance<Image>(Prefabs.Get("Prefabs/Ball/powerup/Ball"), parent, Vector3.up, Vector3.one * 2f, Vector3.zero));
+		Assert.Equal(Vector3.one * 2f, parent.GetChild(1).localScale);
+		Assert.Equal(new Vector3(5f, 1f, 0f), parent.GetChild(1).position);
+	}
+
+	[Fact]
+	public void Credentials_TwoArgumentFormHasUnknownType()
+	{
+		BestHTTP.Authentication.Credentials c = new BestHTTP.Authentication.Credentials("cat", "pw");
+		Assert.Equal(BestHTTP.Authentication.AuthenticationTypes.Unknown, c.Type);
+		Assert.Equal("cat:pw", c.UserName + ":" + c.Password);
+	}
+}

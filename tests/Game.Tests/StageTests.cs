@@ -1,0 +1,186 @@
+using System.Linq;
+using UnityEngine;
+using UnityHost;
+using Xunit;
+
+public class StageTests
+{
+	const float Dt = 1f / 30f;
+
+	static StageManager Start(string scene, int wave = 1)
+	{
+		Scenes.RegisterAll();
+		TestHost.Fresh();
+		Random.seed = 8;
+		PlayerData pd = Game.instance.playerData;
+		for (int i = 0; i < pd.tutorialDone.Length; i++)
+			pd.tutorialDone[i] = true;
+		Game.instance.jumpLevel[pd.catId] = wave;
+		Host.LoadScene(scene);
+		Host.RunSeconds(8, Dt);
+		return StageManager.Instance;
+	}
+
+	// A tap past the strike line sends the ball straight at that field point; true if a damage label showed.
+	static bool Shoot(Vector3 w)
+	{
+		Vector2 p = new Vector2(w.x * 1136f / 160f + 320f, w.z * 1136f / 160f + 568f);
+		Host.PointerDown(p);
+		Host.RunFrames(1, Dt);
+		Host.PointerUp(p);
+		bool label = false;
+		for (int i = 0; i < 75; i++)
+		{
+			Host.RunFrames(1, Dt);
+			label |= Text("ScreenUI_Canvas/FieldUI/DamageLabel(Clone)") != null;
+		}
+		return label;
+	}
+
+	static string Text(string path)
+	{
+		return Host.ActiveTexts().FirstOrDefault(t => t.Key == path).Value;
+	}
+
+	static void RunUntil(System.Func<bool> done, float seconds)
+	{
+		for (float t = 0f; t < seconds && !done(); t += 0.5f)
+			Host.RunSeconds(0.5f, Dt);
+	}
+
+	static bool Shown(string path)
+	{
+		return Host.Find(path).activeInHierarchy;
+	}
+
+	[Fact]
+	public void StruckEnemiesDieLeaveTheListAndTheNextWaveStartsAndResumes()
+	{
+		StageManager sm = Start("GameScene");
+		GameObject target = (GameObject)sm.enemyList[0];
+		EnemyBase eb = target.GetComponent<EnemyBase>();
+		Assert.Equal(2, sm.waveEnemyLeft);
+		bool label = false;
+		for (int i = 0; i < 10 && target != null; i++)
+			label |= Shoot(target.transform.position);
+		Assert.True(label);
+		Assert.True(target == null && eb.HP <= 0f);
+		Assert.DoesNotContain(target, sm.enemyList.Cast<GameObject>());
+		Assert.Equal(1, sm.waveEnemyLeft);
+		Assert.Equal(1, Game.instance.stagePlayData.stageEnemyCount["enemyRobot"]);
+		Assert.Equal(Game.instance.stagePlayData.StageCoin.ToString(), Text("ScreenUI_Canvas/CoinHUD/Text"));
+		Assert.True(Game.instance.stagePlayData.StageCoin > 0);
+
+		for (int i = 0; i < 10 && sm.waveCnt == 1; i++)
+			Shoot(((GameObject)sm.enemyList[0]).transform.position);
+		Host.RunSeconds(3, Dt);
+		Assert.Equal(2, sm.waveCnt);
+		Assert.Equal(3, sm.enemyList.Count);
+		Assert.Equal("02", Text("ScreenUI_Canvas/WaveIndicator/WaveCnt"));
+		int hp = PlayerCtrl.Instance.hp;
+		Assert.Empty(Host.Errors);
+
+		// The cleared wave saved the run: a restart resumes it at wave 2 with that HP.
+		string prefs = Host.PlayerPrefsPath;
+		Host.Reset();
+		Host.PlayerPrefsPath = prefs;
+		Host.LoadScene("GameScene");
+		Host.RunSeconds(8, Dt);
+		Assert.Equal(2, StageManager.Instance.waveCnt);
+		Assert.Equal(hp + "/100", Text("ScreenUI_Canvas/PlayerHUD/HPText"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void BulletsWearThePlayerDownRevivedOnceThenTheRoundIsLost()
+	{
+		StageManager sm = Start("GameScene");
+		Host.RunSeconds(12, Dt);
+		Assert.True(PlayerCtrl.Instance.hp < 100);
+		Assert.Equal(PlayerCtrl.Instance.hp + "/100", Text("ScreenUI_Canvas/PlayerHUD/HPText"));
+		RunUntil(() => Shown("ScreenUI_Canvas/Revive"), 120);
+		Assert.Equal(0, PlayerCtrl.Instance.hp);
+		Assert.False(Shown("ScreenUI_Canvas/Result/Lose"));
+		Assert.True(Host.Click("ScreenUI_Canvas/Revive/Continue"));
+		Host.RunFrames(2, Dt);
+		Assert.Equal(100, PlayerCtrl.Instance.hp);
+		Assert.False(sm.CanRevive());
+
+		RunUntil(() => Shown("ScreenUI_Canvas/Result/Lose"), 120);
+		Assert.True(Shown("ScreenUI_Canvas/Result/Lose"));
+		Assert.False(Shown("ScreenUI_Canvas/Revive"));
+		Host.RunSeconds(6, Dt);
+		Assert.NotNull(Host.Find("Canvas/Header"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ClearingTheStaffRollWinsAndSavesTheResult()
+	{
+		StageManager sm = Start("StaffRoll");
+		string prefs = Host.PlayerPrefsPath;
+		int coin = Game.instance.playerData.coin;
+		for (int wave = 1; wave <= 3; wave++)
+		{
+			Assert.Equal(wave, sm.waveCnt);
+			foreach (GameObject e in sm.enemyList.Cast<GameObject>().ToList())
+				e.GetComponent<EnemyBase>().ForceToDie();
+			Host.RunSeconds(4, Dt);
+		}
+		Assert.True(Shown("ScreenUI_Canvas/Result/Win"));
+		Host.RunSeconds(6, Dt);
+		Assert.NotNull(Host.Find("Canvas/Header"));
+		Assert.Empty(Host.Errors);
+
+		Host.Reset();
+		Host.PlayerPrefsPath = prefs;
+		Assert.True(Game.instance.playerData.staffFinished);
+		Assert.True(Game.instance.playerData.coin > coin);
+	}
+
+	[Fact]
+	public void ADroppedItemPickedUpByTheBallAppliesItsEffect()
+	{
+		StageManager sm = Start("GameScene");
+		DropItemManager.instance.dropRate = 100;
+		DropItemManager.instance.itemPrefabs = new[] { Prefabs.Get("Prefabs/item/DISp") };
+		GameObject e = (GameObject)sm.enemyList[0];
+		Vector3 pos = e.transform.position;
+		e.GetComponent<EnemyBase>().ForceToDie();
+		Host.RunFrames(1, Dt);
+		Assert.NotNull(GameObject.Find("DISp(Clone)"));
+		float sp = PlayerCtrl.Instance.sp;
+		Shoot(pos);
+		Assert.True(PlayerCtrl.Instance.sp >= sp + 50f);
+		Host.RunSeconds(2, Dt);
+		Assert.Null(GameObject.Find("DISp(Clone)"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TheBossBumperPhaseEndsWhenItsBumpersDieThenItsWeakPointIsOpen()
+	{
+		StageManager sm = Start("GameScene", 10);
+		EnemyBossUFO1 boss = ((GameObject)sm.enemyList[0]).GetComponent<EnemyBossUFO1>();
+		Vector3 cover = Host.Find("enemyBossUFO1/model/ufoBoss:ufoBoss/ufoBoss:cover/Marker").transform.position;
+		Shoot(cover);
+		Assert.Equal(boss.HPMax, boss.HP);
+		EnemySimpleObject1[] bumpers = sm.enemyList.Cast<GameObject>().Select(o => o.GetComponent<EnemySimpleObject1>()).Where(b => b != null).ToArray();
+		Assert.Equal(4, bumpers.Length);
+		foreach (EnemySimpleObject1 b in bumpers)
+			b.TakeDamage(boss.bumperHP, false, b.transform.position, b.transform.position, false);
+		Host.RunSeconds(3, Dt);
+		Assert.False(Host.Find("enemyBossUFO1/model/ufoBoss:ufoBoss/ufoBoss:aOnlyGrp").activeSelf);
+		Assert.Equal(4, sm.enemyList.Cast<GameObject>().Count(o => o.name == "enemyLittleUFORank30"));
+		Assert.Equal(5, sm.enemyList.Count);
+
+		for (int i = 0; i < 5 && boss.HP == boss.HPMax; i++)
+			Shoot(cover);
+		Assert.True(boss.HP < boss.HPMax);
+		boss.TakeDamage(boss.HP, false, cover, cover, true);
+		Host.RunSeconds(14, Dt);
+		Assert.Equal(11, sm.waveCnt);
+		Assert.True(Shown("ScreenUI_Canvas/WaveBonus/Ok"));
+		Assert.Empty(Host.Errors);
+	}
+}
