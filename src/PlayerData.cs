@@ -15,7 +15,7 @@ public class PlayerData
 	public int secondBallId = -1;
 	public Dictionary<int, BallData> ball = new Dictionary<int, BallData>();
 	// ball fragments by ball id
-	public int[] fragment = new int[6];
+	public int[] fragment = new int[8];
 	// [5] = power-up soul tokens
 	public int[] item = new int[8];
 	public bool[] tutorialDone = new bool[32];

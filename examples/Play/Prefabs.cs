@@ -189,7 +189,7 @@ public static partial class Prefabs
 	static void Balls()
 	{
 		string[,] master = Config.Instance.masterBallData;
-		Type[] classes = { typeof(BallCtrl), typeof(BombBallCtrl), typeof(ChaosBallCtrl), typeof(CloneBallCtrl), typeof(FighterBallCtrl), typeof(FairyBallCtrl) };
+		Type[] classes = { typeof(BallCtrl), typeof(BombBallCtrl), typeof(ChaosBallCtrl), typeof(CloneBallCtrl), typeof(FighterBallCtrl), typeof(FairyBallCtrl), typeof(BallCtrl), typeof(BallCtrl) };
 		for (int id = 0; id < master.GetLength(0); id++)
 			Ball("Prefabs/Ball/" + master[id, 0], id, classes[id]);
 		for (int i = 1; i <= 3; i++)

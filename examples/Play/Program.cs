@@ -63,10 +63,11 @@ public static class Program
 			case "swipe":
 				Vector2 from = P(a, 1), to = P(a, 3);
 				Host.PointerDown(from);
-				for (int i = 1; i <= 5; i++)
+				int steps = Mathf.Max(5, (int)((to - from).magnitude / 20f));
+				for (int i = 1; i <= steps; i++)
 				{
 					Host.RunFrames(1);
-					Host.PointerMove(Vector2.Lerp(from, to, i / 5f));
+					Host.PointerMove(Vector2.Lerp(from, to, (float)i / steps));
 				}
 				Host.RunFrames(1);
 				Host.PointerUp(to);

@@ -63,17 +63,17 @@ public class SlipTests
 		return Host.Find(U + "Coin").GetComponent<Text>().text;
 	}
 
-	// The master data has no rocket ball (id 7), so a free unlock popup stands before the other ball's instead.
+	// The rocket ball (id 7) at level 1 is free while the store holds no "rocket_ball".
 	[Fact]
 	public void UpgradePopupAfterAFreeOneShowsItsPrice()
 	{
 		Scenes.RegisterAll();
 		TestHost.Fresh();
-		Game.instance.playerData.ball.Remove(1);
+		Game.instance.playerData.ball[7] = new BallData(0, 0);
 		Host.LoadScene("StageSelectScene");
 		Host.RunFrames(3);
 		Click("Canvas/Footer/BallTab");
-		Assert.Equal("FREE", Popup(1));
+		Assert.Equal("FREE", Popup(7));
 		Click(U + "No");
 		Assert.Equal(Config.Instance._catballCosts["ball_normal"][1].coin.ToString(), Popup(0));
 		Assert.Empty(Host.Errors);
