@@ -17,7 +17,6 @@ public static class AtlasManager
 				sprites = new Dictionary<string, Sprite>();
 				List<string> names = new List<string> { "Hatena", "aura_ring", "TouchBan" };
 				names.AddRange(Config.Instance.masterCat);
-				names.AddRange(EndlessResultUI.cats);
 				for (int id = 0; id < Config.Instance.masterBallData.GetLength(0); id++)
 				{
 					names.Add(Config.Instance.masterBallData[id, 0]);

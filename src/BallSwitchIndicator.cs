@@ -33,7 +33,7 @@ public class BallSwitchIndicator : MonoBehaviour
 	public void StartCountDown()
 	{
 		BallCtrl ball = PlayerCtrl.Instance.getCurrentBall();
-		if (counting || button.interactable || ball == null || Game.instance.playerData.secondBallId < 0)
+		if (counting || button.interactable || Game.instance.playerData.secondBallId < 0)
 		{
 			return;
 		}

@@ -35,10 +35,6 @@ public class BattingZone : MonoBehaviour
 	void Update()
 	{
 		PlayerCtrl player = PlayerCtrl.Instance;
-		if (!player)
-		{
-			return;
-		}
 		if (!wallOn && player.IsInSkilling() && player.isToCloseBattingZone())
 		{
 			wallOn = true;

@@ -53,7 +53,7 @@ public class DropItemManager : MonoBehaviour
 	/// </summary>
 	public void DropItem(Vector3 pos)
 	{
-		if (itemPrefabs.Length == 0 || Random.Range(0, 100) >= dropRate)
+		if (Random.Range(0, 100) >= dropRate)
 		{
 			return;
 		}

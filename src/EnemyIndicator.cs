@@ -25,11 +25,6 @@ public class EnemyIndicator : MonoBehaviour
 
 	void Update()
 	{
-		if (!enemy)
-		{
-			Destroy(gameObject);
-			return;
-		}
 		if (follow)
 		{
 			Vector3 screenPos = Camera.main.WorldToScreenPoint(enemy.transform.position);

@@ -5,8 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// The hub every screen reads: the player's save, the master data, the stage in play and the run in
-/// progress. It is made on first use and kept across scenes; when it has been destroyed (a host
-/// reset) the next use makes a new one, which reads the save again.
+/// progress. It is made on first use, reads the save and is kept across scenes.
 /// </summary>
 public class Game : MonoBehaviour
 {

@@ -16,23 +16,13 @@ public static class LocalizationManager
 	{
 		get
 		{
-			LoadSavedLanguage();
 			return _dictionary;
 		}
 	}
 
 	public static string GetCurrentLanguage()
 	{
-		LoadSavedLanguage();
 		return currentLanguage;
-	}
-
-	static void LoadSavedLanguage()
-	{
-		if (_dictionary == null)
-		{
-			ReloadLanguageResource(Game.instance.playerData.settingLanguage);
-		}
 	}
 
 	public static void ReloadLanguageResource(string lang)

@@ -13,7 +13,6 @@ public class PlayerIndicator : MonoBehaviour
 	public float[] spSkillLevelValue = { 100f, 200f, 300f };
 	public float barSpeed = 1f;
 
-	private PlayerCtrl player;
 	private float sp = 0f;
 	private float hpFill = 1f;
 	private float shellFill = 0f;
@@ -39,9 +38,9 @@ public class PlayerIndicator : MonoBehaviour
 		shellBar.fillAmount = Mathf.MoveTowards(shellBar.fillAmount, shellFill, barSpeed * Time.deltaTime);
 	}
 
+	// The HUD reads PlayerCtrl.Instance, which is set before PlayerCtrl.Start calls this.
 	public void SetPlayer(PlayerCtrl pPlayer)
 	{
-		player = pPlayer;
 	}
 
 	public void SetHP(int hp)
@@ -59,8 +58,8 @@ public class PlayerIndicator : MonoBehaviour
 
 	public void SetShellHP(int oldValue, int newValue)
 	{
-		shellBar.fillAmount = (float)oldValue / player.getUserMaxHP();
-		shellFill = (float)newValue / player.getUserMaxHP();
+		shellBar.fillAmount = (float)oldValue / PlayerCtrl.Instance.getUserMaxHP();
+		shellFill = (float)newValue / PlayerCtrl.Instance.getUserMaxHP();
 	}
 
 	public void SetShellHpBar(float value)
@@ -78,7 +77,7 @@ public class PlayerIndicator : MonoBehaviour
 	public void Reset()
 	{
 		sp = 0f;
-		SetHPImmediately(player.hp);
+		SetHPImmediately(PlayerCtrl.Instance.hp);
 		SetShellHpBar(0f);
 		setSkillParameters();
 	}

@@ -21,11 +21,6 @@ public class SceneManager : MonoBehaviour
 
 	void Awake()
 	{
-		if (_instance != null && _instance != this)
-		{
-			Destroy(gameObject);
-			return;
-		}
 		_instance = this;
 		DontDestroyOnLoad(gameObject);
 	}
@@ -41,10 +36,7 @@ public class SceneManager : MonoBehaviour
 		{
 			yield return new WaitForSeconds(delay);
 		}
-		if (PanelFading.Instance != null)
-		{
-			yield return new WaitForSeconds(PanelFading.Instance.BeginFade(1));
-		}
+		yield return new WaitForSeconds(PanelFading.Instance.BeginFade(1));
 		Application.LoadLevel(sceneName);
 	}
 }

@@ -158,7 +158,7 @@ public class StageManager : MonoBehaviour
 	/// (clamped to its table) and registers it. id 0 numbers it after the live ones of that name;
 	/// moveType 1 stays, 2 wanders in area rectNum, 4 follows trackX/trackZ. hp, coin, moveSpeed,
 	/// attackChargeTime, rotateSpeed, soul and skillPara replace the prefab's values when given;
-	/// p16 and p18..p23 are wave columns no enemy reads.
+	/// p16, p18-p21, p23 are wave columns no enemy reads.
 	/// </summary>
 	public GameObject CreateEnemy(int id, string prefabName, Vector3 pos, Quaternion rot, int rectNum, int moveType, int level, int bulletSpeed,
 		string skillPara = "", int soul = 0, List<float> trackX = null, List<float> trackZ = null, int hp = -1, int coin = -1,
@@ -166,10 +166,6 @@ public class StageManager : MonoBehaviour
 		int p20 = -1, int p21 = -1, string enemyName = "", int p23 = -1)
 	{
 		GameObject prefab = Resources.Load("Prefabs/enemy/" + prefabName) as GameObject;
-		if (prefab == null)
-		{
-			return null;
-		}
 		GameObject obj = Instantiate(prefab, pos, rot) as GameObject;
 		obj.name = prefabName;
 		EnemyBase eb = obj.GetComponent<EnemyBase>();
@@ -317,7 +313,7 @@ public class StageManager : MonoBehaviour
 		{
 			int index = Random.value < 0.5f ? 1 : 4;
 			int[] levels = game.endlessInGameAbilityLevel;
-			levels[index] = Mathf.Min(levels[index] + 1, endlessSizeLevel.Length - 1);
+			levels[index] = Mathf.Min(levels[index] + 1, (index == 1 ? endlessSizeLevel.Length : endlessAtkPlus.Length) - 1);
 			grown = new int[] { index };
 		}
 		SaveRun(grown);

@@ -7,8 +7,6 @@ using UnityEngine.UI;
 /// </summary>
 public class TimeIndicator : MonoBehaviour
 {
-	public float timeLimit = 180f;
-
 	private float timeLeft;
 	private float timeSpend;
 	private bool counting;
@@ -24,7 +22,6 @@ public class TimeIndicator : MonoBehaviour
 	{
 		_instance = this;
 		timeText = GetComponentInChildren<Text>();
-		timeLeft = timeLimit;
 		ShowTime();
 	}
 
@@ -46,11 +43,11 @@ public class TimeIndicator : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Starts the countdown of a wave; a limit of 0 or less uses timeLimit.
+	/// Starts the countdown of a wave of limit seconds.
 	/// </summary>
 	public void StartCountDown(float limit)
 	{
-		timeLeft = limit > 0f ? limit : timeLimit;
+		timeLeft = limit;
 		counting = true;
 		ShowTime();
 	}

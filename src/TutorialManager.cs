@@ -42,7 +42,7 @@ public class TutorialManager : MonoBehaviour
 
 	void Update()
 	{
-		if (current >= 0 || Game.instance.ActiveStageId == 65534 || MainGameCtrl.instance.state == MainGameCtrl.GAME_STATE.IDLE)
+		if (current >= 0 || Game.instance.IsStaffActiveStage() || MainGameCtrl.instance.state == MainGameCtrl.GAME_STATE.IDLE)
 		{
 			return;
 		}

@@ -116,12 +116,8 @@ public static partial class Prefabs
 			B.Go(go, "VFX_SpeedUp").AddComponent<ParticleSystem>();
 			B.Go(go, "VFX_SpeedUp/SpeedUpAura").AddComponent<ParticleSystem>();
 			B.Go(go, "shadow", false);
-			SphereCollider sc = go.AddComponent<SphereCollider>();
-			sc.isTrigger = true;
-			sc.radius = 3f;
-			Rigidbody rb = go.AddComponent<Rigidbody>();
-			rb.isKinematic = true;
-			rb.useGravity = false;
+			go.AddComponent<SphereCollider>().radius = 3f;
+			go.AddComponent<Rigidbody>();
 			B.Anim(go).Play("Init");
 			go.AddComponent<BallFXControl>().isPaused = true;
 			BallCtrl b = (BallCtrl)go.AddComponent(ctrl);
@@ -213,8 +209,8 @@ public static partial class Prefabs
 		foreach (string n in new[] { "UI/EnemyIndicator", "UI/BossIndicator" })
 			Make(n, go =>
 			{
-				B.Img(go, "HP").type = Image.Type.Filled;
-				B.Img(go, "SP").type = Image.Type.Filled;
+				B.Img(go, "HP");
+				B.Img(go, "SP");
 				go.AddComponent<EnemyIndicator>().follow = n == "UI/EnemyIndicator";
 			});
 		Get("UI/BossIndicator").transform.localPosition = new Vector3(0f, 480f, 0f);

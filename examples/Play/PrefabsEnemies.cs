@@ -44,13 +44,10 @@ public static partial class Prefabs
 			B.Go(go, "model/body").AddComponent<MeshRenderer>();
 			parts(go);
 			CapsuleCollider c = go.AddComponent<CapsuleCollider>();
-			c.isTrigger = true;
 			c.radius = 4f;
 			c.height = 12f;
 			c.center = new Vector3(0f, 6f, 0f);
-			Rigidbody rb = go.AddComponent<Rigidbody>();
-			rb.isKinematic = true;
-			rb.useGravity = false;
+			go.AddComponent<Rigidbody>();
 			go.AddComponent<WayFinder>();
 			((EnemyAIBase)go.AddComponent(ai ?? typeof(EnemyAIBase))).skillRate = skillRate;
 			EnemyBase eb = (EnemyBase)go.AddComponent(cls);
@@ -171,9 +168,7 @@ public static partial class Prefabs
 			Animator a = B.Anim(go, "TriggerCharge>Charge", "TriggerHurt>Hurt");
 			a.Play("Charge");
 			Host.AddExit(a, "Hurt", 0.5f, "Closed");
-			SphereCollider s = go.AddComponent<SphereCollider>();
-			s.isTrigger = true;
-			s.radius = 4f;
+			go.AddComponent<SphereCollider>().radius = 4f;
 			go.AddComponent<EnemyAIBossFunnel>();
 			EnemyBossFunnel f = go.AddComponent<EnemyBossFunnel>();
 			f.MoveSpeed = 10f;
@@ -209,7 +204,6 @@ public static partial class Prefabs
 				B.Go(model, "ufoBoss:root/ufoBoss:device_" + d, new Vector3(d[0] == 'L' ? -10f : 10f, 7.2f, d[1] == 'A' ? -5f : 5f));
 			GameObject cover = B.Go(model, "ufoBoss:ufoBoss/ufoBoss:cover/Marker", new Vector3(0f, 5.4f, 16f));
 			cover.AddComponent<SphereCollider>().radius = 3f;
-			cover.GetComponent<SphereCollider>().isTrigger = true;
 			GameObject ring = B.Go(model, "ufoBoss:ufoBoss/ufoBoss:aOnlyGrp");
 			for (int i = 0; i < 4; i++)
 			{
@@ -219,9 +213,7 @@ public static partial class Prefabs
 				b.AddComponent<MeshRenderer>().sharedMaterial = new Material();
 				GameObject m = B.Go(b, "Marker", new Vector3(0f, 5.4f, 0f));
 				m.layer = IgnoreRaycast;
-				SphereCollider sc = m.AddComponent<SphereCollider>();
-				sc.isTrigger = true;
-				sc.radius = 4f;
+				m.AddComponent<SphereCollider>().radius = 4f;
 				m.AddComponent<EnemyAIBase>().enabled = false;
 				EnemyBase eb = (EnemyBase)m.AddComponent(bumper);
 				bumper.GetField("ring").SetValue(eb, b.transform);
@@ -247,11 +239,10 @@ public static partial class Prefabs
 			go.AddComponent<LineRenderer>();
 			go.AddComponent<VFXBeam>();
 			CapsuleCollider c = go.AddComponent<CapsuleCollider>();
-			c.isTrigger = true;
 			c.radius = 12f;
 			c.height = 20f;
 			c.center = new Vector3(0f, 6f, 0f);
-			go.AddComponent<Rigidbody>().isKinematic = true;
+			go.AddComponent<Rigidbody>();
 			EnemyAIBase ai = go.AddComponent<EnemyAIBase>();
 			ai.attackIntervalMin = 4f;
 			ai.attackIntervalMax = 7f;

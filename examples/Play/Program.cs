@@ -16,7 +16,7 @@ public static class Program
 		string prefs = Environment.GetEnvironmentVariable("PLAY_PREFS");
 		Host.PlayerPrefsPath = string.IsNullOrEmpty(prefs) ? Path.Combine(AppContext.BaseDirectory, "playerprefs.txt") : prefs;
 		Scenes.RegisterAll();
-		Host.LoadScene(args.Length > 0 ? args[0] : Scenes.First);
+		Load(args.Length > 0 ? args[0] : Scenes.First);
 		Host.RunFrames(1);
 		ShowErrors();
 		string line;
@@ -46,6 +46,17 @@ public static class Program
 	static Vector2 P(string[] a, int i)
 	{
 		return new Vector2(F(a[i]), F(a[i + 1]));
+	}
+
+	// Loads a scene; the staff roll is entered as the settings' staff button does (ConfigScript.TransitToStaffRoll).
+	public static void Load(string scene)
+	{
+		if (scene == "StaffRoll")
+		{
+			Game.instance.InitOnePlayData();
+			Game.instance.ActiveStageId = 65534;
+		}
+		Host.LoadScene(scene);
 	}
 
 	public static void Run(string[] a)
@@ -80,7 +91,7 @@ public static class Program
 			case "release": Host.Release(a[1]); break;
 			case "wait": Host.RunSeconds(F(a[1])); break;
 			case "frames": Host.RunFrames(Math.Max(0, int.Parse(a[1]) - 1)); break;
-			case "scene": Host.LoadScene(a[1]); break;
+			case "scene": Load(a[1]); break;
 			case "print": Print(); break;
 			default: Console.WriteLine("error: unknown command " + a[0]); return;
 		}

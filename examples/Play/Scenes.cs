@@ -13,16 +13,10 @@ public static partial class Scenes
 		Host.RegisterScene("ComicScene", BuildComic);
 		Host.RegisterScene("StageSelectScene", BuildStageSelect);
 		Host.RegisterScene("GameScene", BuildGame);
-		Host.RegisterScene("StaffRoll", BuildStaffRoll);
+		// The staff roll is the battle on stage 65534, which the one loading it sets (Program.Load).
+		Host.RegisterScene("StaffRoll", BuildGame);
 		Host.RegisterScene("HomeScene", BuildHomeScene);
 		Host.RegisterScene("UpgradeScene", BuildUpgradeScene);
 		Host.RegisterScene("ShareScene", BuildShare);
-	}
-
-	// The staff roll is the battle on stage 65534.
-	public static void BuildStaffRoll()
-	{
-		Game.instance.ActiveStageId = 65534;
-		BuildGame();
 	}
 }

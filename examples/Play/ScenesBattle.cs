@@ -8,7 +8,6 @@ public static partial class Scenes
 {
 	public static void BuildGame()
 	{
-		Prefabs.RegisterAll();
 		B.Fading();
 
 		GameObject cam = new GameObject("Main Camera");
@@ -120,7 +119,7 @@ public static partial class Scenes
 
 		GameObject ph = B.Go(canvas, "PlayerHUD", new Vector3(-200f, -520f, 0f));
 		foreach (string n in new[] { "HPBar", "ShellBar", "SPBar" })
-			B.Img(ph, n).type = Image.Type.Filled;
+			B.Img(ph, n);
 		B.Text(ph, "HPText");
 		B.Text(ph, "SPText");
 		PlayerIndicator pi = ph.AddComponent<PlayerIndicator>();
@@ -138,7 +137,7 @@ public static partial class Scenes
 		B.Text(combo, "SpeedUp");
 		combo.AddComponent<ComboIndicator>();
 		GameObject fever = B.Go(canvas, "FeverHUD");
-		B.Img(fever, "Gauge").type = Image.Type.Filled;
+		B.Img(fever, "Gauge");
 		B.Text(fever, "Text");
 		fever.AddComponent<FeverIndicator>();
 		B.Text(canvas, "RallyHUD/Text").transform.parent.gameObject.AddComponent<RallyIndicator>();
@@ -176,7 +175,7 @@ public static partial class Scenes
 		touch.AddComponent<VFXTouchControl>();
 
 		GameObject sw = B.Go(canvas, "BallSwitch");
-		B.Img(sw, "Gauge").type = Image.Type.Filled;
+		B.Img(sw, "Gauge");
 		B.Btn(canvas, "BallSwitch", () => BallSwitchIndicator.Instance.OnClickSwitch()).gameObject.AddComponent<BallSwitchIndicator>();
 		GameObject dialog = B.Go(canvas, "CharacterDialog");
 		B.Script<CharacterDialogControl>(dialog, d => d.bubble = B.Text(dialog, "Bubble").gameObject);
@@ -188,7 +187,7 @@ public static partial class Scenes
 
 		GameObject wave = B.Go(canvas, "WaveIndicator");
 		B.Text(wave, "WaveCnt");
-		B.Img(wave, "Red").type = Image.Type.Filled;
+		B.Img(wave, "Red");
 		B.Anim(B.Img(wave, "Icon").gameObject, "MoveTrigger>Move", "ClearTrigger>Clear");
 		wave.AddComponent<EndlessWaveIndicator>();
 		WaveBonus(canvas);
@@ -219,7 +218,6 @@ public static partial class Scenes
 			B.Img(wb, "BallSwitcher/Panel/Content/NewBall" + i);
 		ScrollRect sr = B.Add<ScrollRect>(wb, "BallSwitcher/Panel");
 		sr.content = content;
-		sr.horizontal = false;
 		sr.onValueChanged.AddListener(v => bonus.OnSliding());
 		B.Btn(wb, "Button1/Button", () => bonus.SwitchBall(0));
 		B.Btn(wb, "Button2/Button", () => bonus.SwitchBall(1));

@@ -107,8 +107,7 @@ public static partial class Scenes
 		GameObject header = B.Go(canvas, "Header");
 		B.Text(header, "CoinText").gameObject.AddComponent<HeaderCoinIndicator>();
 		B.Text(header, "StaminaText");
-		B.Btn(header, "ShopButton", () => { });
-		B.Anim(header.transform.Find("ShopButton").gameObject, "Trigger_Scale>Scale");
+		B.Anim(B.Go(header, "ShopButton"));
 		GameObject chest = B.Go(header, "Chests/Chest0");
 		B.Anim(chest, "Trigger_Scale>Scale", "Trigger_Close>Close");
 		for (int i = 0; i < 3; i++)
@@ -120,7 +119,7 @@ public static partial class Scenes
 			B.Ev(B.Anim(award, "Trigger_ShowUp>ShowUp"), "ShowUp", 0.2f, "ChestScale");
 			B.Ev(award.GetComponent<Animator>(), "ShowUp", 0.4f, "ShowNumber");
 		}
-		B.Script<TreasureChestControl>(B.Go(header, "Chests"), t => t.chests = new[] { chest.transform });
+		B.Script<TreasureChestControl>(B.Go(header, "Chests"), t => t.awardCount = new int[1]);
 		header.AddComponent<HeaderUIManager>();
 	}
 

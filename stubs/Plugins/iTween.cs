@@ -13,7 +13,7 @@ public class iTween : MonoBehaviour
 	string type;
 	Hashtable args;
 	Vector3 from, to;
-	float fromValue, toValue, time, delay, elapsed, lastRealTime;
+	float fromValue, toValue, time, elapsed, lastRealTime;
 	EaseType ease;
 	bool isLocal, ignoreTimeScale, started;
 
@@ -79,7 +79,6 @@ public class iTween : MonoBehaviour
 		tween.type = type;
 		tween.args = args;
 		tween.time = args.Contains("time") ? (float)args["time"] : 1f;
-		tween.delay = args.Contains("delay") ? (float)args["delay"] : 0f;
 		tween.ease = args.Contains("easetype") ? (EaseType)args["easetype"] : EaseType.easeOutExpo;
 		tween.isLocal = args.Contains("islocal") && (bool)args["islocal"];
 		tween.ignoreTimeScale = args.Contains("ignoretimescale") && (bool)args["ignoretimescale"];
@@ -92,11 +91,6 @@ public class iTween : MonoBehaviour
 		lastRealTime = Time.realtimeSinceStartup;
 		if (!started)
 		{
-			delay -= dt;
-			if (delay > 0f)
-			{
-				return;
-			}
 			Begin();
 			dt = 0f;
 		}
@@ -123,13 +117,13 @@ public class iTween : MonoBehaviour
 			{
 				transform.position = v;
 			}
-			CallBack("onupdate", args["onupdateparams"]);
+			CallBack("onupdate", null);
 		}
 		if (p >= 1f)
 		{
 			enabled = false;
 			Destroy(this);
-			CallBack("oncomplete", args["oncompleteparams"]);
+			CallBack("oncomplete", null);
 		}
 	}
 
@@ -155,10 +149,6 @@ public class iTween : MonoBehaviour
 		if (args.Contains("y"))
 		{
 			to.y = (float)args["y"];
-		}
-		if (args.Contains("z"))
-		{
-			to.z = (float)args["z"];
 		}
 	}
 

@@ -3,10 +3,7 @@ namespace UnityEngine.EventSystems
 {
 	public class UIBehaviour : MonoBehaviour { }
 
-	public class EventSystem : UIBehaviour
-	{
-		public static EventSystem current { get; set; }
-	}
+	public class EventSystem : UIBehaviour { }
 
 	public class BaseEventData
 	{
@@ -15,7 +12,6 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData : BaseEventData
 	{
-		public Vector2 position { get; set; }
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
 

@@ -123,7 +123,7 @@ namespace UnityHost
 		{
 			GameObject go = Find(path);
 			if (go == null || !go.activeInHierarchy) return false;
-			PointerEventData data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
+			PointerEventData data = new PointerEventData(null);
 			foreach (Component c in go.components.ToArray())
 				try { call(c, data); } catch (Exception e) { Engine.LogException(e); }
 			return true;

@@ -15,8 +15,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal IEnumerator root;
-		internal string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitFor;
 		internal float waitUntil = -1f;
@@ -65,13 +63,12 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { owner = this, root = routine, startFrame = Time.frameCount };
+			Coroutine c = new Coroutine { owner = this, startFrame = Time.frameCount };
 			c.stack.Push(routine);
 			Engine.coroutines.Add(c);
 			c.Step();
 			return c;
 		}
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
 			object r = Engine.Call(this, methodName, value, value != null, out bool found);
@@ -80,21 +77,11 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			Coroutine c = StartCoroutine(e);
-			if (c != null) c.methodName = methodName;
-			return c;
+			return StartCoroutine(e);
 		}
 		public void StopCoroutine(Coroutine routine)
 		{
 			if (routine != null) routine.done = true;
-		}
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in Engine.coroutines) if (c.owner == this && c.root == routine) c.done = true;
-		}
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in Engine.coroutines) if (c.owner == this && c.methodName == methodName) c.done = true;
 		}
 		public void StopAllCoroutines()
 		{

@@ -33,17 +33,14 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Vector3 point { get; set; }
-		public float distance { get; set; }
+		public Vector3 point { get; internal set; }
 		public Collider collider { get; internal set; }
-		public Transform transform => collider != null ? collider.transform : null;
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
-		public Rigidbody attachedRigidbody
+		internal Rigidbody attachedRigidbody
 		{
 			get
 			{
@@ -103,13 +100,11 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity;
-		public bool isKinematic, useGravity = true;
 	}
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = -5;
+		const int DefaultRaycastLayers = -5;
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
 		static List<Collider> Active()
@@ -119,21 +114,19 @@ namespace UnityEngine
 			return l;
 		}
 
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
 		{
 			hitInfo = new RaycastHit();
-			float best = maxDistance;
+			float best = float.PositiveInfinity;
 			bool any = false;
 			foreach (Collider c in Active())
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				if ((DefaultRaycastLayers & (1 << c.gameObject.layer)) == 0) continue;
 				if (HitOne(c, ray, out float t) && t <= best)
 				{
 					best = t;
 					any = true;
-					hitInfo = new RaycastHit { collider = c, distance = t, point = ray.GetPoint(t) };
+					hitInfo = new RaycastHit { collider = c, point = ray.origin + ray.direction * t };
 				}
 			}
 			return any;

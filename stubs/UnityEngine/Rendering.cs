@@ -55,52 +55,28 @@ namespace UnityEngine
 	public sealed class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-			=> new Sprite { texture = texture, rect = rect, pivot = new Vector2(rect.width * pivot.x, rect.height * pivot.y), name = texture != null ? texture.name : "" };
+			=> new Sprite { texture = texture, name = texture != null ? texture.name : "" };
 	}
 
 	public class Material : Object
 	{
 		Dictionary<string, object> props = new Dictionary<string, object>();
 		public Material() { }
-		public Material(Material source) { name = source.name; props = new Dictionary<string, object>(source.props); }
-		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+		internal Material(Material source) { name = source.name; props = new Dictionary<string, object>(source.props); }
+		public Color color { get => props.TryGetValue("_Color", out object v) && v is Color c ? c : Color.white; set => SetColor("_Color", value); }
+		public Texture mainTexture { get => props.TryGetValue("_MainTex", out object v) ? v as Texture : null; set => props["_MainTex"] = value; }
 		public void SetColor(string propertyName, Color c) => props[propertyName] = c;
-		public Color GetColor(string propertyName) => props.TryGetValue(propertyName, out object v) && v is Color c ? c : Color.white;
 		public void SetFloat(string propertyName, float f) => props[propertyName] = f;
-		public void SetTexture(string propertyName, Texture t) => props[propertyName] = t;
-		public Texture GetTexture(string propertyName) => props.TryGetValue(propertyName, out object v) ? v as Texture : null;
 	}
 
 	public sealed class Mesh : Object
 	{
-		public Vector3[] vertices = new Vector3[0], normals = new Vector3[0];
+		public Vector3[] vertices = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
 		public int[] triangles = new int[0];
-		public Bounds bounds;
-		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0) { bounds = new Bounds(); return; }
-			Vector3 mn = vertices[0], mx = vertices[0];
-			foreach (Vector3 v in vertices) { mn = Vector3.Min(mn, v); mx = Vector3.Max(mx, v); }
-			bounds = new Bounds((mn + mx) * 0.5f, mx - mn);
-		}
-		public void RecalculateNormals()
-		{
-			Vector3[] n = new Vector3[vertices.Length];
-			for (int i = 0; i + 2 < triangles.Length; i += 3)
-			{
-				int a = triangles[i], b = triangles[i + 1], c = triangles[i + 2];
-				Vector3 f = Vector3.Cross(vertices[b] - vertices[a], vertices[c] - vertices[a]);
-				n[a] += f; n[b] += f; n[c] += f;
-			}
-			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-			normals = n;
-		}
+		public void RecalculateBounds() { }
+		public void RecalculateNormals() { }
 	}
 
 	public sealed class MeshFilter : Component
@@ -121,7 +97,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material[] sharedMaterials = new Material[0];
+		internal Material[] sharedMaterials = new Material[0];
 		public int sortingOrder;
 		[NonSerialized] bool own;
 		public Material sharedMaterial
@@ -163,7 +139,6 @@ namespace UnityEngine
 
 	public sealed class ParticleSystem : Component
 	{
-		public bool playOnAwake = true;
 		public float time;
 		[NonSerialized] bool playing, paused;
 		[Obsolete] public bool enableEmission { get; set; } = true;
@@ -174,7 +149,7 @@ namespace UnityEngine
 		[Obsolete] public float emissionRate { get; set; } = 10f;
 		public bool isPlaying => playing && !paused;
 		public bool isPaused => paused;
-		internal override void EngineAwake() { if (playOnAwake) playing = true; }
+		internal override void EngineAwake() { playing = true; }
 
 		IEnumerable<ParticleSystem> Tree(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
 		public void Play(bool withChildren = true) { foreach (ParticleSystem p in Tree(withChildren)) { p.playing = true; p.paused = false; } }
@@ -189,7 +164,7 @@ namespace UnityEngine
 	public sealed class AudioClip : Object
 	{
 		public float length { get; private set; }
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+		internal static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 			=> new AudioClip { name = name, length = frequency > 0 ? lengthSamples / (float)frequency : 0f };
 	}
 
@@ -197,7 +172,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
-		public bool loop, mute, playOnAwake = true;
+		public bool loop;
 		public int priority = 128;
 		[NonSerialized] bool playing, paused;
 		[NonSerialized] float startAt, pausedAt;
@@ -205,7 +180,7 @@ namespace UnityEngine
 		float Elapsed => (paused ? pausedAt : Time.realtimeSinceStartup) - startAt;
 		public bool isPlaying => playing && !paused && (loop || clip == null || Elapsed <= clip.length);
 		public float time => playing ? Math.Max(0f, Elapsed) : 0f;
-		internal override void EngineAwake() { if (playOnAwake && clip != null) Play(); }
+		internal override void EngineAwake() { if (clip != null) Play(); }
 		public void Play() { if (paused) UnPause(); else PlayDelayed(0f); }
 		public void PlayDelayed(float delay) { playing = true; paused = false; startAt = Time.realtimeSinceStartup + delay; }
 		public void Stop() { playing = false; paused = false; }

@@ -12,7 +12,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; } = "";
-		public byte[] bytes { get; internal set; } = new byte[0];
 	}
 
 	public static class Resources
@@ -22,7 +21,7 @@ namespace UnityEngine
 
 		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-		public static Object Load(string path, Type systemTypeInstance)
+		static Object Load(string path, Type systemTypeInstance)
 		{
 			if (registered.TryGetValue(path, out Object o) && o)
 			{
@@ -35,7 +34,7 @@ namespace UnityEngine
 					string f = Path.Combine(UnityHost.Host.ResourcesFolder, path + ext);
 					if (!File.Exists(f)) continue;
 					byte[] data = File.ReadAllBytes(f);
-					return new TextAsset { name = Path.GetFileName(path), bytes = data, text = Encoding.UTF8.GetString(data) };
+					return new TextAsset { name = Path.GetFileName(path), text = Encoding.UTF8.GetString(data) };
 				}
 			Type t = systemTypeInstance;
 			if (t != typeof(Sprite) && t != typeof(Texture2D) && t != typeof(Texture) && t != typeof(AudioClip)) return null;
@@ -52,14 +51,10 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
-
 	public static class Application
 	{
 		internal static readonly List<string> levels = new List<string>();
 		public static string loadedLevelName { get; internal set; } = "";
-		public static RuntimePlatform platform =>
-			OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 		public static void LoadLevel(string name) => UnityHost.Host.LoadScene(name);
 		public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
 	}
@@ -104,10 +99,8 @@ namespace UnityEngine
 		static string Get(string key, char type) => keys.TryGetValue(key, out KeyValuePair<char, string> v) && v.Key == type ? v.Value : null;
 
 		public static void SetInt(string key, int value) => Put(key, 'i', value.ToString(inv));
-		public static void SetFloat(string key, float value) => Put(key, 'f', value.ToString("R", inv));
 		public static void SetString(string key, string value) => Put(key, 's', value ?? "");
 		public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, 'i'); return v != null ? int.Parse(v, inv) : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, 'f'); return v != null ? float.Parse(v, inv) : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
 		public static bool HasKey(string key) => keys.ContainsKey(key);
 		public static void DeleteKey(string key) { if (keys.Remove(key)) Save(); }
@@ -148,10 +141,7 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static void Log(object message) => Console.WriteLine(message);
-		public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
 		public static void LogError(object message) => UnityHost.Host.AddError("Error: " + message);
 		public static void LogException(Exception exception) => UnityHost.Host.AddError(exception.GetType().Name + ": " + exception.Message + "\n" + exception.StackTrace);
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 	}
 }

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		Vector3 lp;
@@ -46,19 +44,16 @@ namespace UnityEngine
 			get => parentRaw == null ? lr : parentRaw.rotation * lr;
 			set => lr = parentRaw == null ? value : Quaternion.Inverse(parentRaw.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => parentRaw == null ? ls : Vector3.Scale(parentRaw.lossyScale, ls);
 
-		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
+		public Vector3 forward => rotation * Vector3.forward;
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 v = lp + lr * Vector3.Scale(ls, p);
 			return parentRaw == null ? v : parentRaw.TransformPoint(v);
 		}
-		public Vector3 InverseTransformPoint(Vector3 p)
+		internal Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 v = Quaternion.Inverse(lr) * ((parentRaw == null ? p : parentRaw.InverseTransformPoint(p)) - lp);
 			return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
@@ -83,7 +78,7 @@ namespace UnityEngine
 			if (!gameObject.isAsset) Engine.ActiveChanged(gameObject, was);
 		}
 
-		public Transform root { get { Transform t = this; while (t.parentRaw != null) t = t.parentRaw; return t; } }
+		internal Transform root { get { Transform t = this; while (t.parentRaw != null) t = t.parentRaw; return t; } }
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 
@@ -104,32 +99,23 @@ namespace UnityEngine
 		public Transform FindChild(string name) => Find(name);
 		public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
 
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) lr = lr * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-		public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-		public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
-		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		public void Rotate(float x, float y, float z) => lr = lr * Quaternion.Euler(x, y, z);
+		public void LookAt(Vector3 worldPosition)
 		{
 			Vector3 d = worldPosition - position;
-			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
+			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d);
 		}
 	}
 
 	public sealed class RectTransform : Transform
 	{
-		public Vector2 sizeDelta = new Vector2(100, 100);
-		public Vector2 pivot = new Vector2(0.5f, 0.5f);
+		internal Vector2 sizeDelta = new Vector2(100, 100);
+		internal Vector2 pivot = new Vector2(0.5f, 0.5f);
 		public Vector2 anchoredPosition
 		{
 			get => new Vector2(localPosition.x, localPosition.y);
 			set => localPosition = new Vector3(value.x, value.y, localPosition.z);
 		}
-		public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+		internal Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
 	}
 }

@@ -95,7 +95,7 @@ namespace UnityEngine.UI
 	public class Text : Graphic
 	{
 		public string text = "";
-		public int fontSize = 14;
+		internal int fontSize = 14;
 		[NonSerialized] TextGenerator generator;
 		public TextGenerator cachedTextGenerator
 		{
@@ -115,9 +115,7 @@ namespace UnityEngine.UI
 
 	public class Image : Graphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
 		public Sprite sprite;
-		public Type type;
 		float fill = 1f;
 		public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
 	}
@@ -137,35 +135,6 @@ namespace UnityEngine.UI
 	{
 		[Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 		public RectTransform content;
-		public bool horizontal = true, vertical = true;
 		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-
-		float Get(int axis)
-		{
-			RectTransform view = (RectTransform)transform;
-			float span = content.sizeDelta[axis] - view.sizeDelta[axis];
-			float viewMin = -view.pivot[axis] * view.sizeDelta[axis];
-			float contentMin = content.localPosition[axis] - content.pivot[axis] * content.sizeDelta[axis];
-			return span > 0f ? (viewMin - contentMin) / span : 0f;
-		}
-
-		void Set(int axis, float n)
-		{
-			RectTransform view = (RectTransform)transform;
-			float span = content.sizeDelta[axis] - view.sizeDelta[axis];
-			float viewMin = -view.pivot[axis] * view.sizeDelta[axis];
-			Vector3 p = content.localPosition;
-			p[axis] = viewMin - n * span + content.pivot[axis] * content.sizeDelta[axis];
-			content.localPosition = p;
-			onValueChanged.Invoke(normalizedPosition);
-		}
-
-		public float horizontalNormalizedPosition { get => Get(0); set => Set(0, value); }
-		public float verticalNormalizedPosition { get => Get(1); set => Set(1, value); }
-		public Vector2 normalizedPosition
-		{
-			get => new Vector2(Get(0), Get(1));
-			set { Set(0, value.x); Set(1, value.y); }
-		}
 	}
 }

@@ -1,33 +1,20 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityHost;
 using Xunit;
+using static TestHost;
 
 public class BallTests
 {
 	// A battle after its ready phase, ballId first; every tutorial done (they lock a new player's input).
 	static PlayerCtrl Battle(int ballId = 0)
 	{
-		Scenes.RegisterAll();
-		TestHost.Fresh();
-		Random.seed = 1;
-		PlayerData pd = Game.instance.playerData;
-		for (int i = 0; i < pd.tutorialDone.Length; i++)
-			pd.tutorialDone[i] = true;
-		pd.firstBallId = ballId;
-		pd.ball[ballId] = new BallData(0, 0);
-		Host.LoadScene("GameScene");
-		Host.RunSeconds(8f, 1f / 30f);
+		Open("GameScene", tutorialsDone: true, edit: p =>
+		{
+			p.firstBallId = ballId;
+			p.ball[ballId] = new BallData(0, 0);
+		});
 		return PlayerCtrl.Instance;
-	}
-
-	// A start command; the top view maps the ball plane (x, z) to the screen (x * 7.1 + 320, z * 7.1 + 568).
-	static void Do(string command, params float[] fieldXZ)
-	{
-		for (int i = 0; i < fieldXZ.Length; i++)
-			command += " " + (int)(fieldXZ[i] * 7.1f + (i % 2 == 0 ? 320f : 568f));
-		Program.Run(command.Split(' '));
 	}
 
 	[Fact]
@@ -43,7 +30,7 @@ public class BallTests
 		float z = ball.tr.position.z;
 		Host.RunSeconds(0.3f);
 		Assert.True(ball.tr.position.z > z + 25f);
-		Assert.Equal("1", Host.Find("ScreenUI_Canvas/RallyHUD/Text").GetComponent<Text>().text);
+		Assert.Equal("1", Text("ScreenUI_Canvas/RallyHUD/Text"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -70,12 +57,12 @@ public class BallTests
 	public void TapPastTheLineStrikesTheHomeBallThenInputIsLockedForASecond()
 	{
 		BallCtrl ball = Battle().getCurrentBall();
-		Do("tap", 25f, 20f);
+		Do("tap", new Vector3(25f, 0f, 20f));
 		Vector3 toTap = new Vector3(25f, 0f, 66f).normalized;
 		Assert.True(Vector3.Dot(toTap, ball.ballVelocity.normalized) > 0.999f);
 		Assert.Equal(Config.spdOfBall[0, 0] * 1.1f, ball.ballVelocity.magnitude, 2);
 
-		Do("tap", -25f, 20f);
+		Do("tap", new Vector3(-25f, 0f, 20f));
 		Assert.True(ball.tr.position.z < -30f);
 		Assert.True(Vector3.Dot(toTap, ball.ballVelocity.normalized) > 0.999f);
 		Host.RunSeconds(1f);
@@ -93,7 +80,7 @@ public class BallTests
 	{
 		PlayerCtrl p = Battle(id);
 		EnemyBase[] enemies = StageManager.Instance.enemyList.Cast<GameObject>().Select(g => g.GetComponent<EnemyBase>()).ToArray();
-		Do("tap", enemies[0].transform.position.x, enemies[0].transform.position.z);
+		Do("tap", enemies[0].transform.position);
 		Host.RunSeconds(0.3f);
 		BallCtrl ball = p.getCurrentBall();
 		Assert.True(ball.tr.position.z > -30f);

@@ -1,55 +1,30 @@
 using UnityEngine;
-using UnityEngine.UI;
 using UnityHost;
 using Xunit;
+using static TestHost;
 
 public class DataTests
 {
-	// The home screen of a new player; edit changes his save first (input the test makes).
-	static string Home(System.Action<PlayerData> edit = null)
-	{
-		Scenes.RegisterAll();
-		string prefs = TestHost.Fresh();
-		edit?.Invoke(Game.instance.playerData);
-		Host.LoadScene("StageSelectScene");
-		Host.RunFrames(3);
-		return prefs;
-	}
-
-	static void Restart(string prefs)
-	{
-		Host.Reset();
-		Host.PlayerPrefsPath = prefs;
-		Host.LoadScene("StageSelectScene");
-		Host.RunFrames(3);
-	}
-
-	static string Text(string path)
-	{
-		return Host.Find(path).GetComponent<Text>().text;
-	}
-
 	static void OpenPowerup()
 	{
-		Assert.True(Host.Click("Canvas/Footer/BallTab"));
-		Host.RunSeconds(0.5f, 1f / 30f);
-		Assert.True(Host.Click("Canvas/Panels/Panel_ball/PowerupBtn"));
-		Host.RunFrames(2);
+		Click("Canvas/Footer/BallTab");
+		Host.RunSeconds(0.5f, Dt);
+		Click("Canvas/Panels/Panel_ball/PowerupBtn", 2);
 	}
 
 	// One step of the long-press "+" (it fires once past 0.1 s, then at most every 0.3 s).
 	static void Plus()
 	{
 		Host.Press("Canvas/Panels/Powerup/Plus");
-		Host.RunSeconds(0.3f, 1f / 30f);
+		Host.RunSeconds(0.3f, Dt);
 		Host.Release("Canvas/Panels/Powerup/Plus");
-		Host.RunSeconds(0.2f, 1f / 30f);
+		Host.RunSeconds(0.2f, Dt);
 	}
 
 	[Fact]
 	public void FirstRunMakesANewPlayerAndHomeShowsHisCoins()
 	{
-		Home();
+		Open("StageSelectScene");
 		Assert.Equal("300", Text("Canvas/Header/CoinText"));
 		Assert.Contains("\"coin\":300", PlayerPrefs.GetString("PlayerData"));
 		Assert.Empty(Host.Errors);
@@ -58,17 +33,16 @@ public class DataTests
 	[Fact]
 	public void SettingAndLanguageChosenAreShownAfterARestart()
 	{
-		string prefs = Home();
-		Assert.True(Host.Click("Canvas/Panels/Home/ConfigButton"));
-		Host.RunFrames(2);
-		Assert.True(Host.Click("Canvas/Panels/Config/SettingBtnBGM"));
+		Open("StageSelectScene");
+		Click("Canvas/Panels/Home/ConfigButton", 2);
+		Click("Canvas/Panels/Config/SettingBtnBGM", 0);
 		Assert.Equal("Music", Text("Canvas/Panels/Config/SettingBtnBGM/Label"));
 		// The selector's "Right" button handler (ConfigScript keeps the selector hidden).
 		Host.Find("Canvas/Panels/Config").GetComponent<ConfigScript>().OnClickRightLanguage();
 		Host.RunFrames(2);
 		Assert.Equal("音乐", Text("Canvas/Panels/Config/SettingBtnBGM/Label"));
 
-		Restart(prefs);
+		Restart("StageSelectScene");
 		Assert.Equal("白猫", Text("Canvas/Panels/Home/HomeCat/Name"));
 		Assert.True(AudioManager.Instance.BGMMuted);
 		Assert.True(Host.Find("Canvas/Panels/Config/SettingBtnBGM").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Off"));
@@ -79,12 +53,12 @@ public class DataTests
 	[Fact]
 	public void PowerupSpendsCoinsAndIsRefusedWhenCoinsFallShort()
 	{
-		Home(p => { p.exp = 100; p.coin = 150; });
+		Open("StageSelectScene", edit: p => { p.exp = 100; p.coin = 150; });
 		OpenPowerup();
 		Plus();
 		Assert.Equal("150 > 50", Text("Canvas/Panels/Powerup/Coin"));
-		Assert.True(Host.Click("Canvas/Panels/Powerup/Ok"));
-		Host.RunSeconds(1.5f, 1f / 30f);
+		Click("Canvas/Panels/Powerup/Ok", 0);
+		Host.RunSeconds(1.5f, Dt);
 		Assert.Equal("50", Text("Canvas/Header/CoinText"));
 		Assert.Equal(4, Game.instance.playerData.item[5]);
 
@@ -99,7 +73,7 @@ public class DataTests
 	[Fact]
 	public void LevelsFromExpAtTheTableBoundaries()
 	{
-		Home(p => { p.exp = 99; p.ball[0].exp = 4; });
+		Open("StageSelectScene", edit: p => { p.exp = 99; p.ball[0].exp = 4; });
 		OpenPowerup();
 		Plus();
 		Assert.Equal("A ball can't pass your own level.", Text("Canvas/Panels/Powerup/Message"));

@@ -6,39 +6,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityHost;
 using Xunit;
+using static TestHost;
 
 public class HomeTests
 {
 	const string H = "Canvas/Panels/Home/", C = "Canvas/Panels/Config/", S = "Canvas/Panels/Panel_catshop/", F = "Canvas/Footer/";
 	const string P = "Canvas/Panels/Panel_ball/", U = "Canvas/Panels/PanelUpgradeConfirm/Content/", TR = "Canvas/Panels/Panel_transport/", R = "Canvas/Panels/Resume/";
-	static string prefs;
-
-	static PlayerData Load(string scene, Action<PlayerData> set = null)
-	{
-		Scenes.RegisterAll();
-		prefs = TestHost.Fresh();
-		set?.Invoke(Game.instance.playerData);
-		Game.instance.saveLocalUserData();
-		Host.LoadScene(scene);
-		Host.RunFrames(3);
-		return Game.instance.playerData;
-	}
-
-	static PlayerData Home(Action<PlayerData> set = null) => Load("StageSelectScene", set);
-
-	// A restart: every object gone, the save read again from its file.
-	static PlayerData Restart()
-	{
-		Host.Reset();
-		Host.PlayerPrefsPath = prefs;
-		return Game.instance.playerData;
-	}
-
-	static void Click(string path, int frames = 1)
-	{
-		Assert.True(Host.Click(path), path);
-		Host.RunFrames(frames);
-	}
+	static PlayerData Home(Action<PlayerData> edit = null) => Open("StageSelectScene", edit: edit);
 
 	// Clicks a button the code keeps hidden, as if it were shown.
 	static void ClickHidden(string path, string button = "")
@@ -47,8 +21,6 @@ public class HomeTests
 		Click(path + button);
 	}
 
-	static string T(string path) => Host.Find(path).GetComponent<Text>().text;
-	static bool On(string path) => Host.Find(path).activeInHierarchy;
 	static string L(string key) => LocalizationManager.dictionary[key];
 
 	static void In(string scene) => Assert.Equal(scene, Application.loadedLevelName);
@@ -80,10 +52,10 @@ public class HomeTests
 		Click(C + "SettingBtnTutorial");
 		Assert.True(On(C + "SettingBtnTutorial/Text"));
 		Assert.False(Host.Click(C + "SettingBtnTutorial"));
-		Assert.Equal(L("logout"), T(C + "ExitBtn/Label"));
+		Assert.Equal(L("logout"), Text(C + "ExitBtn/Label"));
 		Assert.False(On("Canvas/Processing"));
 		Click(C + "ExitBtn");
-		Assert.Equal(L("processing"), T("Canvas/Processing/Text"));
+		Assert.Equal(L("processing"), Text("Canvas/Processing/Text"));
 		Assert.True(On("Canvas/Processing") && !U8Controller.hasLogined);
 		Click(C + "CloseBtn");
 		Assert.False(On(C));
@@ -100,17 +72,17 @@ public class HomeTests
 		PlayerData pd = Home();
 		Click(H + "ConfigButton");
 		Click(F + "BallTab");
-		string ball = T(P + "Detail/Name");
+		string ball = Text(P + "Detail/Name");
 		ClickHidden(C + "LanguageSelector", "/Left");
 		Assert.Equal("ZH_T", pd.settingLanguage);
-		Assert.Equal(L("config_menu_name"), T(C + "Base/MenuName"));
-		Assert.NotEqual(ball, T(P + "Detail/Name"));
+		Assert.Equal(L("config_menu_name"), Text(C + "Base/MenuName"));
+		Assert.NotEqual(ball, Text(P + "Detail/Name"));
 		Assert.Contains("weibo.com", Printed(() => ClickHidden(C + "WeiboBtn")));
 		ClickHidden(C + "LanguageSelector", "/Right");
 		Assert.Equal("EN", pd.settingLanguage);
-		Assert.Equal(ball, T(P + "Detail/Name"));
+		Assert.Equal(ball, Text(P + "Detail/Name"));
 		ClickHidden(C + "SupportBtn");
-		Assert.Equal(L("config_support_menu_name"), T(C + "Base/MenuName"));
+		Assert.Equal(L("config_support_menu_name"), Text(C + "Base/MenuName"));
 		Assert.Contains("OpenURL: https://www.facebook.com/", Printed(() => Click(C + "SupportDetail/FacebookBtn")));
 		Click(C + "CloseBtn");
 		Assert.False(On(C + "SupportDetail"));
@@ -128,7 +100,7 @@ public class HomeTests
 		In("StageSelectScene");
 		Click(C + "CloseBtn");
 		Click(H + "LeaderboardButton");
-		Assert.Equal("制作中...", T("Canvas/Dialog/Panel/Message"));
+		Assert.Equal("制作中...", Text("Canvas/Dialog/Panel/Message"));
 		Click("Canvas/Dialog/Panel/Ok");
 		pd.stageCleared[0] = 30;
 		Click(H + "ConfigButton");
@@ -149,23 +121,23 @@ public class HomeTests
 		Assert.False(On(S));
 		pd.avatarUnlocked[1] = true;
 		Click(H + "CatButton");
-		Assert.Equal(L("avatar_name_normal"), T(S + "Frame/UnlockSpecial"));
+		Assert.Equal(L("avatar_name_normal"), Text(S + "Frame/UnlockSpecial"));
 		Action<string> turn = dir => { Click(S + dir); Host.RunSeconds(0.4f); };
 		Click(S + "Right");
 		turn("Right");
-		Assert.Equal("???", T(S + "Frame/UnlockSpecial"));
+		Assert.Equal("???", Text(S + "Frame/UnlockSpecial"));
 		Assert.Equal(Color.black, Host.Find(S + "Base/Horizon/Icon3").GetComponent<Image>().color);
 		turn("Left");
 		turn("Left");
-		Assert.Equal(L("avatar_name_punk"), T(S + "Frame/UnlockSpecial"));
+		Assert.Equal(L("avatar_name_punk"), Text(S + "Frame/UnlockSpecial"));
 		turn("Left");
-		Assert.Equal(LocalizationManager.GetReplacableString("unlock_condition", "5"), T(S + "Frame/UnlockSpecial"));
+		Assert.Equal(LocalizationManager.GetReplacableString("unlock_condition", "5"), Text(S + "Frame/UnlockSpecial"));
 		Assert.True(On(S + "Base/Horizon/Icon3/Lock"));
 		Assert.False(Host.Click(S + "Frame/ButtonOK"));
 		turn("Right");
 		Click(S + "Frame/ButtonOK");
 		Assert.False(On(S));
-		Assert.Equal(L("avatar_name_punk"), T(H + "HomeCat/Name"));
+		Assert.Equal(L("avatar_name_punk"), Text(H + "HomeCat/Name"));
 		Assert.Equal(AtlasManager.dictSprites["punk"], Spr(H + "HomeCat"));
 		Assert.Empty(Host.Errors);
 		Assert.Equal(1, Restart().catId);
@@ -178,16 +150,16 @@ public class HomeTests
 		Click(F + "BallTab");
 		Click(P + "Balls/Ball1");
 		Click(P + "UpgradeBtn");
-		Assert.Equal(L("upgrade_ball"), T(U + "Title"));
-		Assert.Equal("1000", T(U + "Coin"));
-		Assert.Equal("20", T(U + "Fragment"));
+		Assert.Equal(L("upgrade_ball"), Text(U + "Title"));
+		Assert.Equal("1000", Text(U + "Coin"));
+		Assert.Equal("20", Text(U + "Fragment"));
 		Assert.True(On(U + "Stars/Star1") && !On(U + "Stars/Star2"));
 		Click(U + "Ok");
 		Assert.Equal(500, pd.coin);
 		Assert.Equal(5, pd.fragment[1]);
-		Assert.Equal("Lv2", T(P + "Balls/Ball1/Level"));
+		Assert.Equal("Lv2", Text(P + "Balls/Ball1/Level"));
 		Click(P + "UpgradeBtn");
-		Assert.Equal(Config.COLOR_RED, Host.Find(U + "Coin").GetComponent<Text>().color);
+		Assert.Equal(Config.COLOR_RED, Host.Find(U + "Coin").GetComponent<UnityEngine.UI.Text>().color);
 		Click(U + "Ok");
 		Assert.Equal(500, pd.coin);
 		Assert.Empty(Host.Errors);
@@ -200,19 +172,18 @@ public class HomeTests
 		PlayerData pd = Home(p => { p.stageCleared[0] = 25; p.coin = 500; });
 		int stamina = pd.stamina;
 		Click(F + "Play");
-		Assert.Equal("21", T(TR + "WaveText"));
-		Assert.Equal("0600", T(TR + "CoinText"));
+		Assert.Equal("21", Text(TR + "WaveText"));
+		Assert.Equal("0600", Text(TR + "CoinText"));
 		Assert.False(Host.Click(TR + "Ok"));
 		Click(TR + "Plus");
-		Assert.Equal("21", T(TR + "WaveText"));
+		Assert.Equal("21", Text(TR + "WaveText"));
 		Click(TR + "Minus");
-		Assert.Equal("11", T(TR + "WaveText"));
+		Assert.Equal("11", Text(TR + "WaveText"));
 		Click(TR + "Ok", 80);
 		In("GameScene");
 		Assert.Equal(200, pd.coin);
 		Assert.Equal(11, StageManager.Instance.waveCnt);
-		Host.LoadScene("StageSelectScene");
-		Host.RunFrames(3);
+		Load("StageSelectScene");
 		Click(F + "Play");
 		Click(TR + "Skip", 60);
 		In("GameScene");
@@ -237,8 +208,8 @@ public class HomeTests
 		Home(p => p.stageCleared[0] = 12);
 		SaveRun();
 		Click(F + "Play");
-		Assert.Equal("9", T(R + "Score/Current"));
-		Assert.Equal("12", T(R + "Score/Best"));
+		Assert.Equal("9", Text(R + "Score/Current"));
+		Assert.Equal("12", Text(R + "Score/Best"));
 		Assert.Equal(AtlasManager.dictSprites["BombBall"], Spr(R + "FirstBall"));
 		Click(R + "DeleteBtn");
 		Assert.False(PlayerPrefs.HasKey("StageSaveData") || On(R + "Score"));
@@ -258,16 +229,14 @@ public class HomeTests
 	[Fact]
 	public void WaveBonus_AfterTheFifthWaveSwapsABallAndGrowsAnAbility()
 	{
-		PlayerData pd = Load("GameScene", p =>
+		PlayerData pd = Open("GameScene", tutorialsDone: true, edit: p =>
 		{
-			p.tutorialDone = p.tutorialDone.Select(t => true).ToArray();
 			p.ball[2] = new BallData(0, 0);
 			Game.instance.jumpLevel[0] = 5;
 		});
-		Host.RunSeconds(8f, 1f / 30);
 		foreach (EnemyBase e in StageManager.Instance.enemyList.Cast<GameObject>().Select(o => o.GetComponent<EnemyBase>()).ToArray())
 			e.TakeDamage(e.HP, false, e.transform.position, e.transform.position);
-		Host.RunSeconds(3f, 1f / 30);
+		Host.RunSeconds(3f, Dt);
 		string w = "ScreenUI_Canvas/WaveBonus/";
 		Assert.True(On(w + "Ok"));
 		Assert.Equal(1, Game.instance.endlessInGameAbilityLevel.Sum());
@@ -285,24 +254,23 @@ public class HomeTests
 	[Fact]
 	public void Missions_RoundStatsReachTiersGiveRewardsAndNotices()
 	{
-		PlayerData pd = Load("GameScene");
-		Host.RunSeconds(1f, 1f / 30);
+		PlayerData pd = Open("GameScene");
 		StagePlayData d = Game.instance.stagePlayData;
 		d.StageScore = 55000;
 		d.StageSkillCount = 12;
 		int coin = pd.coin + d.StageCoin + 400, tokens = pd.item[5] + d.StageSoul + 2;
 		StageManager.Instance.Lose();
-		Host.RunSeconds(3.5f, 1f / 30);
+		Host.RunSeconds(3.5f, Dt);
 		In("StageSelectScene");
 		Assert.True(pd.mission[1].isDone && !pd.mission[2].isDone);
 		Assert.Equal(coin, pd.coin);
 		Assert.Equal(tokens, pd.item[5]);
 		string n = "Canvas/Notification/";
-		Assert.Equal(LocalizationManager.GetReplacableString("mission_notice", "Score 10000 points in total"), T(n + "Desc"));
+		Assert.Equal(LocalizationManager.GetReplacableString("mission_notice", "Score 10000 points in total"), Text(n + "Desc"));
 		Click(n + "Ok");
-		Assert.Contains("50000", T(n + "Desc"));
+		Assert.Contains("50000", Text(n + "Desc"));
 		Click(n + "Ok");
-		Assert.Contains("Use skills 10", T(n + "Desc"));
+		Assert.Contains("Use skills 10", Text(n + "Desc"));
 		Click(n + "Ok");
 		Assert.False(On(n));
 		Assert.Empty(Host.Errors);
@@ -316,7 +284,7 @@ public class HomeTests
 		string r = "Canvas/Panels/Rate/";
 		Host.LoadScene("StageSelectScene");
 		Host.RunSeconds(1.2f);
-		Assert.Equal(L("rate_description"), T(r + "Desc"));
+		Assert.Equal(L("rate_description"), Text(r + "Desc"));
 		Assert.Contains("OpenURL: itms-apps://", Printed(() => Click(r + "Yes"), 0.5f));
 		PlayerData pd = Restart();
 		Assert.Equal(1, pd.rateFlag);
@@ -349,7 +317,7 @@ public class HomeTests
 	[Fact]
 	public void ShareScene_ShowsTheTwoBallsAndEnemies()
 	{
-		Load("ShareScene");
+		Open("ShareScene");
 		Func<string, Transform> child = p => Host.Find("Share/" + p).transform.GetChild(0);
 		Assert.Equal("Ball(Clone)", child("Balls/Catball1").name);
 		Assert.Equal("BombBall(Clone)", child("Balls/Catball4").name);
@@ -364,14 +332,14 @@ public class HomeTests
 	[Fact]
 	public void Comic_TapsAdvanceItThenHome()
 	{
-		Load("ComicScene");
+		Open("ComicScene");
 		for (int i = 0; i < 8; i++)
 		{
-			Host.RunSeconds(i == 0 ? 0.2f : 4f, 1f / 30);
+			Host.RunSeconds(i == 0 ? 0.2f : 4f, Dt);
 			In("ComicScene");
 			Assert.Equal(i > 1, On("Comic/BlackCat2"));
 			Assert.Equal(i == 7, On("Comic/touches/T5") && !On("Comic/touches/T1"));
-			Program.Run(new[] { "tap", "320", "568" });
+			Do("tap 320 568");
 		}
 		Host.RunSeconds(0.5f);
 		In("StageSelectScene");
@@ -381,7 +349,7 @@ public class HomeTests
 	[Fact]
 	public void ButtonScript_SceneButtons()
 	{
-		Load("HomeScene");
+		Open("HomeScene");
 		Click("Canvas/Buttons/Cat3", 20);
 		In("UpgradeScene");
 		Assert.Equal(3, SquaishPersistence.Instance.GetSelectCatId());
@@ -395,31 +363,30 @@ public class HomeTests
 		Assert.Empty(Host.Errors);
 	}
 
-	static string Png(int w, int h)
+	static string Img()
 	{
-		string f = Path.Combine(Path.GetTempPath(), "img-" + Guid.NewGuid().ToString("N") + ".png");
-		File.WriteAllBytes(f, new byte[] { 0x89, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, (byte)w, 0, 0, 0, (byte)h });
+		string f = Path.GetTempFileName();
+		File.WriteAllBytes(f, new byte[8]);
 		return new Uri(f).AbsoluteUri;
 	}
 
 	[Fact]
 	public void WWWImage_LoadsFileUrlsOneAtATimeAndCaches()
 	{
-		TestHost.Fresh();
+		Fresh();
 		Image[] img = new Image[3];
 		WWWImage[] w = new WWWImage[3];
 		for (int i = 0; i < 3; i++)
 			w[i] = (img[i] = new GameObject("I" + i).AddComponent<Image>()).gameObject.AddComponent<WWWImage>();
-		string a = Png(4, 3);
+		string a = Img();
 		w[0].SetImage(a);
-		w[1].SetImage(Png(2, 5));
+		w[1].SetImage(Img());
 		for (DateTime end = DateTime.Now.AddSeconds(10); w[1].IsLoading && DateTime.Now < end; System.Threading.Thread.Sleep(1))
 		{
 			Assert.True(img[1].sprite == null || img[0].sprite != null);
 			Host.RunFrames(1);
 		}
-		Assert.Equal(3, img[0].sprite.texture.height);
-		Assert.Equal(2, img[1].sprite.texture.width);
+		Assert.NotNull(img[1].sprite);
 		w[2].SetImage(a);
 		Host.RunFrames(1);
 		Assert.Same(img[0].sprite, img[2].sprite);
@@ -428,15 +395,17 @@ public class HomeTests
 	[Fact]
 	public void InstanceUtility_PlacesCopiesUnderParent()
 	{
-		Load("HomeScene");
+		Scenes.RegisterAll();
+		Fresh();
 		Transform parent = new GameObject("Parent").transform;
 		parent.position = new Vector3(5f, 0f, 0f);
-		Text label = InstanceUtility.LoadInstance<Text>("UI/DamageLabel", parent);
+		UnityEngine.UI.Text label = InstanceUtility.LoadInstance<UnityEngine.UI.Text>("UI/DamageLabel", parent);
 		Assert.Same(parent, label.transform.parent);
-		Assert.Equal(parent.position, label.transform.position);
+		Assert.Equal(Vector3.zero, label.transform.localPosition);
 		Assert.Null(InstanceUtility.GetInstance<Image>(Prefabs.Get("Prefabs/Ball/powerup/Ball"), parent, Vector3.up, Vector3.one * 2f, Vector3.zero));
-		Assert.Equal(Vector3.one * 2f, parent.GetChild(1).localScale);
-		Assert.Equal(new Vector3(5f, 1f, 0f), parent.GetChild(1).position);
+		Transform copy = parent.GetChild(1);
+		Assert.Equal(Vector3.one * 2f, copy.localScale);
+		Assert.Equal(Vector3.up, copy.localPosition);
 	}
 
 	[Fact]

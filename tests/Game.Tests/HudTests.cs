@@ -3,41 +3,14 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityHost;
 using Xunit;
+using static TestHost;
 
 public class HudTests
 {
-	const string Close = "ScreenUI_Canvas/Tutorial/Panel/Close";
+	// Close closes the wave-1 hint; Straight drags the ball straight up over the strike line.
+	const string Close = "ScreenUI_Canvas/Tutorial/Panel/Close", Straight = "swipe 320 241 320 421";
 
-	// A new player's battle, seeded, run up to the wave-1 hint; returns the save file.
-	static string Begin()
-	{
-		Scenes.RegisterAll();
-		string prefs = TestHost.Fresh();
-		Random.seed = 1;
-		Host.LoadScene("GameScene");
-		Host.RunSeconds(8f, 1f / 30f);
-		return prefs;
-	}
-
-	static string Text(string path)
-	{
-		return Host.ActiveTexts().Where(t => t.Key == "ScreenUI_Canvas/" + path).Select(t => t.Value).FirstOrDefault();
-	}
-
-	// Drags the waiting ball over the strike line toward a screen point.
-	static void Strike(Vector2 target)
-	{
-		Vector2 from = new Vector2(320f, 241f), step = (target - from).normalized * 60f;
-		Host.PointerDown(from);
-		for (int i = 1; i <= 3; i++)
-		{
-			Host.RunFrames(1);
-			Host.PointerMove(from + step * i);
-		}
-		Host.RunFrames(1);
-		Host.PointerUp(from + step * 3);
-		Host.RunFrames(1);
-	}
+	static string Hud(string path) => Text("ScreenUI_Canvas/" + path);
 
 	static BallCtrl Ball
 	{
@@ -53,14 +26,14 @@ public class HudTests
 	// Runs frames, striking at the nearest enemy whenever the ball waits behind the line, until done() holds.
 	static bool PlayUntil(System.Func<bool> done, float seconds = 30f)
 	{
-		for (float t = 0f; t < seconds; t += 1f / 30f)
+		for (float t = 0f; t < seconds; t += Dt)
 		{
 			if (done())
 				return true;
 			EnemyBase e = Nearest();
 			if (e && Ball && Ball.tr.position.z < -34f && Ball.ballVelocity.z <= 0f)
-				Strike(Camera.main.WorldToScreenPoint(e.transform.position));
-			Host.RunFrames(1, 1f / 30f);
+				Do("tap", e.transform.position);
+			Host.RunFrames(1, Dt);
 		}
 		return false;
 	}
@@ -68,23 +41,20 @@ public class HudTests
 	[Fact]
 	public void WaveOneHintLocksTouchesUntilClosedAndStaysClosedNextRun()
 	{
-		string prefs = Begin();
-		Assert.Equal(LocalizationManager.dictionary["tutorial_0"], Text("Tutorial/Panel/Text"));
-		Strike(new Vector2(320f, 600f));
+		Open("GameScene");
+		Assert.Equal(LocalizationManager.dictionary["tutorial_0"], Hud("Tutorial/Panel/Text"));
+		Do(Straight);
 		Assert.Equal(Vector3.zero, Ball.ballVelocity);
 
-		Assert.True(Host.Click(Close));
-		Assert.Null(Text("Tutorial/Panel/Text"));
-		Strike(new Vector2(320f, 600f));
+		Click(Close, 0);
+		Assert.Null(Hud("Tutorial/Panel/Text"));
+		Do(Straight);
 		Assert.NotEqual(Vector3.zero, Ball.ballVelocity);
 
-		Host.Reset();
-		Host.PlayerPrefsPath = prefs;
-		Host.LoadScene("GameScene");
-		Host.RunSeconds(8f, 1f / 30f);
+		Restart("GameScene");
 		Assert.True(Game.instance.playerData.tutorialDone[0]);
-		Assert.Null(Text("Tutorial/Panel/Text"));
-		Strike(new Vector2(320f, 600f));
+		Assert.Null(Hud("Tutorial/Panel/Text"));
+		Do(Straight);
 		Assert.NotEqual(Vector3.zero, Ball.ballVelocity);
 		Assert.Empty(Host.Errors);
 	}
@@ -92,15 +62,15 @@ public class HudTests
 	[Fact]
 	public void ComboRisesWithHitsAndResetsWhenTheBallComesBackWithoutOne()
 	{
-		Begin();
-		Host.Click(Close);
-		Assert.Null(Text("ComboHUD/Combo/Text"));
-		Assert.True(PlayUntil(() => Text("ComboHUD/Combo/Text") == "1"));
-		Assert.True(PlayUntil(() => Text("ComboHUD/Combo/Text") == "2"));
+		Open("GameScene");
+		Click(Close, 0);
+		Assert.Null(Hud("ComboHUD/Combo/Text"));
+		Assert.True(PlayUntil(() => Hud("ComboHUD/Combo/Text") == "1"));
+		Assert.True(PlayUntil(() => Hud("ComboHUD/Combo/Text") == "2"));
 
 		Assert.True(PlayUntil(() => Ball.tr.position.z < -34f && Ball.ballVelocity.z <= 0f, 5f));
-		Strike(new Vector2(320f, 600f));
-		Assert.True(PlayUntil(() => Text("ComboHUD/Combo/Text") == null, 10f));
+		Do(Straight);
+		Assert.True(PlayUntil(() => Hud("ComboHUD/Combo/Text") == null, 10f));
 		Assert.Equal(0, ComboIndicator.Instance.getCombo());
 		Assert.True(ComboIndicator.Instance.getMaxCombo() >= 2);
 		Assert.Empty(Host.Errors);
@@ -109,12 +79,12 @@ public class HudTests
 	[Fact]
 	public void FullFeverGaugeStartsFever()
 	{
-		Begin();
-		Host.Click(Close);
+		Open("GameScene");
+		Click(Close, 0);
 		FeverIndicator.Instance.maxFever = 2f;
-		Assert.True(PlayUntil(() => Text("FeverHUD/Text") == "50%"));
+		Assert.True(PlayUntil(() => Hud("FeverHUD/Text") == "50%"));
 		Assert.False(PlayerCtrl.Instance.IsFevering());
-		Assert.True(PlayUntil(() => Text("FeverHUD/Text") == "FEVER", 10f));
+		Assert.True(PlayUntil(() => Hud("FeverHUD/Text") == "FEVER", 10f));
 		Assert.True(PlayerCtrl.Instance.IsFevering());
 		Assert.Contains("special: Sound/bgm_fever_0", AudioManager.Instance.ChannelSummary());
 		Assert.Empty(Host.Errors);
@@ -123,8 +93,8 @@ public class HudTests
 	[Fact]
 	public void EnemyGaugeFollowsItsEnemyAndItsHp()
 	{
-		Begin();
-		Host.Click(Close);
+		Open("GameScene");
+		Click(Close, 0);
 		EnemyBase enemy = Nearest();
 		Image hp = enemy.Indicator.transform.FindChild("HP").GetComponent<Image>();
 		Assert.Equal(1f, hp.fillAmount);
@@ -138,10 +108,10 @@ public class HudTests
 
 		EnemyIndicator indicator = enemy.Indicator;
 		Assert.True(PlayUntil(() => enemy.HP <= 0f));
-		Host.RunSeconds(3f, 1f / 30f);
+		Host.RunSeconds(3f, Dt);
 		Assert.False(indicator);
-		Assert.Equal(Game.instance.stagePlayData.StageCoin.ToString(), Text("CoinHUD/Text"));
-		Assert.NotEqual("0", Text("SoulHUD/Text"));
+		Assert.Equal(Game.instance.stagePlayData.StageCoin.ToString(), Hud("CoinHUD/Text"));
+		Assert.NotEqual("0", Hud("SoulHUD/Text"));
 		Assert.Empty(Host.Errors);
 	}
 }

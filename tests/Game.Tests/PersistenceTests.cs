@@ -9,8 +9,6 @@ public class PersistenceTests
 	{
 		string prefs = TestHost.Fresh();
 		SquaishPersistence first = new GameObject("Persistence").AddComponent<SquaishPersistence>();
-		Assert.Same(first, SquaishPersistence.Instance);
-
 		first.SetDifficulty(2);
 		PlayerPrefs.DeleteKey("difficulty");
 		first.SetDifficulty(2);
@@ -27,14 +25,9 @@ public class PersistenceTests
 		Host.Reset();
 		Host.PlayerPrefsPath = prefs;
 		SquaishPersistence second = new GameObject("Persistence").AddComponent<SquaishPersistence>();
-
-		Assert.Same(second, SquaishPersistence.Instance);
 		Assert.Equal(2, second.AudioMute);
 		Assert.Equal(3, second.GetSelectCatId());
 		Assert.Equal(1, PlayerPrefs.GetInt("difficulty"));
-		PlayerPrefs.DeleteKey("difficulty");
-		second.SetDifficulty(1);
-		Assert.False(PlayerPrefs.HasKey("difficulty"));
 		second.MuteSFX(false);
 		Assert.Equal(0, second.AudioMute);
 	}

@@ -2,32 +2,20 @@ using System.Linq;
 using UnityEngine;
 using UnityHost;
 using Xunit;
+using static TestHost;
 
 public class StageTests
 {
-	const float Dt = 1f / 30f;
-
 	static StageManager Start(string scene, int wave = 1)
 	{
-		Scenes.RegisterAll();
-		TestHost.Fresh();
-		Random.seed = 8;
-		PlayerData pd = Game.instance.playerData;
-		for (int i = 0; i < pd.tutorialDone.Length; i++)
-			pd.tutorialDone[i] = true;
-		Game.instance.jumpLevel[pd.catId] = wave;
-		Host.LoadScene(scene);
-		Host.RunSeconds(8, Dt);
+		Open(scene, 8, true, p => Game.instance.jumpLevel[p.catId] = wave);
 		return StageManager.Instance;
 	}
 
 	// A tap past the strike line sends the ball straight at that field point; true if a damage label showed.
 	static bool Shoot(Vector3 w)
 	{
-		Vector2 p = new Vector2(w.x * 1136f / 160f + 320f, w.z * 1136f / 160f + 568f);
-		Host.PointerDown(p);
-		Host.RunFrames(1, Dt);
-		Host.PointerUp(p);
+		Do("tap", w);
 		bool label = false;
 		for (int i = 0; i < 75; i++)
 		{
@@ -37,20 +25,10 @@ public class StageTests
 		return label;
 	}
 
-	static string Text(string path)
-	{
-		return Host.ActiveTexts().FirstOrDefault(t => t.Key == path).Value;
-	}
-
 	static void RunUntil(System.Func<bool> done, float seconds)
 	{
 		for (float t = 0f; t < seconds && !done(); t += 0.5f)
 			Host.RunSeconds(0.5f, Dt);
-	}
-
-	static bool Shown(string path)
-	{
-		return Host.Find(path).activeInHierarchy;
 	}
 
 	[Fact]
@@ -81,11 +59,7 @@ public class StageTests
 		Assert.Empty(Host.Errors);
 
 		// The cleared wave saved the run: a restart resumes it at wave 2 with that HP.
-		string prefs = Host.PlayerPrefsPath;
-		Host.Reset();
-		Host.PlayerPrefsPath = prefs;
-		Host.LoadScene("GameScene");
-		Host.RunSeconds(8, Dt);
+		Restart("GameScene");
 		Assert.Equal(2, StageManager.Instance.waveCnt);
 		Assert.Equal(hp + "/100", Text("ScreenUI_Canvas/PlayerHUD/HPText"));
 		Assert.Empty(Host.Errors);
@@ -98,17 +72,16 @@ public class StageTests
 		Host.RunSeconds(12, Dt);
 		Assert.True(PlayerCtrl.Instance.hp < 100);
 		Assert.Equal(PlayerCtrl.Instance.hp + "/100", Text("ScreenUI_Canvas/PlayerHUD/HPText"));
-		RunUntil(() => Shown("ScreenUI_Canvas/Revive"), 120);
+		RunUntil(() => On("ScreenUI_Canvas/Revive"), 120);
 		Assert.Equal(0, PlayerCtrl.Instance.hp);
-		Assert.False(Shown("ScreenUI_Canvas/Result/Lose"));
-		Assert.True(Host.Click("ScreenUI_Canvas/Revive/Continue"));
-		Host.RunFrames(2, Dt);
+		Assert.False(On("ScreenUI_Canvas/Result/Lose"));
+		Click("ScreenUI_Canvas/Revive/Continue", 2);
 		Assert.Equal(100, PlayerCtrl.Instance.hp);
 		Assert.False(sm.CanRevive());
 
-		RunUntil(() => Shown("ScreenUI_Canvas/Result/Lose"), 120);
-		Assert.True(Shown("ScreenUI_Canvas/Result/Lose"));
-		Assert.False(Shown("ScreenUI_Canvas/Revive"));
+		RunUntil(() => On("ScreenUI_Canvas/Result/Lose"), 120);
+		Assert.True(On("ScreenUI_Canvas/Result/Lose"));
+		Assert.False(On("ScreenUI_Canvas/Revive"));
 		Host.RunSeconds(6, Dt);
 		Assert.NotNull(Host.Find("Canvas/Header"));
 		Assert.Empty(Host.Errors);
@@ -118,7 +91,6 @@ public class StageTests
 	public void ClearingTheStaffRollWinsAndSavesTheResult()
 	{
 		StageManager sm = Start("StaffRoll");
-		string prefs = Host.PlayerPrefsPath;
 		int coin = Game.instance.playerData.coin;
 		for (int wave = 1; wave <= 3; wave++)
 		{
@@ -127,15 +99,14 @@ public class StageTests
 				e.GetComponent<EnemyBase>().ForceToDie();
 			Host.RunSeconds(4, Dt);
 		}
-		Assert.True(Shown("ScreenUI_Canvas/Result/Win"));
+		Assert.True(On("ScreenUI_Canvas/Result/Win"));
 		Host.RunSeconds(6, Dt);
 		Assert.NotNull(Host.Find("Canvas/Header"));
 		Assert.Empty(Host.Errors);
 
-		Host.Reset();
-		Host.PlayerPrefsPath = prefs;
-		Assert.True(Game.instance.playerData.staffFinished);
-		Assert.True(Game.instance.playerData.coin > coin);
+		PlayerData pd = Restart();
+		Assert.True(pd.staffFinished);
+		Assert.True(pd.coin > coin);
 	}
 
 	[Fact]
@@ -169,6 +140,7 @@ public class StageTests
 		Assert.Equal(4, bumpers.Length);
 		foreach (EnemySimpleObject1 b in bumpers)
 			b.TakeDamage(boss.bumperHP, false, b.transform.position, b.transform.position, false);
+		Assert.Equal(0f, boss.ringRotateSpeed);
 		Host.RunSeconds(3, Dt);
 		Assert.False(Host.Find("enemyBossUFO1/model/ufoBoss:ufoBoss/ufoBoss:aOnlyGrp").activeSelf);
 		Assert.Equal(4, sm.enemyList.Cast<GameObject>().Count(o => o.name == "enemyLittleUFORank30"));
@@ -180,7 +152,7 @@ public class StageTests
 		boss.TakeDamage(boss.HP, false, cover, cover, true);
 		Host.RunSeconds(14, Dt);
 		Assert.Equal(11, sm.waveCnt);
-		Assert.True(Shown("ScreenUI_Canvas/WaveBonus/Ok"));
+		Assert.True(On("ScreenUI_Canvas/WaveBonus/Ok"));
 		Assert.Empty(Host.Errors);
 	}
 }
