@@ -87,6 +87,10 @@ public static class Program
 				if (!Host.Click(a[1]))
 					Console.WriteLine("error: cannot click " + a[1]);
 				break;
+			case "scroll":
+				if (!Host.Scroll(a[1], P(a, 2)))
+					Console.WriteLine("error: cannot scroll " + a[1]);
+				break;
 			case "press": Host.Press(a[1]); break;
 			case "release": Host.Release(a[1]); break;
 			case "wait": Host.RunSeconds(F(a[1])); break;

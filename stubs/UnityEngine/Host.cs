@@ -119,6 +119,17 @@ namespace UnityHost
 			return true;
 		}
 
+		// A drag on a ScrollRect: moves its content by delta and raises onValueChanged.
+		public static bool Scroll(string path, Vector2 delta)
+		{
+			GameObject go = Find(path);
+			ScrollRect sr = go != null && go.activeInHierarchy ? go.GetComponent<ScrollRect>() : null;
+			if (sr == null) return false;
+			sr.content.anchoredPosition += delta;
+			sr.onValueChanged.Invoke(sr.content.anchoredPosition);
+			return true;
+		}
+
 		static bool Pointer(string path, Action<Component, PointerEventData> call)
 		{
 			GameObject go = Find(path);

@@ -240,6 +240,9 @@ public class HomeTests
 		string w = "ScreenUI_Canvas/WaveBonus/";
 		Assert.True(On(w + "Ok"));
 		Assert.Equal(1, Game.instance.endlessInGameAbilityLevel.Sum());
+		Program.Run(new[] { "scroll", w + "BallSwitcher/Panel", "0", "130" });
+		Assert.False(Host.Find(w + "Button1/Button").GetComponent<Button>().interactable);
+		Program.Run(new[] { "scroll", w + "BallSwitcher/Panel", "0", "-130" });
 		Click(w + "Button1/Button", 60);
 		Assert.Equal(2, pd.firstBallId);
 		Assert.Equal(AtlasManager.dictSprites["ChaosBall"], Spr(w + "BallSwitcher/Ball1"));
