@@ -179,21 +179,25 @@ public class AudioManager : MonoBehaviour
 	/// </summary>
 	public void PlayBgm(string name, bool loop, float volume, float delay, bool restart)
 	{
-		AudioClip clip = GetClip(name);
 		fading = false;
 		bgmPaused = false;
 		bgmVolume = volume < 0f ? bgmDefaultVolume : volume;
 		bgm.volume = bgmVolume;
-		if (!restart && bgm.clip == clip && bgm.isPlaying)
+		PlayMusic(bgm, GetClip(name), loop, delay, restart);
+	}
+
+	void PlayMusic(AudioSource source, AudioClip clip, bool loop, float delay, bool restart)
+	{
+		if (!restart && source.clip == clip && source.isPlaying)
 		{
 			return;
 		}
-		bgm.clip = clip;
-		bgm.loop = loop;
-		bgm.Stop();
+		source.clip = clip;
+		source.loop = loop;
+		source.Stop();
 		if (!bgmMuted)
 		{
-			bgm.PlayDelayed(delay);
+			source.PlayDelayed(delay);
 		}
 	}
 
@@ -261,19 +265,8 @@ public class AudioManager : MonoBehaviour
 
 	public void PlaySpecialBgm(string name, bool loop, float volume, float delay, bool restart)
 	{
-		AudioClip clip = GetClip(name);
 		special.volume = volume < 0f ? bgmDefaultVolume : volume;
-		if (!restart && special.clip == clip && special.isPlaying)
-		{
-			return;
-		}
-		special.clip = clip;
-		special.loop = loop;
-		special.Stop();
-		if (!bgmMuted)
-		{
-			special.PlayDelayed(delay);
-		}
+		PlayMusic(special, GetClip(name), loop, delay, restart);
 	}
 
 	public void StopSpecialBgm()

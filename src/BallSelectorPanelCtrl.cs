@@ -35,19 +35,23 @@ public class BallSelectorPanelCtrl : MonoBehaviour
 		for (int i = 0; i < master.GetLength(0); i++)
 		{
 			Transform slot = transform.FindChild("Balls/Ball" + i);
-			slot.GetComponent<Image>().sprite = AtlasManager.dictSprites[IsKnown(i) ? master[i, 0] : "Hatena"];
-			slot.FindChild("Name").GetComponent<Text>().text = IsKnown(i) ? LocalizationManager.dictionary[master[i, 1]] : "???";
-			slot.FindChild("Level").GetComponent<Text>().text = GetLevel(i) > 0 ? "Lv" + GetLevel(i) : string.Empty;
+			bool known = IsKnown(i);
+			int level = GetLevel(i);
+			slot.GetComponent<Image>().sprite = AtlasManager.dictSprites[known ? master[i, 0] : "Hatena"];
+			slot.FindChild("Name").GetComponent<Text>().text = known ? LocalizationManager.dictionary[master[i, 1]] : "???";
+			slot.FindChild("Level").GetComponent<Text>().text = level > 0 ? "Lv" + level : string.Empty;
 		}
 		int second = Game.instance.playerData.secondBallId;
 		transform.FindChild("First").GetComponent<Image>().sprite = AtlasManager.dictSprites[master[Game.instance.playerData.firstBallId, 0]];
-		transform.FindChild("Second").GetComponent<Image>().enabled = second != -1;
+		Image secondImage = transform.FindChild("Second").GetComponent<Image>();
+		secondImage.enabled = second != -1;
 		if (second != -1)
 		{
-			transform.FindChild("Second").GetComponent<Image>().sprite = AtlasManager.dictSprites[master[second, 0]];
+			secondImage.sprite = AtlasManager.dictSprites[master[second, 0]];
 		}
-		transform.FindChild("Detail/Name").GetComponent<Text>().text = IsKnown(selectedBallId) ? LocalizationManager.dictionary[master[selectedBallId, 1]] : "???";
-		transform.FindChild("Detail/Desc").GetComponent<Text>().text = IsKnown(selectedBallId) ? LocalizationManager.dictionary[master[selectedBallId, 1] + "_desc"] : LocalizationManager.GetReplacableString("ball_unlock_desc", Config.BALL_UNLOCK_CON[selectedBallId].ToString());
+		bool selectedKnown = IsKnown(selectedBallId);
+		transform.FindChild("Detail/Name").GetComponent<Text>().text = selectedKnown ? LocalizationManager.dictionary[master[selectedBallId, 1]] : "???";
+		transform.FindChild("Detail/Desc").GetComponent<Text>().text = selectedKnown ? LocalizationManager.dictionary[master[selectedBallId, 1] + "_desc"] : LocalizationManager.GetReplacableString("ball_unlock_desc", Config.BALL_UNLOCK_CON[selectedBallId].ToString());
 		penta.UpdateUI(selectedBallId, GetLevel(selectedBallId));
 	}
 

@@ -29,13 +29,11 @@ public class CameraWork : MonoBehaviour
 	System.Action onDone;
 	float shakeLeft;
 	Vector3 shakeOffset;
-	float lastRealTime;
 
 	void Awake()
 	{
 		instance = this;
 		tr = transform;
-		lastRealTime = Time.realtimeSinceStartup;
 	}
 
 	public void CameraShake()
@@ -68,9 +66,7 @@ public class CameraWork : MonoBehaviour
 
 	void Update()
 	{
-		float delta = Time.realtimeSinceStartup - lastRealTime;
-		lastRealTime = Time.realtimeSinceStartup;
-
+		float delta = Time.unscaledDeltaTime;
 		Vector3 pos = tr.position - shakeOffset;
 		if (moving)
 		{

@@ -85,8 +85,7 @@ public class EnemySimpleObject1 : EnemyBase {
 		}
 		Game.instance.stagePlayData.StageHitCount++;
 		ComboIndicator.Instance.AddUpCombo(1);
-		// Every accepted hit that leaves this bumper alive resets the boss ring speed; the killing hit
-		// does not, so the ring stays stopped once the last bumper dies.
+		// Every accepted hit that leaves this bumper alive resets the boss ring speed.
 		if (HP > 0) boss.ResetRingSpeed ();
 	}
 }

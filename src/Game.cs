@@ -266,18 +266,23 @@ public class Game : MonoBehaviour
 		{
 			if ("avatar_name_" + masterCat[i] == avatarNameKey)
 			{
-				return Array.IndexOf(Config.Instance.secretCats, masterCat[i]) >= 0 && !playerData.avatarUnlocked[i];
+				return IsCatHide(i);
 			}
 		}
 		return false;
 	}
 
+	bool IsCatHide(int catId)
+	{
+		return Array.IndexOf(Config.Instance.secretCats, masterCat[catId]) >= 0 && !playerData.avatarUnlocked[catId];
+	}
+
 	public int CatNotHideCount()
 	{
 		int count = 0;
-		foreach (string cat in masterCat)
+		for (int i = 0; i < masterCat.Length; i++)
 		{
-			if (!IsCatHide("avatar_name_" + cat))
+			if (!IsCatHide(i))
 			{
 				count++;
 			}
@@ -319,14 +324,20 @@ public class Game : MonoBehaviour
 		PlayerPrefs.Save();
 	}
 
+	// The record saved under key, or null when there is none.
+	static T ReadSaved<T>(string key) where T : class
+	{
+		return PlayerPrefs.HasKey(key) ? JsonMapper.ToObject<T>(PlayerPrefs.GetString(key)) : null;
+	}
+
 	public void LoadPlayerSaveData()
 	{
-		playerSaveData = PlayerPrefs.HasKey(PLAYER_SAVE_KEY) ? JsonMapper.ToObject<PlayerSaveData>(PlayerPrefs.GetString(PLAYER_SAVE_KEY)) : null;
+		playerSaveData = ReadSaved<PlayerSaveData>(PLAYER_SAVE_KEY);
 	}
 
 	public void LoadStageSaveData()
 	{
-		stageSaveData = PlayerPrefs.HasKey(STAGE_SAVE_KEY) ? JsonMapper.ToObject<StageSaveData>(PlayerPrefs.GetString(STAGE_SAVE_KEY)) : null;
+		stageSaveData = ReadSaved<StageSaveData>(STAGE_SAVE_KEY);
 	}
 
 	public void RemoveTempData()
@@ -353,7 +364,7 @@ public class Game : MonoBehaviour
 
 	public void LoadOnePlayData()
 	{
-		onePlaySaveData = PlayerPrefs.HasKey(ONE_PLAY_KEY) ? JsonMapper.ToObject<OnePlaySaveData>(PlayerPrefs.GetString(ONE_PLAY_KEY)) : null;
+		onePlaySaveData = ReadSaved<OnePlaySaveData>(ONE_PLAY_KEY);
 	}
 
 	/// <summary>

@@ -141,7 +141,7 @@ public class StageManager : MonoBehaviour
 			int rectNum = x < -14f ? 1 : (x > 14f ? 2 : 0);
 			string enemyName = wave.names != null ? wave.names[i] : "";
 			GameObject obj = CreateEnemy(0, prefabName, pos, Quaternion.LookRotation(Vector3.back), rectNum, boss ? 1 : 2, wave.level, Config.Instance.enemies[prefabName].bulletSpeed,
-				"", 0, null, null, -1, -1, -1f, -1f, -1, -1f, -1, -1, -1, -1, enemyName, -1);
+				enemyName: enemyName);
 			waveEnemies.Add(obj);
 		}
 		waveTotalEnemyCount = n;

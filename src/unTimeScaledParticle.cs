@@ -9,13 +9,11 @@ public class unTimeScaledParticle : MonoBehaviour
 	public bool isPrepared;
 
 	float stillTimeLeft;
-	float lastRealTime;
 	ParticleSystem[] particles;
 
 	void Awake()
 	{
 		particles = GetComponentsInChildren<ParticleSystem>();
-		lastRealTime = Time.realtimeSinceStartup;
 	}
 
 	/// <summary>
@@ -29,12 +27,11 @@ public class unTimeScaledParticle : MonoBehaviour
 
 	void Update()
 	{
-		float delta = Time.realtimeSinceStartup - lastRealTime;
-		lastRealTime = Time.realtimeSinceStartup;
 		if (!isPrepared)
 		{
 			return;
 		}
+		float delta = Time.unscaledDeltaTime;
 		if (Time.timeScale == 0f)
 		{
 			foreach (ParticleSystem p in particles)
