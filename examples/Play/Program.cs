@@ -1,9 +1,6 @@
 // The start: does the host's part (scenes, prefabs, frames, pointer) and reads commands from stdin.
 using System;
-using System.Collections;
 using System.Globalization;
-using System.IO;
-using System.Linq;
 using UnityEngine;
 using UnityHost;
 
@@ -14,7 +11,8 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		string prefs = Environment.GetEnvironmentVariable("PLAY_PREFS");
-		Host.PlayerPrefsPath = string.IsNullOrEmpty(prefs) ? Path.Combine(AppContext.BaseDirectory, "playerprefs.txt") : prefs;
+		if (!string.IsNullOrEmpty(prefs))
+			Host.PlayerPrefsPath = prefs;
 		Scenes.RegisterAll();
 		Load(args.Length > 0 ? args[0] : Scenes.First);
 		Host.RunFrames(1);

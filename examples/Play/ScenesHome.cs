@@ -116,8 +116,9 @@ public static partial class Scenes
 			award.AddComponent<Image>();
 			B.Text(award, "Num");
 			award.AddComponent<AwardControl>();
-			B.Ev(B.Anim(award, "Trigger_ShowUp>ShowUp"), "ShowUp", 0.2f, "ChestScale");
-			B.Ev(award.GetComponent<Animator>(), "ShowUp", 0.4f, "ShowNumber");
+			Animator a = B.Anim(award, "Trigger_ShowUp>ShowUp");
+			B.Ev(a, "ShowUp", 0.2f, "ChestScale");
+			B.Ev(a, "ShowUp", 0.4f, "ShowNumber");
 		}
 		B.Script<TreasureChestControl>(B.Go(header, "Chests"), t => t.awardCount = new int[1]);
 		header.AddComponent<HeaderUIManager>();
@@ -172,10 +173,11 @@ public static partial class Scenes
 			s.enabledColor = Color.white;
 			s.disabledColor = Color.gray;
 		});
+		B.Btn(c, "SettingBtnBGM", () => cs.SwitchBGM());
+		B.Btn(c, "SettingBtnSFX", () => cs.SwitchSFX());
+		B.Btn(c, "SettingBtnPush", () => cs.SwitchPush());
 		foreach (string t in new[] { "BGM", "SFX", "Push" })
 		{
-			string name = t;
-			B.Btn(c, "SettingBtn" + t, () => { if (name == "BGM") cs.SwitchBGM(); else if (name == "SFX") cs.SwitchSFX(); else cs.SwitchPush(); });
 			B.Anim(B.Go(c, "SettingBtn" + t), "TurnOn>On", "TurnOff>Off");
 			B.Text(c, "SettingBtn" + t + "/Label");
 		}
@@ -211,10 +213,10 @@ public static partial class Scenes
 		GameObject p = B.Go(panels, "Panel_catshop");
 		CatShopScript cs = B.Script<CatShopScript>(p, s => s.unlockColor = new Color(99f / 255f, 163f / 255f, 201f / 255f));
 		GameObject horizon = B.Go(p, "Base/Horizon");
-		B.Anim(horizon, "TriggerTurnLeft>TurnLeft", "TriggerTurnRight>TurnRight");
+		Animator turn = B.Anim(horizon, "TriggerTurnLeft>TurnLeft", "TriggerTurnRight>TurnRight");
 		horizon.AddComponent<Relay>();
-		B.Ev(horizon.GetComponent<Animator>(), "TurnLeft", 0.3f, "Call", "../..:RefreshCatShopUI");
-		B.Ev(horizon.GetComponent<Animator>(), "TurnRight", 0.3f, "Call", "../..:RefreshCatShopUI");
+		B.Ev(turn, "TurnLeft", 0.3f, "Call", "../..:RefreshCatShopUI");
+		B.Ev(turn, "TurnRight", 0.3f, "Call", "../..:RefreshCatShopUI");
 		for (int i = 1; i <= 5; i++)
 		{
 			B.Img(horizon, "Icon" + i);

@@ -16,11 +16,9 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		readonly string state;
-		readonly float time;
-		internal AnimatorStateInfo(string state, float time) { this.state = state; this.time = time; }
+		internal AnimatorStateInfo(string state) { this.state = state; }
 		public int nameHash => state == null ? 0 : Animator.StringToHash("Base Layer." + state);
 		public bool IsName(string name) => state != null && (name == state || name == "Base Layer." + state);
-		internal float stateTime => time;
 	}
 
 	public class Animator : Behaviour
@@ -67,8 +65,8 @@ namespace UnityEngine
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => Enter(stateName);
 		public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) => Enter(stateName);
 		public bool IsInTransition(int layerIndex) => false;
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(state, (float)stateTime);
-		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(null, 0f);
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(state);
+		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(null);
 		public void StopPlayback() { }
 
 		internal void Tick()

@@ -12,7 +12,8 @@ namespace UnityEngine
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		internal static List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
 		internal static int assetDepth, loadingDepth;
-		static readonly Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
+		// per (type, message name): its methods with no parameter (arg null) or one of type arg
+		static readonly Dictionary<(Type, string), (MethodInfo m, Type arg)[]> methodCache = new Dictionary<(Type, string), (MethodInfo, Type)[]>();
 
 		internal static void Register(GameObject go)
 		{
@@ -27,13 +28,17 @@ namespace UnityEngine
 		}
 
 		// ---- messages ----
-		static MethodInfo[] Methods(Type t, string name)
+		static (MethodInfo m, Type arg)[] Methods(Type t, string name)
 		{
-			if (methodCache.TryGetValue((t, name), out MethodInfo[] ms)) return ms;
-			List<MethodInfo> l = new List<MethodInfo>();
+			if (methodCache.TryGetValue((t, name), out (MethodInfo, Type)[] ms)) return ms;
+			List<(MethodInfo, Type)> l = new List<(MethodInfo, Type)>();
 			for (Type b = t; b != null && b != typeof(MonoBehaviour) && l.Count == 0; b = b.BaseType)
 				foreach (MethodInfo m in b.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition) l.Add(m);
+				{
+					if (m.Name != name || m.IsGenericMethodDefinition) continue;
+					ParameterInfo[] ps = m.GetParameters();
+					if (ps.Length <= 1) l.Add((m, ps.Length == 1 ? ps[0].ParameterType : null));
+				}
 			return methodCache[(t, name)] = l.ToArray();
 		}
 
@@ -41,12 +46,10 @@ namespace UnityEngine
 		{
 			MethodInfo pick = null;
 			object[] args = null;
-			foreach (MethodInfo m in Methods(target.GetType(), name))
+			foreach ((MethodInfo m, Type pt) in Methods(target.GetType(), name))
 			{
-				ParameterInfo[] ps = m.GetParameters();
-				if (ps.Length == 1 && (hasArg || pick == null))
+				if (pt != null && (hasArg || pick == null))
 				{
-					Type pt = ps[0].ParameterType;
 					object a = arg;
 					if (a != null && !pt.IsInstanceOfType(a))
 					{
@@ -57,7 +60,7 @@ namespace UnityEngine
 					pick = m; args = new[] { a };
 					if (hasArg) break;
 				}
-				else if (ps.Length == 0 && (!hasArg || pick == null)) { pick = m; args = null; if (!hasArg) break; }
+				else if (pt == null && (!hasArg || pick == null)) { pick = m; args = null; if (!hasArg) break; }
 			}
 			found = pick != null;
 			if (pick == null) return null;
@@ -65,10 +68,12 @@ namespace UnityEngine
 			catch (Exception e) { LogException(e); return null; }
 		}
 
-		internal static void Message(MonoBehaviour mb, string name, object arg = null, bool hasArg = false)
+		// Calls the message; a returned IEnumerator runs as a coroutine. True if the behaviour has the method.
+		internal static bool Message(MonoBehaviour mb, string name, object arg = null, bool hasArg = false)
 		{
-			object r = Call(mb, name, arg, hasArg, out bool _);
+			object r = Call(mb, name, arg, hasArg, out bool found);
 			if (r is IEnumerator e && !mb.IsDead && mb.gameObject.activeInHierarchy) mb.StartCoroutine(e);
+			return found;
 		}
 
 		internal static void Send(GameObject go, string name, object arg, bool hasArg, SendMessageOptions options)
@@ -76,12 +81,7 @@ namespace UnityEngine
 			bool any = false;
 			if (go.activeInHierarchy)
 				foreach (Component c in go.components.ToArray())
-				{
-					if (!(c is MonoBehaviour mb) || mb.IsDead) continue;
-					object r = Call(mb, name, arg, hasArg, out bool found);
-					any |= found;
-					if (r is IEnumerator e && !mb.IsDead && go.activeInHierarchy) mb.StartCoroutine(e);
-				}
+					if (c is MonoBehaviour mb && !mb.IsDead) any |= Message(mb, name, arg, hasArg);
 			if (!any && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
@@ -219,6 +219,8 @@ namespace UnityEngine
 		}
 
 		// ---- frame ----
+		static readonly string[] FrameMessages = { "Update", "LateUpdate", "FixedUpdate", "OnGUI" };
+
 		internal static void Frame(float dt)
 		{
 			Time.Advance(dt);
@@ -230,7 +232,7 @@ namespace UnityEngine
 					foreach (Component c in go.components) if (c is MonoBehaviour mb && mb.onState) list.Add(mb);
 			foreach (MonoBehaviour mb in list)
 				if (mb.onState && !mb.IsDead && !mb.started) { mb.started = true; Message(mb, "Start"); }
-			foreach (string msg in new[] { "Update", "LateUpdate", "FixedUpdate", "OnGUI" })
+			foreach (string msg in FrameMessages)
 				foreach (MonoBehaviour mb in list)
 					if (mb.onState && mb.started && !mb.IsDead) Message(mb, msg);
 			foreach (Coroutine co in coroutines.ToArray())

@@ -162,12 +162,13 @@ namespace UnityEngine
 		internal static void Tick()
 		{
 			List<Collider> cs = Active();
+			List<Rigidbody> rbs = cs.ConvertAll(c => c.attachedRigidbody);
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < cs.Count; i++)
 				for (int j = i + 1; j < cs.Count; j++)
 				{
 					Collider a = cs[i], b = cs[j];
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					Rigidbody ra = rbs[i], rb = rbs[j];
 					if (a.gameObject == b.gameObject || (ra == null && rb == null) || (ra != null && ra == rb)) continue;
 					if (Overlap(a, b)) now.Add((a, b));
 				}
