@@ -104,7 +104,8 @@ public class BallSelectorPanelCtrl : MonoBehaviour
 
 	/// <summary>
 	/// Opens PanelUpgradeConfirm: unlock for a ball not owned (level 0), else upgrade of its
-	/// level; OK pays coins and fragments and raises the level, refused when short or at level 6.
+	/// level; OK pays the coins the popup shows and the fragments and raises the level, refused
+	/// when short or at level 6.
 	/// </summary>
 	public void OnClickUpgrade()
 	{
@@ -115,7 +116,8 @@ public class BallSelectorPanelCtrl : MonoBehaviour
 		bool hasEnoughFragments = Game.instance.playerData.fragment[ballId] >= cost.fragment;
 		PanelUpgradeConfirm.Instance.Show(level == 0, ballId, level, hasEnoughCoin, hasEnoughFragments, delegate
 		{
-			if (!hasEnoughFragments || level >= 6 || !IsKnown(ballId) || !Game.instance.spendCoin(cost.coin))
+			int coin = PanelUpgradeConfirm.Instance.IsFreeForOldUsers ? 0 : cost.coin;
+			if (!hasEnoughFragments || level >= 6 || !IsKnown(ballId) || !Game.instance.spendCoin(coin))
 			{
 				return;
 			}

@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class ChaosBallCtrl : BallCtrl {
     public readonly float[] SP_SKILL_LEVEL_PROB = { 1000f,1000f,1000f };
-    public readonly float[] SP_SKILL_LASTING_TIME = { 100f, 200f, 300f };
-    public readonly float[] SP_SKILL_EFFECT_TIME = { 100f, 200f, 300f };
+    public float[] SP_SKILL_LASTING_TIME = { 100f, 200f, 300f };
+    public float[] SP_SKILL_EFFECT_TIME = { 100f, 200f, 300f };
 
     protected override void Start() {
         base.Start();        

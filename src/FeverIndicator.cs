@@ -18,6 +18,7 @@ public class FeverIndicator : MonoBehaviour
 
 	private float fever = 0f;
 	private bool fevering = false;
+	public float Fever { get { return fever; } }
 	private Image gauge;
 	private Text gaugeText;
 

@@ -3,9 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Footer tab bar of the home screen: one page per tag, opened on the tag stored in
-/// stagePlayData.nextTag; the Play button opens the resume menu when a run is saved, else the
-/// transport panel.
+/// Footer tab bar of the home screen: starts the home music, one page per tag, opened on the tag
+/// stored in stagePlayData.nextTag; the Play button opens the resume menu when a run is saved, else
+/// the transport panel.
 /// </summary>
 public class FooterScript : MonoBehaviour
 {
@@ -36,6 +36,7 @@ public class FooterScript : MonoBehaviour
 
 	void Start()
 	{
+		AudioManager.Instance.PlayBgm("BGM_UI_1", true, -1f, 0f, false);
 		CurrentTag tag = Game.instance.stagePlayData.nextTag;
 		DisplayRoadMap();
 		ChangeTag((int)tag);

@@ -35,6 +35,7 @@ public class PanelUpgradeConfirm : MonoBehaviour {
 	float _shiningDirection = 1;
 	float _shiningA = 0;
 	private bool isFreeForOldUsers = false;
+	public bool IsFreeForOldUsers { get { return isFreeForOldUsers; } }
     #endregion
 	public delegate void VoidDelegate();
 	private VoidDelegate onOK;
@@ -112,10 +113,10 @@ public class PanelUpgradeConfirm : MonoBehaviour {
 		fragmentImage.sprite = LoadManager.LoadFragmentSprite("fragment_"+ballId);
 		fragmentText.text = costs.fragment.ToString();
         fragmentText.color = hasEnoughFragments ? Color.white : Config.COLOR_RED;
+		isFreeForOldUsers = false;
         if (!isUnlock)
         {
 			string coinS = "FREE";
-			isFreeForOldUsers = false;
             //the rocket level1 item
 			if (ballId == 7 && StoreInventory.GetItemBalance("rocket_ball") < 1 && level <= 1)
 				isFreeForOldUsers = true;

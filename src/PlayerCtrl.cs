@@ -306,7 +306,7 @@ public class PlayerCtrl : MonoBehaviour
 	//ゲームに負けた時呼び出し
 	public void Lose()
 	{
-
+		ResetBall();
 	}
 
     public BallCtrl CreateBall(int ballId, float lifeTime)

@@ -76,7 +76,8 @@ public class StageManager : MonoBehaviour
 
 	/// <summary>
 	/// A new run: no enemies, the counters of StagePlayData (a saved endless run is restored by
-	/// them), and the wave to begin with (saved run, transport jump or 1).
+	/// them), and the wave to begin with (saved run, transport jump or 1); a new run shows the
+	/// tutorials again after their reset in the settings.
 	/// </summary>
 	public void Reset()
 	{
@@ -108,6 +109,7 @@ public class StageManager : MonoBehaviour
 		{
 			waveCnt = game.jumpLevel[catId];
 			game.jumpLevel[catId] = 1;
+			game.CheckIfNeedResetTutorial();
 		}
 		bgIndex = (waveCnt - 1) / 10 % backgrounds.Length;
 	}
@@ -342,6 +344,7 @@ public class StageManager : MonoBehaviour
 		save.secondBall = pd.secondBallId;
 		save.abilityLevel = game.endlessInGameAbilityLevel;
 		save.SP = PlayerCtrl.Instance.sp;
+		save.Fever = FeverIndicator.Instance.Fever;
 		save.coin = game.stagePlayData.StageCoin;
 		save.nextRandom = grown;
 		save.nextBall = -1;
@@ -461,7 +464,8 @@ public class StageManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Continue button: full HP, ball back, the wave goes on with a fresh timer.
+	/// Continue button: full HP, ball back, the wave goes on with a fresh timer (or is cleared,
+	/// when its last enemy died while the cat was down).
 	/// </summary>
 	public void Continue()
 	{
@@ -473,6 +477,7 @@ public class StageManager : MonoBehaviour
 		ClearBullets();
 		MainGameCtrl.instance.state = MainGameCtrl.GAME_STATE.READY;
 		TimeIndicator.Instance.StartCountDown(waveTime);
+		CheckWave();
 	}
 
 	/// <summary>
@@ -516,7 +521,8 @@ public class StageManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Results into the save: best wave, coins, souls (power-up tokens), exp, missions; then home.
+	/// Results into the save: best wave, coins, souls (power-up tokens), exp, missions; then home,
+	/// where the next run is an endless one again.
 	/// </summary>
 	void Finish(WaveLogData.ResultCode code)
 	{
@@ -550,6 +556,10 @@ public class StageManager : MonoBehaviour
 			game.SaveOnePlayDataToLog(false, code);
 		}
 		game.saveLocalUserData();
+		if (IsStaffStage())
+		{
+			game.ActiveStageId = StageAccessor.ENDLESS_STAGE_ID;
+		}
 		data.nextTag = FooterScript.CurrentTag.HOME;
 		SceneManager.Instance.ChangeScene("StageSelectScene", resultTime);
 	}

@@ -156,6 +156,11 @@ public static partial class Prefabs
 			for (int i = 0; i < 6; i++)
 				bomb.bombEffect[i] = Get("Prefabs/VFX/bomb" + i);
 		}
+		else if (b is ChaosBallCtrl chaos)
+		{
+			chaos.SP_SKILL_LASTING_TIME = Col(0);
+			chaos.SP_SKILL_EFFECT_TIME = Col(0);
+		}
 		else if (b is CloneBallCtrl ninja)
 		{
 			ninja.SP_SKILL_LEVEL_BALL_COUNT = Array.ConvertAll(Col(0), x => (int)x);

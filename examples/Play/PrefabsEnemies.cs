@@ -168,7 +168,7 @@ public static partial class Prefabs
 			Animator a = B.Anim(go, "TriggerCharge>Charge", "TriggerHurt>Hurt");
 			a.Play("Charge");
 			Host.AddExit(a, "Hurt", 0.5f, "Closed");
-			go.AddComponent<SphereCollider>().radius = 4f;
+			go.AddComponent<CapsuleCollider>().radius = 4f;
 			go.AddComponent<EnemyAIBossFunnel>();
 			EnemyBossFunnel f = go.AddComponent<EnemyBossFunnel>();
 			f.MoveSpeed = 10f;
@@ -203,7 +203,7 @@ public static partial class Prefabs
 			foreach (string d in new[] { "LA", "LB", "RA", "RB" })
 				B.Go(model, "ufoBoss:root/ufoBoss:device_" + d, new Vector3(d[0] == 'L' ? -10f : 10f, 7.2f, d[1] == 'A' ? -5f : 5f));
 			GameObject cover = B.Go(model, "ufoBoss:ufoBoss/ufoBoss:cover/Marker", new Vector3(0f, 5.4f, 16f));
-			cover.AddComponent<SphereCollider>().radius = 3f;
+			cover.AddComponent<CapsuleCollider>().radius = 3f;
 			GameObject ring = B.Go(model, "ufoBoss:ufoBoss/ufoBoss:aOnlyGrp");
 			for (int i = 0; i < 4; i++)
 			{
@@ -213,7 +213,7 @@ public static partial class Prefabs
 				b.AddComponent<MeshRenderer>().sharedMaterial = new Material();
 				GameObject m = B.Go(b, "Marker", new Vector3(0f, 5.4f, 0f));
 				m.layer = IgnoreRaycast;
-				m.AddComponent<SphereCollider>().radius = 4f;
+				m.AddComponent<CapsuleCollider>().radius = 4f;
 				m.AddComponent<EnemyAIBase>().enabled = false;
 				EnemyBase eb = (EnemyBase)m.AddComponent(bumper);
 				bumper.GetField("ring").SetValue(eb, b.transform);

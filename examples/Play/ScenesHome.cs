@@ -99,7 +99,6 @@ public static partial class Scenes
 		B.Btn(dialog, "Panel/Ok", () => di.OnClickOK());
 		B.Img(canvas, "Processing").gameObject.AddComponent<ProcessingPanel>();
 		B.Text(canvas, "Processing/Text");
-		B.AtStart(() => AudioManager.Instance.PlayBgm("BGM_UI_1", true, -1f, 0f, false));
 	}
 
 	static void Header(GameObject canvas)

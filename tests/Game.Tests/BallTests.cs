@@ -6,13 +6,13 @@ using static TestHost;
 
 public class BallTests
 {
-	// A battle after its ready phase, ballId first; every tutorial done (they lock a new player's input).
-	static PlayerCtrl Battle(int ballId = 0)
+	// A battle after its ready phase, ballId first with that ball exp; every tutorial done (they lock a new player's input).
+	static PlayerCtrl Battle(int ballId = 0, int exp = 0)
 	{
 		Open("GameScene", tutorialsDone: true, edit: p =>
 		{
 			p.firstBallId = ballId;
-			p.ball[ballId] = new BallData(0, 0);
+			p.ball[ballId] = new BallData(exp, 0);
 		});
 		return PlayerCtrl.Instance;
 	}
@@ -71,20 +71,21 @@ public class BallTests
 	}
 
 	[Theory]
-	[InlineData(1)]
-	[InlineData(2)]
-	[InlineData(3)]
-	[InlineData(4)]
-	[InlineData(5)]
-	public void FullSpAndATapOnTheWhiteGroundLaunchEachBallKindsSkill(int id)
+	[InlineData(1, 0)]
+	[InlineData(2, 30)]
+	[InlineData(3, 0)]
+	[InlineData(4, 0)]
+	[InlineData(5, 0)]
+	public void FullSpAndATapOnTheWhiteGroundLaunchEachBallKindsSkill(int id, int exp)
 	{
-		PlayerCtrl p = Battle(id);
+		PlayerCtrl p = Battle(id, exp);
 		EnemyBase[] enemies = StageManager.Instance.enemyList.Cast<GameObject>().Select(g => g.GetComponent<EnemyBase>()).ToArray();
 		Do("tap", enemies[0].transform.position);
 		Host.RunSeconds(0.3f);
 		BallCtrl ball = p.getCurrentBall();
 		Assert.True(ball.tr.position.z > -30f);
 		p.AddSp(300f);
+		enemies[1].GenerateAttackBullet(0);
 
 		Do("tap 320 150");
 
@@ -119,6 +120,7 @@ public class BallTests
 				Assert.Equal(1.5f, ball.tr.Find("ball").localScale.x, 3);
 				break;
 			case 5:
+				Assert.Empty(StageManager.Instance.bulletList);
 				Host.RunSeconds(0.3f);
 				Assert.Equal(at, ball.tr.position);
 				Host.RunSeconds(0.5f);

@@ -169,7 +169,7 @@ public class HomeTests
 	[Fact]
 	public void Transport_StepsAndCost_JumpAndSkipIntoGame()
 	{
-		PlayerData pd = Home(p => { p.stageCleared[0] = 25; p.coin = 500; });
+		PlayerData pd = Home(p => { p.stageCleared[0] = 25; p.coin = 500; p.tutorialDone[0] = p.settingTutorialOn = true; });
 		int stamina = pd.stamina;
 		Click(F + "Play");
 		Assert.Equal("21", Text(TR + "WaveText"));
@@ -181,6 +181,7 @@ public class HomeTests
 		Assert.Equal("11", Text(TR + "WaveText"));
 		Click(TR + "Ok", 80);
 		In("GameScene");
+		Assert.False(pd.tutorialDone[0] || pd.settingTutorialOn);
 		Assert.Equal(200, pd.coin);
 		Assert.Equal(11, StageManager.Instance.waveCnt);
 		Load("StageSelectScene");

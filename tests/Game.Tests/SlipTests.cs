@@ -47,14 +47,16 @@ public class SlipTests
 		return Text(U + "Coin");
 	}
 
-	// The rocket ball (id 7) at level 1 is free while the store holds no "rocket_ball".
+	// The rocket ball (id 7) at level 1 is free while the store holds no "rocket_ball", and OK takes no coins.
 	[Fact]
 	public void UpgradePopupAfterAFreeOneShowsItsPrice()
 	{
-		Open("StageSelectScene", edit: p => p.ball[7] = new BallData(0, 0));
+		PlayerData pd = Open("StageSelectScene", edit: p => { p.ball[7] = new BallData(0, 0); p.fragment[7] = 60; p.stageCleared[0] = 31; });
 		Click("Canvas/Footer/BallTab", 2);
 		Assert.Equal("FREE", Popup(7));
-		Click(U + "No", 2);
+		Click(U + "Ok", 2);
+		Assert.Equal(300, pd.coin);
+		Assert.Equal("Lv2", Text(P + "Balls/Ball7/Level"));
 		Assert.Equal(Config.Instance._catballCosts["ball_normal"][1].coin.ToString(), Popup(0));
 		Assert.Empty(Host.Errors);
 	}

@@ -6,9 +6,14 @@ using static TestHost;
 
 public class StageTests
 {
-	static StageManager Start(string scene, int wave = 1)
+	static StageManager Start(string scene, int wave = 1, int ballId = 0)
 	{
-		Open(scene, 8, true, p => Game.instance.jumpLevel[p.catId] = wave);
+		Open(scene, 8, true, p =>
+		{
+			Game.instance.jumpLevel[p.catId] = wave;
+			p.firstBallId = ballId;
+			p.ball[ballId] = new BallData(0, 0);
+		});
 		return StageManager.Instance;
 	}
 
@@ -58,10 +63,11 @@ public class StageTests
 		int hp = PlayerCtrl.Instance.hp;
 		Assert.Empty(Host.Errors);
 
-		// The cleared wave saved the run: a restart resumes it at wave 2 with that HP.
+		// The cleared wave saved the run: a restart resumes it at wave 2 with that HP and a fever gauge.
 		Restart("GameScene");
 		Assert.Equal(2, StageManager.Instance.waveCnt);
 		Assert.Equal(hp + "/100", Text("ScreenUI_Canvas/PlayerHUD/HPText"));
+		Assert.NotEqual("0%", Text("ScreenUI_Canvas/FeverHUD/Text"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -75,9 +81,19 @@ public class StageTests
 		RunUntil(() => On("ScreenUI_Canvas/Revive"), 120);
 		Assert.Equal(0, PlayerCtrl.Instance.hp);
 		Assert.False(On("ScreenUI_Canvas/Result/Lose"));
+		// A downed cat has no ball on the field; a wave emptied meanwhile is cleared on Continue.
+		Assert.Empty(PlayerCtrl.Instance.balls);
+		foreach (GameObject e in sm.enemyList.Cast<GameObject>().ToList())
+			e.GetComponent<EnemyBase>().ForceToDie();
+		Host.RunSeconds(2, Dt);
 		Click("ScreenUI_Canvas/Revive/Continue", 2);
 		Assert.Equal(100, PlayerCtrl.Instance.hp);
 		Assert.False(sm.CanRevive());
+		Host.RunSeconds(3, Dt);
+		Assert.Equal(2, sm.waveCnt);
+		Assert.NotEmpty(sm.enemyList);
+		// A best wave above this one, so the second fall is a loss and not a new record.
+		Game.instance.playerData.stageCleared[0] = 5;
 
 		RunUntil(() => On("ScreenUI_Canvas/Result/Lose"), 120);
 		Assert.True(On("ScreenUI_Canvas/Result/Lose"));
@@ -102,6 +118,7 @@ public class StageTests
 		Assert.True(On("ScreenUI_Canvas/Result/Win"));
 		Host.RunSeconds(6, Dt);
 		Assert.NotNull(Host.Find("Canvas/Header"));
+		Assert.Equal(StageAccessor.ENDLESS_STAGE_ID, Game.instance.ActiveStageId);
 		Assert.Empty(Host.Errors);
 
 		PlayerData pd = Restart();
@@ -131,7 +148,8 @@ public class StageTests
 	[Fact]
 	public void TheBossBumperPhaseEndsWhenItsBumpersDieThenItsWeakPointIsOpen()
 	{
-		StageManager sm = Start("GameScene", 10);
+		// The ninja ball: its own hit code needs the enemy colliders to be capsules.
+		StageManager sm = Start("GameScene", 10, 3);
 		EnemyBossUFO1 boss = ((GameObject)sm.enemyList[0]).GetComponent<EnemyBossUFO1>();
 		Vector3 cover = Host.Find("enemyBossUFO1/model/ufoBoss:ufoBoss/ufoBoss:cover/Marker").transform.position;
 		Shoot(cover);
