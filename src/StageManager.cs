@@ -537,6 +537,10 @@ public class StageManager : MonoBehaviour
 			pd.stageCleared[pd.catId] = Mathf.Max(pd.stageCleared[pd.catId], waveCnt - 1);
 			game.RemoveTempData();
 		}
+		else
+		{
+			game.ActiveStageId = StageAccessor.ENDLESS_STAGE_ID;
+		}
 		pd.coin += data.StageCoin;
 		pd.item[5] += data.StageSoul;
 		data.StageExp = data.StageScore / scorePerExp;
@@ -556,10 +560,6 @@ public class StageManager : MonoBehaviour
 			game.SaveOnePlayDataToLog(false, code);
 		}
 		game.saveLocalUserData();
-		if (IsStaffStage())
-		{
-			game.ActiveStageId = StageAccessor.ENDLESS_STAGE_ID;
-		}
 		data.nextTag = FooterScript.CurrentTag.HOME;
 		SceneManager.Instance.ChangeScene("StageSelectScene", resultTime);
 	}
