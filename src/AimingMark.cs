@@ -8,6 +8,7 @@ public class AimingMark : MonoBehaviour
     Animator animator;
     BallCtrl target;
     Canvas canvas;
+    Coroutine unlockCoroutine;
 
     void Awake()
     {
@@ -33,8 +34,9 @@ public class AimingMark : MonoBehaviour
         pos /= canvas.scaleFactor;
         tr.localPosition = pos;
 
-        // Each call starts its own timer, so earlier taps can unlock a newer lock early.
-        StartCoroutine(UnlockCoroutine());
+        // Each call restarts the timer, so the mark is released one second after the latest tap.
+        if (unlockCoroutine != null) StopCoroutine(unlockCoroutine);
+        unlockCoroutine = StartCoroutine(UnlockCoroutine());
     }
 
     IEnumerator UnlockCoroutine()

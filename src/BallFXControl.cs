@@ -49,6 +49,7 @@ public class BallFXControl : MonoBehaviour {
     private Color initialAuraColor;
     private bool flag_SpeedUp = false;
     private float spdUpTiming;
+    private Coroutine spdUpCoroutine;
     private Renderer render;
 
     void Awake()
@@ -84,15 +85,19 @@ public class BallFXControl : MonoBehaviour {
         if (_totalTime >= lastingTime)
         {
 			isFinished = true;
-            // This throws if nothing has subscribed to the event.
-            OnActionFinished();
+            // The blink can end on either toggle, so the ball is shown again.
+            render.enabled = true;
+            if (OnActionFinished != null)
+            {
+                OnActionFinished();
+            }
             return;
         }
         
         if (_totalIntervalTime >= intervalTime)
         {
             // Toggling every 0.15s by default over the 1s lasting time gives roughly six or seven
-            // flips. The renderer is not forced back on at the end, so it may finish hidden.
+            // flips.
             render.enabled = !render.enabled;
             _totalIntervalTime = 0;
 		}
@@ -174,7 +179,9 @@ public class BallFXControl : MonoBehaviour {
         SpeedUpVFXSub.enableEmission = true;
         flag_SpeedUp = true;
         spdUpTiming = Time.time;
-        StartCoroutine(BallSpeedUpFinishCoroutine(1f));
+        // A repeat restarts the one-second finish, so the newer burst is not cut short.
+        if (spdUpCoroutine != null) StopCoroutine(spdUpCoroutine);
+        spdUpCoroutine = StartCoroutine(BallSpeedUpFinishCoroutine(1f));
         
     }
     

@@ -70,7 +70,10 @@ public class EndlessWaveBonusScript : MonoBehaviour {
 	public void UpdateUI()
 	{
 		ball1.sprite = AtlasManager.dictSprites[Game.instance.masterBallData[Game.instance.stageSaveData.firstBall, 0]];
-		ball2.sprite = AtlasManager.dictSprites[Game.instance.masterBallData[Game.instance.stageSaveData.secondBall, 0]];
+		// A second ball id of -1 (a one-ball run) hides the second ball image.
+		ball2.gameObject.SetActive(Game.instance.stageSaveData.secondBall != -1);
+		if(Game.instance.stageSaveData.secondBall != -1)
+			ball2.sprite = AtlasManager.dictSprites[Game.instance.masterBallData[Game.instance.stageSaveData.secondBall, 0]];
 		
 		int selectedId = 0;
 		// Walks ball ids 0..6 and skips the two equipped ones, so up to six slots get filled in id
@@ -92,7 +95,7 @@ public class EndlessWaveBonusScript : MonoBehaviour {
 			++selectedId;
 		}
 
-		ballToSwitch = GetSelectedBallId();
+		OnSliding();
 	}
 	
 	/// <summary>
@@ -121,7 +124,7 @@ public class EndlessWaveBonusScript : MonoBehaviour {
 	
 	/// <summary>
 	/// index 0 swaps the first equipped ball and 1 the second; the old id is kept in switchedBall
-	/// so the slider slot can show it after the swap.
+	/// so the slider slot can show it after the swap, and it becomes the selected ball.
 	/// </summary>
 	public void SwitchBall(int index)
 	{
@@ -143,6 +146,7 @@ public class EndlessWaveBonusScript : MonoBehaviour {
 			Game.instance.playerData.secondBallId = ballToSwitch;
 			switchedBall = temp;
 		}
+		ballToSwitch = switchedBall;
 
 		// First half of the animation shrinks from 1 to 0; SizeTweenComplete then starts the grow
 		// from 0 to 1.
@@ -216,11 +220,14 @@ public class EndlessWaveBonusScript : MonoBehaviour {
 			}
 			else
 			{
+				ball2.gameObject.SetActive(true);
 				ball2.sprite = AtlasManager.dictSprites[Game.instance.masterBallData[Game.instance.playerData.secondBallId, 0]];
 			}
 
 			int selectedBallId = GetSelectedBallIndex();
-			newBall[selectedBallId].sprite = AtlasManager.dictSprites[Game.instance.masterBallData[switchedBall, 0]];
+			// Filling the empty second slot of a one-ball run swaps no ball out.
+			if(switchedBall != -1)
+				newBall[selectedBallId].sprite = AtlasManager.dictSprites[Game.instance.masterBallData[switchedBall, 0]];
 
 			preSize = 0;
 			currentSize = 1;			
@@ -260,8 +267,8 @@ public class EndlessWaveBonusScript : MonoBehaviour {
 	#endregion
 
 	/// <summary>
-	/// Called while the slider moves; both swap buttons are enabled only when the ball under the
-	/// slider is owned.
+	/// Called while the slider moves and when the panel is refreshed; both swap buttons are enabled
+	/// only when the ball under the slider is owned.
 	/// </summary>
 	public void OnSliding()
 	{

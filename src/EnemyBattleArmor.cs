@@ -27,9 +27,8 @@ public class EnemyBattleArmor : EnemyBase {
         ProcessAttackCharge();
         //スキルクールダウン
         if (skillCoolDown > 0) {
-            // Cooldown drops by Time.timeScale per frame, not by seconds, so 3.0 lasts three
-            // frames at normal speed and never drops while paused.
-            skillCoolDown -= Time.timeScale;
+            // Cooldown drops by game seconds, so 3.0 lasts three seconds and holds while paused.
+            skillCoolDown -= Time.deltaTime;
             // Clamp so the cooldown never goes negative and Skill sees exactly zero once it has
             // run out.
             if (skillCoolDown < 0) {

@@ -9,6 +9,8 @@ public class EnemyBossFunnel : EnemyBase
     public EnemyBossUFO boss;
     protected VFXControl chargeVFX;
     Transform shadowSpriteTr;
+    // Set by the hit that takes this drone off the boss's active count; cleared when it charges again.
+    bool chargeHit;
 
     protected static int NAME_HASH_CHARGE = Animator.StringToHash("Base Layer.Charge");
     protected static int NAME_HASH_CLOSED = Animator.StringToHash("Base Layer.Closed");
@@ -103,7 +105,12 @@ public class EnemyBossFunnel : EnemyBase
         // Play hit anim
         this.animator.SetTrigger("TriggerHurt");
         
-        // Notify boss
+        // Notify boss, once per charge: the drone is still in its charge state until the hurt
+        // animation starts, so a second hit can land before then.
+        if (chargeHit) {
+            return;
+        }
+        chargeHit = true;
         this.boss.activeFunnelNum--;
         this.boss.coolDownTime = this.boss.coolDownTimeMax;
         
@@ -114,6 +121,7 @@ public class EnemyBossFunnel : EnemyBase
     
     public void ActiveFunnel()
     {
+        chargeHit = false;
         this.animator.SetTrigger("TriggerCharge");
     }
 

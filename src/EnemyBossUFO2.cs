@@ -551,6 +551,8 @@ public class EnemyBossUFO2 : EnemyBase
 	}
 	
 	private void Step1DieEffect() {
+		// Phase 1 ends with the ring: its escorts are released and the weak point takes hits.
+		bossStep = 2;
 		ringTr.gameObject.SetActive (false);
 		// With the ring gone, the collider radius is set to the bare body size.
 		GetComponent<CapsuleCollider>().radius = 13;

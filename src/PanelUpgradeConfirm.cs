@@ -244,7 +244,9 @@ public class PanelUpgradeConfirm : MonoBehaviour {
 		attackText.text = props.attackDown + "~" + props.attackUp;
 		criticalText.text = props.critical.ToString() + "%";
 		speedText.text = props.speed.ToString();
-		skillText.text = props.detail;
+		// A ball not unlocked yet keeps the unlock condition that Show put in the skill text.
+		if (Game.instance.GetHighestUnlocked() > Config.BALL_UNLOCK_CON[ballId])
+			skillText.text = props.detail;
 
 		int nextLevel = level + 1;
 			

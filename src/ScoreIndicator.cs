@@ -70,8 +70,11 @@ public class ScoreIndicator : MonoBehaviour {
             addScoreToBoard();
         }
 
+        // Hidden in endless mode: no popup, so the points go straight to the board.
         if (!isActive)
         {
+            scoreBuffer = add;
+            addScoreToBoard();
             return;
         }
 
@@ -105,6 +108,7 @@ public class ScoreIndicator : MonoBehaviour {
         score = 0;
         targetScore = 0;
         addScoreSpeed = 0;
+        scoreBuffer = 0;
     }
 
     public int getScore()

@@ -16,6 +16,7 @@ public class StatusLabelControl : MonoBehaviour
     private Image statusIcon;
     private bool showing;
     private Canvas canvas;
+    private Coroutine hideCoroutine;
 
     public Sprite SpeedDownIcon;
 
@@ -63,9 +64,9 @@ public class StatusLabelControl : MonoBehaviour
                 animator.SetTrigger("Trigger_DebuffPopUp");
                 break;
         }
-        // Each call starts a new timer without stopping the old one, so an earlier timer can hide
-        // a newer pop-up early.
-        StartCoroutine(StatusIconHideCoroutine());
+        // Each call restarts the timer, so a newer pop-up gets its full 1.5 seconds.
+        if (hideCoroutine != null) StopCoroutine(hideCoroutine);
+        hideCoroutine = StartCoroutine(StatusIconHideCoroutine());
         // Robot enemies get a higher offset so the label sits above their taller model.
         if (pEnemy.name.Contains("Robot"))
         {

@@ -48,6 +48,21 @@ public class WWWImage : MonoBehaviour
 			StartCoroutine(LoadImage(newUrl));
 		}
 	}
+
+	/// <summary>
+	/// Deactivation stops a load in progress: its lock is released, and OnEnable starts it again.
+	/// </summary>
+	void OnDisable()
+	{
+		if (IsLoading)
+		{
+			oldUrl = string.Empty;
+		}
+		if (WWWImage.locking == this)
+		{
+			WWWImage.locking = null;
+		}
+	}
     
     /// <summary>
     /// 停止载入
@@ -55,6 +70,8 @@ public class WWWImage : MonoBehaviour
     public void StopLoading()
     {
         IsLoading = false;
+        StopAllCoroutines();
+        oldUrl = string.Empty;
 
         if(WWWImage.locking != null && WWWImage.locking == this)
         {

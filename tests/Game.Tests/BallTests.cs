@@ -70,6 +70,23 @@ public class BallTests
 		Assert.Empty(Host.Errors);
 	}
 
+	[Fact]
+	public void ABlinkingBallIsShownAgainWhenTheBlinkEnds()
+	{
+		BallCtrl ball = Battle().getCurrentBall();
+		Renderer r = ball.tr.Find("ball").GetComponent<MeshRenderer>();
+		ball.ballFX.BeginBlink();
+		bool hidden = false;
+		for (int i = 0; i < 45; i++)
+		{
+			Host.RunFrames(1, Dt);
+			hidden |= !r.enabled;
+		}
+		Assert.True(hidden);
+		Assert.True(r.enabled);
+		Assert.Empty(Host.Errors);
+	}
+
 	[Theory]
 	[InlineData(1, 0)]
 	[InlineData(2, 30)]

@@ -162,6 +162,10 @@ public class HomeTests
 		Assert.Equal(Config.COLOR_RED, Host.Find(U + "Coin").GetComponent<UnityEngine.UI.Text>().color);
 		Click(U + "Ok");
 		Assert.Equal(500, pd.coin);
+		// A ball not unlocked yet shows its unlock condition in place of its skill.
+		Click(P + "Balls/Ball5");
+		Click(P + "UpgradeBtn");
+		Assert.Equal(LocalizationManager.GetReplacableString("ball_unlock_desc", Config.BALL_UNLOCK_CON[5].ToString()), Text(U + "Skill"));
 		Assert.Empty(Host.Errors);
 		Assert.Equal(Config.Instance.ballSkillExp[1], Restart().ball[1].skillExp);
 	}
@@ -227,31 +231,60 @@ public class HomeTests
 		Assert.Empty(Host.Errors);
 	}
 
-	[Fact]
-	public void WaveBonus_AfterTheFifthWaveSwapsABallAndGrowsAnAbility()
+	const string W = "ScreenUI_Canvas/WaveBonus/";
+
+	// A run at wave 5 (edit changes the save first), its wave cleared: the bonus panel is up.
+	static PlayerData WaveBonus(Action<PlayerData> edit = null)
 	{
 		PlayerData pd = Open("GameScene", tutorialsDone: true, edit: p =>
 		{
-			p.ball[2] = new BallData(0, 0);
+			edit?.Invoke(p);
 			Game.instance.jumpLevel[0] = 5;
 		});
 		foreach (EnemyBase e in StageManager.Instance.enemyList.Cast<GameObject>().Select(o => o.GetComponent<EnemyBase>()).ToArray())
 			e.TakeDamage(e.HP, false, e.transform.position, e.transform.position);
 		Host.RunSeconds(3f, Dt);
-		string w = "ScreenUI_Canvas/WaveBonus/";
-		Assert.True(On(w + "Ok"));
+		Assert.True(On(W + "Ok"));
+		return pd;
+	}
+
+	[Fact]
+	public void WaveBonus_AfterTheFifthWaveSwapsABallAndGrowsAnAbility()
+	{
+		PlayerData pd = WaveBonus();
 		Assert.Equal(1, Game.instance.endlessInGameAbilityLevel.Sum());
-		Program.Run(new[] { "scroll", w + "BallSwitcher/Panel", "0", "130" });
-		Assert.False(Host.Find(w + "Button1/Button").GetComponent<Button>().interactable);
-		Program.Run(new[] { "scroll", w + "BallSwitcher/Panel", "0", "-130" });
-		Click(w + "Button1/Button", 60);
+		// The ball under the slider (id 2) is not owned, so no swap is offered before a slide.
+		Assert.False(Host.Click(W + "Button1/Button"));
+		Assert.Equal(0, pd.firstBallId);
+		// Owned, it is offered once the slider moves over it again.
+		pd.ball[2] = new BallData(0, 0);
+		Program.Run(new[] { "scroll", W + "BallSwitcher/Panel", "0", "130" });
+		Assert.False(Host.Find(W + "Button1/Button").GetComponent<Button>().interactable);
+		Program.Run(new[] { "scroll", W + "BallSwitcher/Panel", "0", "-130" });
+		Click(W + "Button1/Button", 60);
 		Assert.Equal(2, pd.firstBallId);
-		Assert.Equal(AtlasManager.dictSprites["ChaosBall"], Spr(w + "BallSwitcher/Ball1"));
-		Assert.Equal(AtlasManager.dictSprites["Ball"], Spr(w + "BallSwitcher/Panel/Content/NewBall1"));
-		Click(w + "Ok", 30);
-		Assert.False(On(w + "Ok"));
+		Assert.Equal(AtlasManager.dictSprites["ChaosBall"], Spr(W + "BallSwitcher/Ball1"));
+		Assert.Equal(AtlasManager.dictSprites["Ball"], Spr(W + "BallSwitcher/Panel/Content/NewBall1"));
+		// The other button then swaps in the ball just swapped out, which the slider now shows.
+		Click(W + "Button2/Button", 60);
+		Assert.Equal(2, pd.firstBallId);
+		Assert.Equal(0, pd.secondBallId);
+		Click(W + "Ok", 30);
+		Assert.False(On(W + "Ok"));
 		Assert.StartsWith("ChaosBall", PlayerCtrl.Instance.balls[0].name);
 		Assert.Equal(6, StageManager.Instance.waveCnt);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void WaveBonus_AOneBallRunShowsOneBallAndCanFillTheSecondSlot()
+	{
+		PlayerData pd = WaveBonus(p => { p.secondBallId = -1; p.ball[2] = new BallData(0, 0); });
+		Assert.False(On(W + "BallSwitcher/Ball2"));
+		Program.Run(new[] { "scroll", W + "BallSwitcher/Panel", "0", "130" });
+		Click(W + "Button2/Button", 60);
+		Assert.Equal(2, pd.secondBallId);
+		Assert.Equal(AtlasManager.dictSprites["ChaosBall"], Spr(W + "BallSwitcher/Ball2"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -394,6 +427,23 @@ public class HomeTests
 		w[2].SetImage(a);
 		Host.RunFrames(1);
 		Assert.Same(img[0].sprite, img[2].sprite);
+
+		// A download cut off by deactivation lets the others load, and starts again on activation.
+		Sprite old = img[0].sprite;
+		w[0].SetImage(Img());
+		img[0].gameObject.SetActive(false);
+		w[1].SetImage(Img());
+		Loaded(w[1]);
+		img[0].gameObject.SetActive(true);
+		Loaded(w[0]);
+		Assert.NotSame(old, img[0].sprite);
+	}
+
+	static void Loaded(WWWImage w)
+	{
+		for (DateTime end = DateTime.Now.AddSeconds(10); w.IsLoading && DateTime.Now < end; System.Threading.Thread.Sleep(1))
+			Host.RunFrames(1);
+		Assert.False(w.IsLoading);
 	}
 
 	[Fact]

@@ -51,6 +51,7 @@ public class StageTests
 		Assert.DoesNotContain(target, sm.enemyList.Cast<GameObject>());
 		Assert.Equal(1, sm.waveEnemyLeft);
 		Assert.Equal(1, Game.instance.stagePlayData.stageEnemyCount["enemyRobot"]);
+		Assert.Equal((int)eb.HPMax, ScoreIndicator.Instance.getScore());
 		Assert.Equal(Game.instance.stagePlayData.StageCoin.ToString(), Text("ScreenUI_Canvas/CoinHUD/Text"));
 		Assert.True(Game.instance.stagePlayData.StageCoin > 0);
 
@@ -171,6 +172,58 @@ public class StageTests
 		Host.RunSeconds(14, Dt);
 		Assert.Equal(11, sm.waveCnt);
 		Assert.True(On("ScreenUI_Canvas/WaveBonus/Ok"));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TheTankSkillIsRefusedForThreeSecondsAfterItWasUsed()
+	{
+		StageManager sm = Start("GameScene", 5);
+		EnemyBattleArmor tank = ((GameObject)sm.enemyList[0]).GetComponent<EnemyBattleArmor>();
+		tank.GetComponent<EnemyAIBase>().enabled = false;
+		Animator a = tank.GetComponentInChildren<Animator>();
+		System.Func<bool> skill = () =>
+		{
+			tank.Skill();
+			Host.RunFrames(1, Dt);
+			return a.GetCurrentAnimatorStateInfo(0).IsName("Skill");
+		};
+		Host.RunSeconds(tank.SKILL_COOL_DOWN, Dt);
+		Assert.True(skill());
+		Host.RunSeconds(1.5f, Dt);
+		Assert.False(skill());
+		Host.RunSeconds(1.5f, Dt);
+		Assert.True(skill());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TheLastBossReleasesDronesAndEachDroneHitOnceStopsItsShareOfTheBeamCharge()
+	{
+		StageManager sm = Start("GameScene", 30);
+		EnemyBossUFO boss = ((GameObject)sm.enemyList[0]).GetComponent<EnemyBossUFO>();
+		foreach (EnemySimpleObject b in sm.enemyList.Cast<GameObject>().Select(o => o.GetComponent<EnemySimpleObject>()).Where(b => b != null).ToArray())
+			b.TakeDamage(boss.bumperHP, false, b.transform.position, b.transform.position, false);
+		Host.RunSeconds(3, Dt);
+		Vector3 cover = Host.Find("enemyBossUFO/model/ufoBoss:ufoBoss/ufoBoss:cover/Marker").transform.position;
+		boss.TakeDamage(boss.HP, false, cover, cover, true);
+		Host.RunSeconds(2, Dt);
+		EnemyBossFunnel[] drones = sm.enemyList.Cast<GameObject>().Select(o => o.GetComponent<EnemyBossFunnel>()).Where(f => f != null).ToArray();
+		Assert.Equal(4, drones.Length);
+		Assert.Equal(4, boss.activeFunnelNum);
+		// Two skill hits on one drone before it leaves its charge state count once.
+		Vector3 at = drones[0].transform.position;
+		drones[0].TakeDamage(10f, false, at, at, false, true, true);
+		drones[0].TakeDamage(10f, false, at, at, false, true, true);
+		Assert.Equal(3, boss.activeFunnelNum);
+		foreach (EnemyBossFunnel f in drones.Skip(1))
+			f.TakeDamage(10f, false, at, at, false, true, true);
+		Assert.Equal(-1, boss.activeFunnelNum);
+		// After the cooldown the drones charge again, and a hit counts again.
+		Host.RunSeconds(boss.coolDownTimeMax + 1f, Dt);
+		Assert.Equal(4, boss.activeFunnelNum);
+		drones[0].TakeDamage(10f, false, at, at, false, true, true);
+		Assert.Equal(3, boss.activeFunnelNum);
 		Assert.Empty(Host.Errors);
 	}
 }
