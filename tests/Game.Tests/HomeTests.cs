@@ -284,6 +284,7 @@ public class HomeTests
 		Program.Run(new[] { "scroll", W + "BallSwitcher/Panel", "0", "130" });
 		Click(W + "Button2/Button", 60);
 		Assert.Equal(2, pd.secondBallId);
+		Assert.True(On(W + "BallSwitcher/Ball2"));
 		Assert.Equal(AtlasManager.dictSprites["ChaosBall"], Spr(W + "BallSwitcher/Ball2"));
 		Assert.Empty(Host.Errors);
 	}
