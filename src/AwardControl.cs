@@ -76,8 +76,7 @@ public class AwardControl : MonoBehaviour {
 	}
 
 	public void LeaveToCoin(){
-		Vector3 tweenTarget = transform.localPosition;
-		tweenTarget = new Vector3 (-141f, 558f, 0);
+		Vector3 tweenTarget = new Vector3 (-141f, 558f, 0);
 		Hashtable ht = new Hashtable ();
 		ht.Add ("position" ,tweenTarget);
 		ht.Add ("time" ,1f);
@@ -96,8 +95,7 @@ public class AwardControl : MonoBehaviour {
 	}
 
 	public void LeaveToShop(){
-		Vector3 tweenTarget = transform.localPosition;
-		tweenTarget = new Vector3 (100f, 87f, 0);
+		Vector3 tweenTarget = new Vector3 (100f, 87f, 0);
 		Hashtable ht = new Hashtable ();
 		ht.Add ("position" ,tweenTarget);
 		ht.Add ("time" ,1f);

@@ -80,7 +80,7 @@ public class BombBallCtrl : BallCtrl {
             }
 
             //clear bullet
-            var bullet = (EnemyBulletBase)obj.GetComponent<EnemyBulletBase>();
+            var bullet = obj.GetComponent<EnemyBulletBase>();
             bullet.TakeDamage(99999f, true);
 
         }

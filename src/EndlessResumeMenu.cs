@@ -146,8 +146,6 @@ public class EndlessResumeMenu : MonoBehaviour {
         // Play data is reset only after logging, because SaveWaveLog still reads stageSaveData.
         Game.instance.InitOnePlayData();
 
-        var currentSuccessfulWave = Game.instance.playerData.stageCleared[Game.instance.playerData.catId];
-        
         FooterScript.instance.DisplayRoadMap();
     }
 }

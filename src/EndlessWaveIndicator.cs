@@ -59,7 +59,7 @@ public class EndlessWaveIndicator : MonoBehaviour {
 		if(waveEnemyLeft > waveTotalEnemyCount || waveTotalEnemyCount == 0)
 			return;
 
-		float per = (float)waveEnemyLeft / (float)waveTotalEnemyCount;
+		float per = (float)waveEnemyLeft / waveTotalEnemyCount;
 		
 		// The wave number is shown with 2 digits below 100 and with 3 digits from 100 on.
 		if(StageManager.Instance.waveCnt < 100)
@@ -124,10 +124,9 @@ public class EndlessWaveIndicator : MonoBehaviour {
 
 		red.fillAmount = per;
 		
-		float pos = XMIN;
 		// The icon moves from XMIN when full to XMAX when empty. For example, per = 0.5 gives -41
 		// + 214 * 0.5 = 66.
-		pos = XMIN + (XMAX - XMIN) * (1 - per);
+		float pos = XMIN + (XMAX - XMIN) * (1 - per);
 
 		iconTr.anchoredPosition = new Vector2(pos, iconTr.anchoredPosition.y);
 	}

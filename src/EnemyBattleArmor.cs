@@ -99,7 +99,7 @@ public class EnemyBattleArmor : EnemyBase {
 
         //弾を生成
         Vector3 bulletPos = GetBulletPosition(transform);
-        GameObject cloneBullet = (GameObject)ObjectPoolExtensions.Spawn(bulletDrillPrefab, bulletPos, Quaternion.LookRotation((PlayerCtrl.Instance.transform.position - transform.position).normalized));
+        GameObject cloneBullet = ObjectPoolExtensions.Spawn(bulletDrillPrefab, bulletPos, Quaternion.LookRotation((PlayerCtrl.Instance.transform.position - transform.position).normalized));
         cloneBullet.GetComponent<EnemyBulletBase>().SetParentEnemy(this);
         cloneBullet.GetComponent<EnemyBulletBase>().speed = bulletSpeed;
         StageManager.Instance.bulletList.Add(cloneBullet);
@@ -142,7 +142,7 @@ public class EnemyBattleArmor : EnemyBase {
     }
     public override void UseSkill(int skillId) {
         //砲台生成
-        GameObject cloneFunnel = (GameObject)ObjectPoolExtensions.Spawn(funnelPrefab, funnelPrefab.transform.position, funnelPrefab.transform.rotation);
+        GameObject cloneFunnel = ObjectPoolExtensions.Spawn(funnelPrefab, funnelPrefab.transform.position, funnelPrefab.transform.rotation);
         Vector3 cloneFunnelPos = cloneFunnel.transform.localPosition;
         Quaternion cloneFunnelRot = cloneFunnel.transform.localRotation;
         Vector3 cloneFunnelScale = cloneFunnel.transform.localScale;

@@ -499,7 +499,7 @@ public class EnemyBossUFO2 : EnemyBase
 
 		yield return new WaitForSeconds(time);
 
-		((CapsuleCollider)GetComponent<CapsuleCollider> ()).enabled = false;
+		GetComponent<CapsuleCollider> ().enabled = false;
 		transform.FindChild ("model/shadowsprite").gameObject.SetActive(false);
 		if (Indicator) {
 			Indicator.HideIndicators ();

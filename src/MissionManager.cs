@@ -31,7 +31,7 @@ public class MissionManager {
 
                 // Fever n times ? FEVER達成次數 FeverIndicator.feverCount
                 case 3:
-					AddMissionProgress(data, (int)FeverIndicator.Instance.feverCount);
+					AddMissionProgress(data, FeverIndicator.Instance.feverCount);
                     break;
                 // Enemy kill n damage ? 總累計傷害量
                 case 4:
@@ -78,7 +78,7 @@ public class MissionManager {
 
         // Fever max n times ? FEVER達成次數 FeverIndicator.feverCount
                 case 13:
-					AddMissionProgress(data, (int)FeverIndicator.Instance.feverCount, true);
+					AddMissionProgress(data, FeverIndicator.Instance.feverCount, true);
                     break;
 
         // Hit combo n times FeverIndicator.Instance().getMaxCombo()

@@ -336,8 +336,8 @@ public class PanelUpgradeConfirm : MonoBehaviour {
         var costs = Config.Instance._catballCosts[skillName][0];
 		// Rarity is read from the level-0 cost row, and rare values start at 1, so rare 1 maps to
 		// array index 0.
-		iconImage.transform.parent.GetComponent<Image>().sprite = rareIconBgs[(int)costs.rare-1];
-		nameText.transform.parent.GetComponent<Image>().sprite = rareNameBgs[(int)costs.rare-1];
+		iconImage.transform.parent.GetComponent<Image>().sprite = rareIconBgs[costs.rare-1];
+		nameText.transform.parent.GetComponent<Image>().sprite = rareNameBgs[costs.rare-1];
 	}
     #region private methods
     #endregion

@@ -474,7 +474,7 @@ public class PlayerCtrl : MonoBehaviour
             isUsedMilk = true;
         }
 
-        FieldUIManager.Instance.PlayerIndicator.SetHP((int)hp);
+        FieldUIManager.Instance.PlayerIndicator.SetHP(hp);
     }
 
     public void SetHpAndSp(float hp, float sp, float spDelay = 0.0f)
@@ -742,7 +742,7 @@ public class PlayerCtrl : MonoBehaviour
         {
             hp = userMaxHP;
         }
-        FieldUIManager.Instance.PlayerIndicator.SetHP((int)hp);
+        FieldUIManager.Instance.PlayerIndicator.SetHP(hp);
         return healHP;
     }
 
@@ -857,11 +857,7 @@ public class PlayerCtrl : MonoBehaviour
 
     public void SkillReleaseAnimation()
     {
-        // Levelを取得
         skillAnimator.SetTrigger("TRIGGER_RELEASE");
-        int skillLvIndex = FieldUIManager.Instance.PlayerIndicator.GetCurrentSPLevel() - 1;
-
-        
     }
 
     private IEnumerator StartNewBallCoroutine(float time)

@@ -39,15 +39,13 @@ public class SoulMotion : MonoBehaviour
 
         soulNum = pSoul;
 
-        Vector3 controlPoint = Vector3.zero;
-        controlPoint = tr.position;
+        Vector3 controlPoint = tr.position;
         // The control points bend the path 30 units right and 10 up at the start, and 50 right at
         // the end.
         controlPoint.x += 30;
         controlPoint.y += 10;
 
-        Vector3 controlPoint2 = Vector3.zero;
-        controlPoint2 = targetPos;
+        Vector3 controlPoint2 = targetPos;
         controlPoint2.x += 50;
 
         // Create bezier path

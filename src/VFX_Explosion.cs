@@ -23,10 +23,8 @@ public class VFX_Explosion : MonoBehaviour
 	/// </summary>
 	public void SetSkillLevel(int level)
     {
-        float newSmokeSpeed = 0;
+        float newSmokeSpeed = smokeSpeed[level];
         Vector3 newWaveScale = Vector3.one;
-
-        newSmokeSpeed = smokeSpeed[level];
 
         foreach (var particle in ps)
         {
