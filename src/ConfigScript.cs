@@ -422,7 +422,7 @@ public class ConfigScript : MonoBehaviour
         Game.instance.InitOnePlayData();
         // Sets the active stage to the id used for the staff roll, after the per-play data has
         // been reset.
-        Game.instance.ActiveStageId = 65534;
+        Game.instance.ActiveStageId = StageAccessor.STAFF_STAGE_ID;
         SceneManager.Instance.ChangeScene("StaffRoll");
     }
 }

@@ -13,7 +13,6 @@ public class Game : MonoBehaviour
 	const string PLAYER_SAVE_KEY = "PlayerSaveData";
 	const string STAGE_SAVE_KEY = "StageSaveData";
 	const string ONE_PLAY_KEY = "OnePlaySaveData";
-	const int STAFF_STAGE_ID = 65534;
 
 	static Game _instance;
 
@@ -254,7 +253,7 @@ public class Game : MonoBehaviour
 
 	public bool IsStaffActiveStage()
 	{
-		return ActiveStageId == STAFF_STAGE_ID;
+		return ActiveStageId == StageAccessor.STAFF_STAGE_ID;
 	}
 
 	/// <summary>

@@ -450,7 +450,7 @@ public class MainGameCtrl : MonoBehaviour {
 			// its tutorial is done or the third wave is reached.
 			if (startPoint != pos) {
 				_state = GAME_STATE.PLAYING;
-				if (Game.instance.ActiveStageId == 65534 || Game.instance.playerData.tutorialDone [1] || StageManager.Instance.waveCnt > 2) {
+				if (Game.instance.ActiveStageId == StageAccessor.STAFF_STAGE_ID || Game.instance.playerData.tutorialDone [1] || StageManager.Instance.waveCnt > 2) {
 					BallSwitchIndicator.Instance.StartCountDown ();
 				}
 			}
@@ -520,7 +520,7 @@ public class MainGameCtrl : MonoBehaviour {
 	/// flag is set.
 	/// </summary>
 	private bool NeedDisableTapForTutoiral(){
-		if (Game.instance.ActiveStageId == 65534) {
+		if (Game.instance.ActiveStageId == StageAccessor.STAFF_STAGE_ID) {
 			return false;
 		}
 
@@ -600,7 +600,7 @@ public class MainGameCtrl : MonoBehaviour {
 	/// is a multiple of 5 into the next one; for example 10.98 to 11.01 saves.
 	/// </summary>
 	void TryToSaveTempData() {
-		if (Game.instance.ActiveStageId == 65534) {
+		if (Game.instance.ActiveStageId == StageAccessor.STAFF_STAGE_ID) {
 			return;
 		}
 		if(state != MainGameCtrl.GAME_STATE.PLAYING)

@@ -1,7 +1,8 @@
 /// <summary>
-/// Stage ids; 65534 is the staff roll.
+/// Stage ids.
 /// </summary>
 public static class StageAccessor
 {
 	public const int ENDLESS_STAGE_ID = 65535;
+	public const int STAFF_STAGE_ID = 65534;
 }

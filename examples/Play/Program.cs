@@ -52,7 +52,7 @@ public static class Program
 		if (scene == "StaffRoll")
 		{
 			Game.instance.InitOnePlayData();
-			Game.instance.ActiveStageId = 65534;
+			Game.instance.ActiveStageId = StageAccessor.STAFF_STAGE_ID;
 		}
 		Host.LoadScene(scene);
 	}

@@ -106,7 +106,7 @@ public class HomeTests
 		Click(H + "ConfigButton");
 		Click(C + "StaffBtn", 30);
 		In("StaffRoll");
-		Assert.Equal(65534, Game.instance.ActiveStageId);
+		Assert.Equal(StageAccessor.STAFF_STAGE_ID, Game.instance.ActiveStageId);
 		Assert.Empty(Host.Errors);
 	}
 
