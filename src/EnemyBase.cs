@@ -291,9 +291,9 @@ public class EnemyBase : MonoBehaviour
 		int score = (int)HPMax;
 		data.addStageScore(score);
 		ScoreIndicator.Instance.addTargetScore(score);
-		int c = getEnemyCoin();
-		data.addStageCoin(c);
-		DropCoinEmitter(c, transform.position);
+		int coin = getEnemyCoin();
+		data.addStageCoin(coin);
+		DropCoinEmitter(coin, transform.position);
 		StageManager.Instance.DropSoul(soul, transform.position);
 		DropItemManager.instance.DropItem(transform.position);
 

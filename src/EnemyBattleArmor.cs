@@ -109,13 +109,11 @@ public class EnemyBattleArmor : EnemyBase {
     }
     //弾の発射位置
     protected Vector3 GetBulletPosition(Transform trans) {
-        Vector3 position = transform.FindChild("model").FindChild("blackcatTank:root").FindChild("blackcatTank:body").FindChild("blackcatTank:drill 1").transform.position;
-        return position;
+        return transform.FindChild("model").FindChild("blackcatTank:root").FindChild("blackcatTank:body").FindChild("blackcatTank:drill 1").position;
     }
 
     protected Vector3 GetMissilePosition(Transform trans) {
-        Vector3 position = transform.FindChild("model").FindChild("blackcatTank:root").FindChild("blackcatTank:body").FindChild("blackcatTank:catapult").transform.position;
-        return position;
+        return transform.FindChild("model").FindChild("blackcatTank:root").FindChild("blackcatTank:body").FindChild("blackcatTank:catapult").position;
     }
 
     public override void TakeDamage(float d, bool isCritical, Vector3 effPos, Vector3 labelPos, bool weakpoint, bool isAddSP = true, bool isSkill = false) {

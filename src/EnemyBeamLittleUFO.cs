@@ -136,8 +136,8 @@ public class EnemyBeamLittleUFO : EnemyBase
 
     protected override void PlayDieEffect()
     {
-        Transform chest = transform.Find("model");
-        Vector3 vecDist = Camera.main.transform.position - chest.position;
+        Transform model = transform.Find("model");
+        Vector3 vecDist = Camera.main.transform.position - model.position;
             
         vecDist = vecDist.normalized * 5;
         vecDist += transform.position;

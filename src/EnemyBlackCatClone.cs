@@ -85,14 +85,14 @@ public class EnemyBlackCatClone : EnemyBlackCat
         // Appear to darkness
         Vector3 pos = this.transform.position + this.transform.forward * 7.0f;
 
-        GameObject obj = StageManager.Instance.CreateEnemy(0, "enemyBlackCatDummy", pos, Quaternion.identity, 0, 1, this.level, (int)this.bulletSpeed);
-        if (obj)
+        GameObject dummy = StageManager.Instance.CreateEnemy(0, "enemyBlackCatDummy", pos, Quaternion.identity, 0, 1, this.level, (int)this.bulletSpeed);
+        if (dummy)
         {
-            Vector3 vfxPos = GetVFXPosition(obj.transform);
+            Vector3 vfxPos = GetVFXPosition(dummy.transform);
             vfxPos.z -= 2.0f;
             DummySkillVFXPrefab.Spawn(vfxPos, Quaternion.LookRotation(this.transform.forward));
             // The decoy shares this clone's rect slot so it keeps to the same area.
-            obj.GetComponent<WayFinder>().rectNum = this.GetComponent<WayFinder>().rectNum;
+            dummy.GetComponent<WayFinder>().rectNum = this.GetComponent<WayFinder>().rectNum;
         }
     }
     
@@ -127,9 +127,9 @@ public class EnemyBlackCatClone : EnemyBlackCat
 		}
     }
 	
-	IEnumerator Tutorial11Corutine (float delay, GameObject o) {
+	IEnumerator Tutorial11Corutine (float delay, GameObject bullet) {
 		yield return new WaitForSeconds(delay);
-        Vector3 target = o.transform.position;
+        Vector3 target = bullet.transform.position;
         // The hint is drawn 2 units toward -x of the bullet.
         target.x -= 2.0f;
         var pos2d = (Vector2)Camera.main.WorldToScreenPoint(target);
@@ -144,7 +144,7 @@ public class EnemyBlackCatClone : EnemyBlackCat
 		TutorialManager.Instance.ShowTutorialWithoutTarget(10, false);
     }
 	
-	IEnumerator Tutorial2Corutine (float delay, GameObject o) {
+	IEnumerator Tutorial2Corutine (float delay, GameObject bullet) {
         // Skipped entirely when there is no second ball.
         if (Game.instance.playerData.secondBallId == -1)
         {
@@ -152,13 +152,13 @@ public class EnemyBlackCatClone : EnemyBlackCat
         }
         
 		yield return new WaitForSeconds(delay);
-        var posT = (Vector2)Camera.main.WorldToScreenPoint(o.transform.position);
+        var posT = (Vector2)Camera.main.WorldToScreenPoint(bullet.transform.position);
         TutorialManager.Instance.ShowTutorial(posT, 2);
         yield return new WaitForSeconds(1.3f);
         // If the bullet is gone, step 3 is marked done and saved, not shown.
-        if (o != null)
+        if (bullet != null)
         {
-            var pos = (Vector2)Camera.main.WorldToScreenPoint(o.transform.position);
+            var pos = (Vector2)Camera.main.WorldToScreenPoint(bullet.transform.position);
             TutorialManager.Instance.ShowTutorial(pos, 3);
         }
         else

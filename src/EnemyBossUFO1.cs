@@ -367,9 +367,9 @@ public class EnemyBossUFO1 : EnemyBase
 		Vector3 pos = new Vector3(ufoGarder1.position.x, EnemyBase.Y_OFFSET, ufoGarder1.position.z);
 		Quaternion rot = ufoGarder1.rotation;
 		Destroy(ufoGarder1.gameObject);
-		GameObject instantObj = StageManager.Instance.CreateEnemy(0, "enemyLittleUFORank30", pos, rot, 0, 1, level, ufoGarderBulletSpeed);
-		instantObj.GetComponent<EnemyLittleUFO>().shellCoolDown = 0.0f;
-		return instantObj;
+		GameObject enemy = StageManager.Instance.CreateEnemy(0, "enemyLittleUFORank30", pos, rot, 0, 1, level, ufoGarderBulletSpeed);
+		enemy.GetComponent<EnemyLittleUFO>().shellCoolDown = 0.0f;
+		return enemy;
 	}
 	
 	

@@ -232,19 +232,19 @@ public class EnemyBossUFO2 : EnemyBase
 	{
 		// Both bullets use the boss-centre-to-player direction, so they travel parallel from each
 		// hand rather than converging.
-		Vector3 pos1 = leftHand.position;
-		Vector3 pos2 = rightHand.position;
-		GameObject obj1 = (GameObject)Instantiate (bullet01Prefab, pos1, Quaternion.LookRotation ((PlayerCtrl.Instance.transform.position - this.transform.position).normalized));
-		GameObject obj2 = (GameObject)Instantiate (bullet01Prefab, pos2, Quaternion.LookRotation ((PlayerCtrl.Instance.transform.position - this.transform.position).normalized));
+		Vector3 leftPos = leftHand.position;
+		Vector3 rightPos = rightHand.position;
+		GameObject bulletLeft = (GameObject)Instantiate (bullet01Prefab, leftPos, Quaternion.LookRotation ((PlayerCtrl.Instance.transform.position - this.transform.position).normalized));
+		GameObject bulletRight = (GameObject)Instantiate (bullet01Prefab, rightPos, Quaternion.LookRotation ((PlayerCtrl.Instance.transform.position - this.transform.position).normalized));
 
-		obj1.GetComponent<EnemyBulletBase> ().SetParentEnemy (this);
-		obj1.GetComponent<EnemyBulletBase> ().speed = bulletSpeed;
-		obj2.GetComponent<EnemyBulletBase> ().SetParentEnemy (this);
-		obj2.GetComponent<EnemyBulletBase> ().speed = bulletSpeed;
+		bulletLeft.GetComponent<EnemyBulletBase> ().SetParentEnemy (this);
+		bulletLeft.GetComponent<EnemyBulletBase> ().speed = bulletSpeed;
+		bulletRight.GetComponent<EnemyBulletBase> ().SetParentEnemy (this);
+		bulletRight.GetComponent<EnemyBulletBase> ().speed = bulletSpeed;
 
 		//子弾情報をマネージャーに登録
-		StageManager.Instance.bulletList.Add (obj1);
-		StageManager.Instance.bulletList.Add (obj2);
+		StageManager.Instance.bulletList.Add (bulletLeft);
+		StageManager.Instance.bulletList.Add (bulletRight);
 
 	}
 	
@@ -582,9 +582,9 @@ public class EnemyBossUFO2 : EnemyBase
 	public void ResetRingSpeed () {
 		// Random.Range with ints excludes the top, so the step is 3 to 7. The magnitude grows, the
 		// direction flips, and it is capped at 60. For example, 30 becomes -35 with a step of 5. A
-		// speed of 0 becomes +rn.
-		int rn = Random.Range (3,8);
-		ringRotateSpeed += ringRotateSpeed > 0 ? rn : -rn;
+		// speed of 0 becomes +step.
+		int step = Random.Range (3,8);
+		ringRotateSpeed += ringRotateSpeed > 0 ? step : -step;
 		ringRotateSpeed = -ringRotateSpeed;
 		
 		if (Mathf.Abs(ringRotateSpeed) > 60f) {
@@ -617,8 +617,7 @@ public class EnemyBossUFO2 : EnemyBase
 
 		// Charge only builds while the animator is in Idle3. Other states still update the core
 		// size above.
-		int currentHash = getCurrentAnimatorHash ();
-		if (currentHash != NAME_HASH_IDLE_3)
+		if (getCurrentAnimatorHash () != NAME_HASH_IDLE_3)
 			return;
 		
 		currentCharge += chargeTime;
@@ -652,8 +651,8 @@ public class EnemyBossUFO2 : EnemyBase
 	{
 		// This gives an int from 0 to 9, so each funnel pattern set is picked half the time.
 		// Tracks are appended, so this must run only once per boss.
-		int rn = Random.Range (0,10); 
-		if (rn < 5) {
+		int pattern = Random.Range (0,10); 
+		if (pattern < 5) {
 			for (int i=0; i<funnel1TrackPattern1.Count; i++) {
 				funnelTrackx1.Add (funnel1TrackPattern1[i].x);
 				funnelTrackz1.Add (funnel1TrackPattern1[i].y);

@@ -147,14 +147,14 @@ public class EnemyRecoverLittleUFO : EnemyBase {
 	
 	
 	protected override void PlayDieEffect(){
-		Transform tf = transform.Find("model");
-		Vector3 prevPos = Camera.main.transform.position - tf.position;
+		Transform model = transform.Find("model");
+		Vector3 vfxPos = Camera.main.transform.position - model.position;
 		// The death effect is pushed 5 units from the model toward the camera and raised 5 units
 		// so it draws in front of the body.
-		prevPos = prevPos.normalized * 5;
-		prevPos += transform.position;
-		prevPos.y += 5;
-		DieVFXPrefab.Spawn(prevPos, Quaternion.identity);
+		vfxPos = vfxPos.normalized * 5;
+		vfxPos += transform.position;
+		vfxPos.y += 5;
+		DieVFXPrefab.Spawn(vfxPos, Quaternion.identity);
 	}
 	
 	public override void Died(){

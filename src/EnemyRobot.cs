@@ -79,8 +79,7 @@ public class EnemyRobot : EnemyBase {
 	
 	protected Vector3 GetBulletPosition(Transform trans){
 		// The bone path must match the model hierarchy exactly or Find returns null here.
-		Vector3 v = trans.Find("model/blackcatwalkTank:root/blackcatwalkTank:Pelvis/blackcatwalkTank:Waist/blackcatwalkTank:Machine_gun").position;
-		return v;
+		return trans.Find("model/blackcatwalkTank:root/blackcatwalkTank:Pelvis/blackcatwalkTank:Waist/blackcatwalkTank:Machine_gun").position;
 	}
 	
 	public override void TakeDamage(float d, bool isCritical, Vector3 effPos, Vector3 labelPos, bool weakpoint, bool isAddSP = true, bool isSkill = false) {
@@ -95,13 +94,13 @@ public class EnemyRobot : EnemyBase {
 	}
 	
 	protected override void PlayDieEffect(){
-		Transform tf = transform.Find("model/blackcatwalkTank:root/blackcatwalkTank:Pelvis/blackcatwalkTank:Waist");
-		Vector3 prevPos = Camera.main.transform.position - tf.position;
+		Transform waist = transform.Find("model/blackcatwalkTank:root/blackcatwalkTank:Pelvis/blackcatwalkTank:Waist");
+		Vector3 vfxPos = Camera.main.transform.position - waist.position;
 		// Death effect sits 6 units toward the camera from the waist and 5 units higher.
-		prevPos = prevPos.normalized * 6;
-		prevPos += tf.position;
-		prevPos.y += 5;
-		DieVFXPrefab.Spawn(prevPos, Quaternion.identity);
+		vfxPos = vfxPos.normalized * 6;
+		vfxPos += waist.position;
+		vfxPos.y += 5;
+		DieVFXPrefab.Spawn(vfxPos, Quaternion.identity);
 	}
 	
 	public override void Died(){
