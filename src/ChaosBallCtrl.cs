@@ -30,7 +30,7 @@ public class ChaosBallCtrl : BallCtrl {
         if (skillTimeLeft > 0) {
 			// Resistance is per mille: a resistance of 250 shortens the chaos debuff to 75% of the
 			// level's duration.
-			enemy.applyDebuff(EnemyBase.Debuff.CHAOS, SP_SKILL_EFFECT_TIME[skillLevel-1] * (1f - enemy.debuffResistance[2] / 1000f) );
+			enemy.applyDebuff(EnemyBase.Debuff.CHAOS, SP_SKILL_EFFECT_TIME[skillLevel-1] * (1f - enemy.debuffResistance[(int)EnemyBase.Debuff.CHAOS] / 1000f) );
         }
     }
     

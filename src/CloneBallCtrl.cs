@@ -28,8 +28,8 @@ public class CloneBallCtrl : BallCtrl {
         cloneBalls(SP_SKILL_LEVEL_BALL_COUNT[skillLevel-1], skillTimeLeft);
     }
 
-    void cloneBalls(int num, float skillTime) {
-        for (int i = 0; i < num; i++) {
+    void cloneBalls(int count, float skillTime) {
+        for (int i = 0; i < count; i++) {
             // Clone prefabs are picked by loop index, so the count can be at most 3; the clone
             // lifetime is one second shorter than skillTime.
             var clone = PlayerCtrl.Instance.CreateCloneBall(level, skillLevel, ninjaPrefabName[i],skillTime-1);
@@ -74,19 +74,18 @@ public class CloneBallCtrl : BallCtrl {
             return;
         }
 
-		// The damage value is stored in rotatingTimes; during the skill it is scaled by the
-		// level's ATK_RAT.
-		int rotatingTimes = GetBaseAtk ();
+		// During the skill the damage is scaled by the level's ATK_RAT.
+		int damage = GetBaseAtk ();
 
 
 		if (skillTimeLeft > 0) {
-			rotatingTimes = (int)(rotatingTimes * ATK_RAT[skillLevel-1]);
+			damage = (int)(damage * ATK_RAT[skillLevel-1]);
 		}
 
         // This cast requires a SphereCollider on the ball and a CapsuleCollider on the enemy, or
         // it throws.
         SphereCollider sphereCol = (SphereCollider)this.collider;
-        float tangen, k, x, a;        
+        float intercept, k, x, a;        
         CapsuleCollider enemyCol = (CapsuleCollider)col;
         Vector3 colPos = enemyCol.transform.TransformPoint(enemyCol.center);
         colPos.y = tr.position.y;
@@ -99,10 +98,10 @@ public class CloneBallCtrl : BallCtrl {
                 if (this.ballVelocity.x != 0) {
                     
                     // x is the perpendicular distance from the enemy center to the ball's travel
-                    // line, using the line z = kx + tangen.
+                    // line, using the line z = kx + intercept.
                     k = this.ballVelocity.z / this.ballVelocity.x;
-                    tangen = tr.position.z - tr.position.x * k;                   
-                    x = Mathf.Abs(colPos.x * k - colPos.z * 1 + tangen) / Mathf.Sqrt(k * k + 1);
+                    intercept = tr.position.z - tr.position.x * k;                   
+                    x = Mathf.Abs(colPos.x * k - colPos.z * 1 + intercept) / Mathf.Sqrt(k * k + 1);
                 } else {
                     // For a vertical path the distance is just the x offset; it is signed here,
                     // unlike the absolute value in the other branch.
@@ -140,10 +139,10 @@ public class CloneBallCtrl : BallCtrl {
         }
 
         // criticalRat is a percentage indexed by level.
-        bool critical = (UnityEngine.Random.Range(0.0f, 1.0f) < criticalRat[level] / 100) ? true : false;
+        bool critical = UnityEngine.Random.Range(0.0f, 1.0f) < criticalRat[level] / 100;
 
         //the damage
         Vector3 centerPos = (tr.position + colPos)/2;
-        enemy.TakeDamage(rotatingTimes, critical, effPos, centerPos, weakpoint, true, false);
+        enemy.TakeDamage(damage, critical, effPos, centerPos, weakpoint, true, false);
     }
 }

@@ -8,8 +8,8 @@ public class ElectricityEffect : MonoBehaviour
     Transform elecTr;
     Vector3 elecRots = new Vector3();
     int counter;
-    float lastRad;
-    float q;
+    float lastAngle;
+    float angle;
     bool triggered = true;
 
     float extent = 0.05f;
@@ -42,23 +42,23 @@ public class ElectricityEffect : MonoBehaviour
                 counter = 0;
 
 
-                q = lastRad;
+                angle = lastAngle;
 
                 // The loop redraws until the angle differs from the last one, so every jump shows
                 // a visible change.
-                while (lastRad == q)
+                while (lastAngle == angle)
                 {
-                    q = UnityEngine.Random.Range(0, 360);
+                    angle = UnityEngine.Random.Range(0, 360);
                 }
 
 
-                elecRots.z = q;
+                elecRots.z = angle;
                 elecTr.localRotation = Quaternion.Euler(elecRots);
 
                 // The electricity scale varies twice as much as the light, between 0.9 and 1.1.
                 elecTr.localScale = Vector3.one * (1 + sin * extent * 2);
 
-                lastRad = q;
+                lastAngle = angle;
             }
 
         }

@@ -40,10 +40,10 @@ public class FairyBallCtrl : BallCtrl
         if (skillLevel > charmLevelLimit) {
             // == charm all enemy
             for (int i = StageManager.Instance.enemyList.Count - 1; i >= 0; i--) {
-                GameObject clip = StageManager.Instance.enemyList[i] as GameObject;
-                if (clip == null) continue;
+                GameObject enemyObject = StageManager.Instance.enemyList[i] as GameObject;
+                if (enemyObject == null) continue;
 
-                EnemyAIBase ai = clip.GetComponent<EnemyAIBase>();
+                EnemyAIBase ai = enemyObject.GetComponent<EnemyAIBase>();
                 ai.ForceToTaunt();                
             }
         }
@@ -60,12 +60,11 @@ public class FairyBallCtrl : BallCtrl
         skillAnimator.SetTrigger("Trigger_Skill");
         
 
-        // This local hides the field; it maps level to a particle index, two levels per variant,
-        // capped at 2 (level 5 gives 2).
-        int skillLevel = level / 2;
-        if ( skillLevel > 2) skillLevel = 2;
+        // Maps level to a particle index, two levels per variant, capped at 2 (level 5 gives 2).
+        int particleIndex = level / 2;
+        if ( particleIndex > 2) particleIndex = 2;
 
-        GameObject particle = Instantiate(skillParticle[skillLevel], tr.position, Quaternion.identity) as GameObject;
+        GameObject particle = Instantiate(skillParticle[particleIndex], tr.position, Quaternion.identity) as GameObject;
         particle.GetComponent<unTimeScaledParticle>().isPrepared = true;
         particle.transform.localScale = skillScale;
 

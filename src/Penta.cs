@@ -37,8 +37,7 @@ public class Penta : MonoBehaviour {
 		meshFilter = this.GetComponent<MeshFilter>();
 
 		// Level 0 is read as the first level's stats, and the arrays are indexed by level - 1.
-		bool isMax = (level == 0);
-		if(isMax)
+		if(level == 0)
 			level = 1;
 
 		float atk = Config.atkOfBall[ballId, level - 1];

@@ -312,7 +312,7 @@ public class PlayerCtrl : MonoBehaviour
     public BallCtrl CreateBall(int ballId, float lifeTime)
     {
         //Prefab作成
-        string prefabPathBall = BALL_PREFAB_DIR + Game.instance.masterBallData[ballId, 0].ToString();
+        string prefabPathBall = BALL_PREFAB_DIR + Game.instance.masterBallData[ballId, 0];
 
         GameObject _objBall = Instantiate(Resources.Load(prefabPathBall)) as GameObject;
 
@@ -326,7 +326,7 @@ public class PlayerCtrl : MonoBehaviour
         newBall.setLevel(Game.instance.getBallLv(ballId, Game.instance.playerData.ball[ballId].exp));
         newBall.setSkillLevel(Game.instance.getBallSkillLv(ballId, Game.instance.playerData.ball[ballId].skillExp));
 
-        newBall.name = Game.instance.masterBallData[ballId, 0].ToString();
+        newBall.name = Game.instance.masterBallData[ballId, 0];
         newBall.ballId = ballId;
 
         _balls.Add(newBall);
@@ -591,8 +591,8 @@ public class PlayerCtrl : MonoBehaviour
         
     }
 
-    // 現在のComboに基づき、Ballの攻撃力にバーフをかける
-    protected void addAttackBonusOfCombo()
+    // Gives the balls the speed bonus of the current combo tier.
+    protected void addSpeedBonusOfCombo()
     {
         // bonusOfComboを取得
         
@@ -639,16 +639,16 @@ public class PlayerCtrl : MonoBehaviour
         {
             // SP per hit is the current ball's spCharge at its level, times the fever ratio, then
             // times 1.5 with BURNER. No SP is gained while the current ball's skill is running.
-            float sp = CalculateSPAccordingToCombo() * spBonusRat;
+            float spGain = GetSpChargeOfCurrentBall() * spBonusRat;
             if (Game.instance.activeGameItem[(int)GameItemCategory.BURNER])
             {
-                sp *= 1.5f;
+                spGain *= 1.5f;
             }
 
-            AddSp(sp);
+            AddSp(spGain);
         }
 
-        addAttackBonusOfCombo();
+        addSpeedBonusOfCombo();
         AddHitCount();
     }
 
@@ -696,19 +696,18 @@ public class PlayerCtrl : MonoBehaviour
             FieldUIManager.Instance.ComboIndicator.ResetCombo();
             FieldUIManager.Instance.ComboIndicator.FadeOutComboUI();
 
-            addAttackBonusOfCombo();
+            addSpeedBonusOfCombo();
         }
     }
 
-    protected float CalculateSPAccordingToCombo()
+    protected float GetSpChargeOfCurrentBall()
     {
         BallCtrl ball = getCurrentBall();
         if (ball == null)
         {
             return 0;
         }
-        float sp = ball.spCharge[ball.level];
-        return sp;
+        return ball.spCharge[ball.level];
     }
 
     /// <summary>
@@ -869,8 +868,8 @@ public class PlayerCtrl : MonoBehaviour
         {
             // ボールを新たに作成する
             BallCtrl newball = CreateBall(mainBallId, 360000.0f);
-            newball.GetComponent<BallCtrl>().transform.position = new Vector3(0.0f, 5.4f, -46.0f);
-            newball.GetComponent<BallCtrl>().transform.rotation = Quaternion.LookRotation(new Vector3(0, 0, 1));
+            newball.transform.position = new Vector3(0.0f, Common.BALL_HEIGHT, -46.0f);
+            newball.transform.rotation = Quaternion.LookRotation(Vector3.forward);
 
             // ボールの落下アニメーションを表示する
             newball.SwitchBallAnimation(time);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class VFXBallStrike : MonoBehaviour
 {
-    private ParticleSystem p;
+    private ParticleSystem particle;
 
     private int spdUpLevel = 0;
     /// <summary>
@@ -14,12 +14,12 @@ public class VFXBallStrike : MonoBehaviour
 
 	private void Start ()
     {
-        p = GetComponent<ParticleSystem>();
+        particle = GetComponent<ParticleSystem>();
 	}
 
     public void Activate()
     {
-        p.enableEmission = true;
+        particle.enableEmission = true;
     }
 
     public void Deactivate()
@@ -28,15 +28,15 @@ public class VFXBallStrike : MonoBehaviour
 
     public bool isActive()
     {
-        if (p == null)
+        if (particle == null)
             return false;
 
-        return p.enableEmission;
+        return particle.enableEmission;
     }
 
     public void UpgradeSpeed(int pLevel)
     {
-        if(p == null)
+        if(particle == null)
             return;
         
         // Level 0 maps to index 1, so any upgrade call yields a visible trail; negatives clamp to
@@ -44,14 +44,14 @@ public class VFXBallStrike : MonoBehaviour
         spdUpLevel = pLevel + 1;
         spdUpLevel = Mathf.Clamp(spdUpLevel, 0, 5);
 
-        p.startLifetime = lifeTimes[spdUpLevel];
-        p.emissionRate = emmisionRates[spdUpLevel];
+        particle.startLifetime = lifeTimes[spdUpLevel];
+        particle.emissionRate = emmisionRates[spdUpLevel];
     }
 
     public void ResetStrikeVFX()
     {
         spdUpLevel = 0;
-        p.startLifetime = lifeTimes[spdUpLevel];
-        p.emissionRate = emmisionRates[spdUpLevel];
+        particle.startLifetime = lifeTimes[spdUpLevel];
+        particle.emissionRate = emmisionRates[spdUpLevel];
     }
 }
