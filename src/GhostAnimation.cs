@@ -7,9 +7,9 @@ public class GhostAnimation : MonoBehaviour {
     [HideInInspector]private Vector3 destination;
 	private Transform tr;
 	Vector3 currentPos;
-	Vector3 forward;
-	bool flag_flying = false;
-	Bezier b;
+	Vector3 previousPos;
+	bool flying = false;
+	Bezier bezierPath;
 	float normalizedTime;
 	float acceleration;
 	float speed;
@@ -29,51 +29,51 @@ public class GhostAnimation : MonoBehaviour {
 		currentPos = tr.position;
 	}
 
-	public void CreatePath(Vector3 o)
+	public void CreatePath(Vector3 start)
 	{
-		origin = o;
-		Vector3 d = PlayerCtrl.Instance.tr.position;
+		origin = start;
+		Vector3 end = PlayerCtrl.Instance.tr.position;
 		// The path ends 6 units above the ground at the player's x and z.
-		d.y = 6;
+		end.y = 6;
 
-		b = new Bezier();
+		bezierPath = new Bezier();
 
-		Vector3 ControlPoint = o;
-		Vector3 ControlPoint2 = d;
+		Vector3 ControlPoint = start;
+		Vector3 ControlPoint2 = end;
 
 		// The first control point is pushed 10 units further from x = 0, which bows the curve
 		// outward.
 		ControlPoint.x = ControlPoint.x > 0 ? ControlPoint.x + 10 : ControlPoint.x - 10;
 		ControlPoint.z -= 5;
-		ControlPoint2.x = ControlPoint.x > 0 ? d.x + 10 : d.x - 10;
+		ControlPoint2.x = ControlPoint.x > 0 ? end.x + 10 : end.x - 10;
 
-		b.CreatePath (origin, ControlPoint, ControlPoint2, d);
+		bezierPath.CreatePath (origin, ControlPoint, ControlPoint2, end);
 
 	}
 
-	public void Fly(Vector3 origin, float t)
+	public void Fly(Vector3 origin, float duration)
 	{
-		flag_flying = true;
+		flying = true;
 		normalizedTime = 0;
 		CreatePath (origin);
-		// With constant acceleration 2/t², progress is a·t²/2, reaching 1 at time t.
-		acceleration = 2 / (t * t);
+		// With constant acceleration 2/duration², progress after time t is a·t²/2, reaching 1 at t = duration.
+		acceleration = 2 / (duration * duration);
 		speed = 0;
 	}
 
 	void Update () 
 	{
-		if (flag_flying)
+		if (flying)
 		{
 			speed += acceleration * Time.deltaTime;
 			normalizedTime += speed * Time.deltaTime;
 
-			tr.position = b.BezierPathCalculation (normalizedTime);
-			forward = currentPos;
-			if (forward != tr.position)
+			tr.position = bezierPath.BezierPathCalculation (normalizedTime);
+			previousPos = currentPos;
+			if (previousPos != tr.position)
 			{
 				// The ghost faces its previous position, the point it just came from.
-				tr.LookAt(forward);
+				tr.LookAt(previousPos);
 			}
 			currentPos = tr.position;
 			if (normalizedTime > 1)

@@ -334,8 +334,7 @@ public class MainGameCtrl : MonoBehaviour {
 				// Moves the ball to the touch point while keeping its speed and pointing it in the
 				// new direction.
 				if (objPos != mainBall.tr.position) {
-					Quaternion plate3DRot = Quaternion.LookRotation (objPos - mainBall.tr.position);
-					mainBall.tr.rotation = plate3DRot; 
+					mainBall.tr.rotation = Quaternion.LookRotation (objPos - mainBall.tr.position);
 					mainBall.ballVelocity = (objPos - mainBall.tr.position).normalized * mainBall.ballVelocity.magnitude;
 					mainBall.tr.position = objPos;
 				}
@@ -391,8 +390,7 @@ public class MainGameCtrl : MonoBehaviour {
 		// not used to steer.
 		if (mainBall.tr.position != objPos) {
 			if (preStartPoint != startPoint) {
-				Quaternion plate3DRot = Quaternion.LookRotation (objPos - mainBall.tr.position);
-				mainBall.tr.rotation = plate3DRot; 
+				mainBall.tr.rotation = Quaternion.LookRotation (objPos - mainBall.tr.position);
 				mainBall.ballVelocity = (objPos - mainBall.tr.position).normalized * mainBall.ballVelocity.magnitude;
 				mainBall.tr.position = objPos;
 			}
@@ -612,8 +610,7 @@ public class MainGameCtrl : MonoBehaviour {
 		int intEndTime = Mathf.FloorToInt (endTime);
 		// A frame longer than one second can skip past the boundary and miss that save.
 		if (intStartTime %  5 == 0 && intEndTime % 5 == 1) {
-			int hp = PlayerCtrl.Instance.hp;
-			Game.instance.SaveEndlessPlayerData (hp);
+			Game.instance.SaveEndlessPlayerData (PlayerCtrl.Instance.hp);
 		}
 	}
 }

@@ -31,7 +31,7 @@ public class ScoreIndicator : MonoBehaviour {
     // Use this for initialization
     void Start () {
         latestScoreAnimator = transform.FindChild("Latest").GetComponent<Animator>();
-        transform.FindChild("Text").GetComponent<Text>().text = Common.CovertIntToString(score, 6) + "";
+        transform.FindChild("Text").GetComponent<Text>().text = Common.CovertIntToString(score, 6);
         // In endless mode the counter is hidden, but scores are still summed so getScore stays
         // correct.
         if (Game.instance.ActiveStageId == StageAccessor.ENDLESS_STAGE_ID)
@@ -58,7 +58,7 @@ public class ScoreIndicator : MonoBehaviour {
         {
             return;
         }
-        transform.FindChild("Text").GetComponent<Text>().text = Common.CovertIntToString(score, 6) + "";
+        transform.FindChild("Text").GetComponent<Text>().text = Common.CovertIntToString(score, 6);
     }
 	
     public void addTargetScore(int add)

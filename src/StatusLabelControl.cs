@@ -35,8 +35,8 @@ public class StatusLabelControl : MonoBehaviour
             // Takes the screen point relative to the screen centre and divides by the canvas
             // scale, so the result is in local canvas units; e.g. at 1920x1080 a point at
             // (1200,700) becomes (240,160) before the offset.
-            Vector3 screenSize = new Vector3(Screen.width / 2.0f, Screen.height / 2.0f, 0);
-            Vector3 vPos = Camera.main.WorldToScreenPoint(enemy.position) - screenSize;
+            Vector3 screenCenter = new Vector3(Screen.width / 2.0f, Screen.height / 2.0f, 0);
+            Vector3 vPos = Camera.main.WorldToScreenPoint(enemy.position) - screenCenter;
             vPos.z = 0;
             vPos.y += offSet;
             vPos /= canvas.scaleFactor;

@@ -6,8 +6,8 @@ public class VFX_Explosion : MonoBehaviour
 	void Awake ()
     {
         ps = GetComponentsInChildren<ParticleSystem>();
-        wave = transform.FindChild("hemi_sphere").FindChild("Sphere").transform;
-        ring = transform.FindChild("hemi_sphere").FindChild("Quad").transform;
+        wave = transform.FindChild("hemi_sphere").FindChild("Sphere");
+        ring = transform.FindChild("hemi_sphere").FindChild("Quad");
     }
 
     private float[] smokeSpeed = {160, 180, 200, 213, 226, 240};
