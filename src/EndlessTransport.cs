@@ -42,10 +42,10 @@ public class EndlessTransport : MonoBehaviour {
     public void UpdateUI()
     {
         // For example, step 3 starts at wave 31 and costs Config.TransPortCost[3].
-        int wave = jumpStep * 10 + 1;
+        int startWave = jumpStep * 10 + 1;
         int cost = Config.TransPortCost[jumpStep];
         coin.text = Common.CovertIntToString(cost, 4);
-        this.wave.text = Common.CovertIntToString(wave, 2);
+        wave.text = Common.CovertIntToString(startWave, 2);
         // The OK button is disabled while the player cannot afford the current step.
         okBtn.interactable = (Game.instance.getUserCoin() >= cost);
         InitText();

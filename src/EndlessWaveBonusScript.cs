@@ -75,7 +75,7 @@ public class EndlessWaveBonusScript : MonoBehaviour {
 		if(Game.instance.stageSaveData.secondBall != -1)
 			ball2.sprite = AtlasManager.dictSprites[Game.instance.masterBallData[Game.instance.stageSaveData.secondBall, 0]];
 		
-		int selectedId = 0;
+		int slotIndex = 0;
 		// Walks ball ids 0..6 and skips the two equipped ones, so up to six slots get filled in id
 		// order; GetSelectedBallId must skip the same way to map a slot back to an id.
 		for(int i = 0; i < 7; ++i)
@@ -85,14 +85,14 @@ public class EndlessWaveBonusScript : MonoBehaviour {
 			
 			if(Game.instance.playerData.ball.ContainsKey(i))
 			{
-				newBall[selectedId].sprite = AtlasManager.dictSprites[Game.instance.masterBallData[i, 0]];
+				newBall[slotIndex].sprite = AtlasManager.dictSprites[Game.instance.masterBallData[i, 0]];
 			}
 			else
 			{
 				// A slot for a ball the player doesn't own shows the "Hatena" sprite.
-				newBall[selectedId].sprite = AtlasManager.dictSprites["Hatena"];
+				newBall[slotIndex].sprite = AtlasManager.dictSprites["Hatena"];
 			}
-			++selectedId;
+			++slotIndex;
 		}
 
 		OnSliding();
@@ -189,17 +189,17 @@ public class EndlessWaveBonusScript : MonoBehaviour {
 	{
 		// The slot index comes from the current slider position, so the slot that scales is the
 		// one under the slider now.
-		int selectedBallId = GetSelectedBallIndex();
+		int selectedBallIndex = GetSelectedBallIndex();
 
 		if(ballIndex == 0)
 		{
 			ball1.transform.localScale = Vector3.one * per;
-			newBall[selectedBallId].transform.localScale = Vector3.one * per;
+			newBall[selectedBallIndex].transform.localScale = Vector3.one * per;
 		}
 		else
 		{
 			ball2.transform.localScale = Vector3.one * per;
-			newBall[selectedBallId].transform.localScale = Vector3.one * per;
+			newBall[selectedBallIndex].transform.localScale = Vector3.one * per;
 		}
 	}
 	
@@ -224,10 +224,10 @@ public class EndlessWaveBonusScript : MonoBehaviour {
 				ball2.sprite = AtlasManager.dictSprites[Game.instance.masterBallData[Game.instance.playerData.secondBallId, 0]];
 			}
 
-			int selectedBallId = GetSelectedBallIndex();
+			int selectedBallIndex = GetSelectedBallIndex();
 			// Filling the empty second slot of a one-ball run swaps no ball out.
 			if(switchedBall != -1)
-				newBall[selectedBallId].sprite = AtlasManager.dictSprites[Game.instance.masterBallData[switchedBall, 0]];
+				newBall[selectedBallIndex].sprite = AtlasManager.dictSprites[Game.instance.masterBallData[switchedBall, 0]];
 
 			preSize = 0;
 			currentSize = 1;			

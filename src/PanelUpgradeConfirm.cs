@@ -30,7 +30,7 @@ public class PanelUpgradeConfirm : MonoBehaviour {
     #region private values
     private static PanelUpgradeConfirm __instance = null;
     public static PanelUpgradeConfirm Instance { get { return __instance; } }
-	private System.Collections.Generic.List<int> arrowIndex;
+	private List<int> arrowIndex;
 	private List<string> arrowString;
 	float _shiningDirection = 1;
 	float _shiningA = 0;
@@ -50,7 +50,7 @@ public class PanelUpgradeConfirm : MonoBehaviour {
     }
 	// Use this for initialization
 	void Start () {
-        arrowIndex = new System.Collections.Generic.List<int>();
+        arrowIndex = new List<int>();
 		arrowString = new List<string>();
 	}
 	
@@ -84,7 +84,7 @@ public class PanelUpgradeConfirm : MonoBehaviour {
         if (isUnlock) titleText.text = LocalizationManager.dictionary["unlock_ball"];
         else titleText.text = LocalizationManager.dictionary["upgrade_ball"];
 
-		arrowIndex = new System.Collections.Generic.List<int>();
+		arrowIndex = new List<int>();
 		arrowString = new List<string>();
 		nextAttackText.gameObject.SetActive(!isUnlock);
 		nextCriticalText.gameObject.SetActive(!isUnlock);
@@ -99,17 +99,15 @@ public class PanelUpgradeConfirm : MonoBehaviour {
 		string skillName = Game.instance.masterBallData[ballId, 1];
 
         //icon
-        var icon = AtlasManager.dictSprites[Game.instance.masterBallData[ballId, 0]];
-        iconImage.sprite = icon;
+        iconImage.sprite = AtlasManager.dictSprites[Game.instance.masterBallData[ballId, 0]];
         nameText.text = Game.instance.GetHighestUnlocked() > Config.BALL_UNLOCK_CON[ballId] ? 
             LocalizationManager.dictionary[skillName] : "???";
         skillText.text = Game.instance.GetHighestUnlocked() > Config.BALL_UNLOCK_CON[ballId] ? 
                          LocalizationManager.dictionary[skillName + "_desc"] : 
                          LocalizationManager.GetReplacableString("ball_unlock_desc", Config.BALL_UNLOCK_CON[ballId].ToString());
 
-		string name = Game.instance.masterBallData[ballId, 1];
 		//coin and fragments
-		var costs = Config.Instance._catballCosts[name][Mathf.Clamp(level, 0, 5)];
+		var costs = Config.Instance._catballCosts[skillName][Mathf.Clamp(level, 0, 5)];
 		fragmentImage.sprite = LoadManager.LoadFragmentSprite("fragment_"+ballId);
 		fragmentText.text = costs.fragment.ToString();
         fragmentText.color = hasEnoughFragments ? Color.white : Config.COLOR_RED;
@@ -180,14 +178,14 @@ public class PanelUpgradeConfirm : MonoBehaviour {
 	/// and all are hidden.
 	/// </summary>
 	public void StarsUpdate(int level){
-		int num = 0;
+		int starIndex = 0;
 		_shiningStar = null;
 		foreach(Image img in starsRoot.GetComponentsInChildren<Image>(true)){
-			if (num == level-1){
+			if (starIndex == level-1){
 				_shiningStar = img;
 				img.gameObject.SetActive(true);	
 			}
-			else if (num < level){
+			else if (starIndex < level){
 				img.gameObject.SetActive(true);	
 				img.color = Color.white;
 
@@ -195,7 +193,7 @@ public class PanelUpgradeConfirm : MonoBehaviour {
 			else{
 				img.gameObject.SetActive(false);
 			}
-			num ++;
+			starIndex ++;
 		}
 	}
     #endregion
@@ -264,14 +262,14 @@ public class PanelUpgradeConfirm : MonoBehaviour {
 			int nextIndex = 0;
 			string text = string.Empty;
 
-			arrowIndex = new System.Collections.Generic.List<int>();
-			int commentNum = 0;
+			arrowIndex = new List<int>();
+			int commaCount = 0;
 			// Commas are counted, both full-width and ASCII, so a line break can be added after
 			// the last one.
 			foreach(char c in props.detail)
 			{
 				if (c.CompareTo('，')==0 || c.CompareTo(',')==0)
-					commentNum ++;
+					commaCount ++;
 			}
 			
 			// The two detail strings are walked in step, one number per pass. When numbers differ,
@@ -297,8 +295,8 @@ public class PanelUpgradeConfirm : MonoBehaviour {
 						text += currentChar;
 						if (currentChar.CompareTo('，')==0 || currentChar.CompareTo(',')==0)
 						{
-							commentNum --;
-							if (commentNum==0)
+							commaCount --;
+							if (commaCount==0)
 								text +='\n';
 						}
 					}

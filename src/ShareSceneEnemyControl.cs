@@ -9,8 +9,8 @@ public class ShareSceneEnemyControl : MonoBehaviour {
     private Transform enemy2;
     private RuntimeAnimatorController animControl1;
     private RuntimeAnimatorController animControl2;
-    private Animator mainCharacterAnimator1;
-    private Animator mainCharacterAnimator2;
+    private Animator enemyAnimator1;
+    private Animator enemyAnimator2;
 
 	void Awake () {
         enemy1 = transform.FindChild("Enemy1");
@@ -33,33 +33,33 @@ public class ShareSceneEnemyControl : MonoBehaviour {
 
         string path1 = "Prefabs/enemy/" + enemy1Name;
         string path2 = "Prefabs/enemy/" + enemy2Name;
-        GameObject obj1 = Instantiate(Resources.Load(path1), enemy1.position, enemy1.rotation) as GameObject;
-        obj1.transform.SetParent(enemy1);
-        obj1.transform.localScale = Vector3.one;
+        GameObject enemyObj1 = Instantiate(Resources.Load(path1), enemy1.position, enemy1.rotation) as GameObject;
+        enemyObj1.transform.SetParent(enemy1);
+        enemyObj1.transform.localScale = Vector3.one;
         // Both components must be present on every enemy prefab, or GetComponent returns null and
         // this line throws.
-        obj1.GetComponent<EnemyBase>().enabled = false;
-        obj1.GetComponent<EnemyAIBase>().enabled = false;
-        foreach (ParticleSystem ps in obj1.GetComponentsInChildren<ParticleSystem>())
+        enemyObj1.GetComponent<EnemyBase>().enabled = false;
+        enemyObj1.GetComponent<EnemyAIBase>().enabled = false;
+        foreach (ParticleSystem ps in enemyObj1.GetComponentsInChildren<ParticleSystem>())
         {
             ps.Stop();
         }
-        GameObject obj2 = Instantiate(Resources.Load(path2), enemy2.position, enemy2.rotation) as GameObject;
-        obj2.transform.SetParent(enemy2);
-        obj2.transform.localScale = Vector3.one;
-        obj2.GetComponent<EnemyBase>().enabled = false;
-        obj2.GetComponent<EnemyAIBase>().enabled = false;
+        GameObject enemyObj2 = Instantiate(Resources.Load(path2), enemy2.position, enemy2.rotation) as GameObject;
+        enemyObj2.transform.SetParent(enemy2);
+        enemyObj2.transform.localScale = Vector3.one;
+        enemyObj2.GetComponent<EnemyBase>().enabled = false;
+        enemyObj2.GetComponent<EnemyAIBase>().enabled = false;
         // Hides the cat riders and one model group on the boss UFO so that only the craft is shown
         // in the pose.
         if (enemy2Name.Contains("BossUFO"))
         {
-            obj2.transform.FindChild("model/blackcatUfo1").gameObject.SetActive(false);
-            obj2.transform.FindChild("model/blackcatUfo2").gameObject.SetActive(false);
-            obj2.transform.FindChild("model/blackcatUfo3").gameObject.SetActive(false);
-            obj2.transform.FindChild("model/blackcatUfo4").gameObject.SetActive(false);
-            obj2.transform.FindChild("model/ufoBoss:ufoBoss/ufoBoss:aOnlyGrp").gameObject.SetActive(false);
+            enemyObj2.transform.FindChild("model/blackcatUfo1").gameObject.SetActive(false);
+            enemyObj2.transform.FindChild("model/blackcatUfo2").gameObject.SetActive(false);
+            enemyObj2.transform.FindChild("model/blackcatUfo3").gameObject.SetActive(false);
+            enemyObj2.transform.FindChild("model/blackcatUfo4").gameObject.SetActive(false);
+            enemyObj2.transform.FindChild("model/ufoBoss:ufoBoss/ufoBoss:aOnlyGrp").gameObject.SetActive(false);
         }
-        foreach (ParticleSystem ps in obj2.GetComponentsInChildren<ParticleSystem>())
+        foreach (ParticleSystem ps in enemyObj2.GetComponentsInChildren<ParticleSystem>())
         {
             ps.Stop();
         }
@@ -91,9 +91,9 @@ public class ShareSceneEnemyControl : MonoBehaviour {
         {
             path1 += "BlackCatEnemyControl1";
         }
-        mainCharacterAnimator1 = enemy1.GetChild(0).FindChild("model").GetComponent<Animator>();
+        enemyAnimator1 = enemy1.GetChild(0).FindChild("model").GetComponent<Animator>();
         animControl1 = Resources.Load(path1) as RuntimeAnimatorController;
-        mainCharacterAnimator1.runtimeAnimatorController = animControl1;
+        enemyAnimator1.runtimeAnimatorController = animControl1;
 
         string path2 = "ShareAnimation/";
         if (enemy2Name.Contains("Armor"))
@@ -116,9 +116,9 @@ public class ShareSceneEnemyControl : MonoBehaviour {
         {
             path2 += "BossUFOEnemyControl2";
         }
-        mainCharacterAnimator2 = enemy2.GetChild(0).FindChild("model").GetComponent<Animator>();
+        enemyAnimator2 = enemy2.GetChild(0).FindChild("model").GetComponent<Animator>();
         animControl2 = Resources.Load(path2) as RuntimeAnimatorController;
-        mainCharacterAnimator2.runtimeAnimatorController = animControl2;
+        enemyAnimator2.runtimeAnimatorController = animControl2;
     }
 
 }
