@@ -212,15 +212,15 @@ public class AudioManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fades the BGM to target (below 0 means silence) over fadeMs, after delay ms.
+	/// Fades the BGM to target (below 0 means silence) over fadeMs, after delayMs (both in milliseconds).
 	/// </summary>
-	public void ChangeBgmVolume(int fadeMs, float target, int delay)
+	public void ChangeBgmVolume(int fadeMs, float target, int delayMs)
 	{
 		if (target >= 0f)
 		{
 			bgmVolume = target;
 		}
-		StartFade(delay / 1000f, fadeMs / 1000f, bgm.volume, Mathf.Max(target, 0f), false);
+		StartFade(delayMs / 1000f, fadeMs / 1000f, bgm.volume, Mathf.Max(target, 0f), false);
 	}
 
 	/// <summary>

@@ -363,9 +363,6 @@ public class StagePlayData {
 	
 	public string getResultText(bool isWin) {
 		
-		string result = string.Empty;
-		
-		
-		return result;
+		return string.Empty;
 	}
 }

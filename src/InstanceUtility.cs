@@ -12,18 +12,17 @@ public class InstanceUtility : MonoBehaviour {
     public static Type GetInstance<Type>(GameObject prefab, Transform parent) where Type : Component {
         // The instance is created at the world origin and only then parented, so the local values
         // set below fully define its placement.
-        GameObject tempObj = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject instance = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
         // Assigning parent keeps the world pose, so local scale, position and rotation must be
         // reset after this line, not before.
-        tempObj.transform.parent = parent;
-        tempObj.transform.localScale = Vector3.one;
-        tempObj.transform.localPosition = Vector3.zero;
-        tempObj.transform.localEulerAngles = Vector3.zero;
+        instance.transform.parent = parent;
+        instance.transform.localScale = Vector3.one;
+        instance.transform.localPosition = Vector3.zero;
+        instance.transform.localEulerAngles = Vector3.zero;
 
         // Returns null when the prefab has no Type on its root object; the instance still exists
         // under the parent.
-        Type com = tempObj.GetComponent<Type>();
-        return com;
+        return instance.GetComponent<Type>();
     }
 
     /// <summary>
@@ -40,14 +39,13 @@ public class InstanceUtility : MonoBehaviour {
     public static Type GetInstance<Type>(GameObject prefab, Transform parent, Vector3 localPosition, Vector3 localScale, Vector3 localEulerAngles) where Type : Component {
         // Same order as the overload above: parent first, then the caller's local values override
         // whatever the reparenting left behind.
-        GameObject tempObj = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
-        tempObj.transform.parent = parent;
-        tempObj.transform.localScale = localScale;
-        tempObj.transform.localPosition = localPosition;
-        tempObj.transform.localEulerAngles = localEulerAngles;
+        GameObject instance = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        instance.transform.parent = parent;
+        instance.transform.localScale = localScale;
+        instance.transform.localPosition = localPosition;
+        instance.transform.localEulerAngles = localEulerAngles;
 
-        Type com = tempObj.GetComponent<Type>();
-        return com;
+        return instance.GetComponent<Type>();
     }
 
     /// <summary>
@@ -64,29 +62,27 @@ public class InstanceUtility : MonoBehaviour {
     public static Type LoadInstance<Type>(string loadPath, Transform parent, Vector3 localPosition, Vector3 localScale, Vector3 localEulerAngles) where Type : Component {
         // Resources.Load yields null for a missing path, and Instantiate throws on a null
         // original, so that case never reaches the null check below.
-        GameObject tempObj = Instantiate(Resources.Load(loadPath)) as GameObject;
+        GameObject instance = Instantiate(Resources.Load(loadPath)) as GameObject;
 
         // The cast gives null when the loaded asset is not a GameObject.
-        if(tempObj == null)
+        if(instance == null)
         {
             return default(Type);
         }
 
-        tempObj.transform.parent = parent;
-        tempObj.transform.localScale = localScale;
-        tempObj.transform.localPosition = localPosition;
-        tempObj.transform.localEulerAngles = localEulerAngles;
+        instance.transform.parent = parent;
+        instance.transform.localScale = localScale;
+        instance.transform.localPosition = localPosition;
+        instance.transform.localEulerAngles = localEulerAngles;
 
-        Type com = tempObj.GetComponent<Type>();
-        return com;
+        return instance.GetComponent<Type>();
     }
 
     /// <summary>
     /// Loads with identity local transform: zero position and rotation, unit scale.
     /// </summary>
     public static Type LoadInstance<Type>(string loadPath, Transform parent) where Type : Component {
-        Type com = LoadInstance<Type>(loadPath, parent, Vector3.zero, Vector3.one, Vector3.zero);
-        return com;
+        return LoadInstance<Type>(loadPath, parent, Vector3.zero, Vector3.one, Vector3.zero);
     }
         
 }

@@ -65,12 +65,12 @@ public class SquaishPersistence : Persistence
         audioMute = GetInt(KEY_AUDIO_MUTE);
     }
 
-    public void SetDifficulty(int targetHard)
+    public void SetDifficulty(int targetDifficulty)
     {
         // Writes only on change, so repeating the same difficulty stores nothing.
-        if (targetHard != difficulty)
+        if (targetDifficulty != difficulty)
         {
-            difficulty = targetHard;
+            difficulty = targetDifficulty;
             SetInt(KEY_DIFFICULTY, difficulty);
         }
     }
