@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityHost;
 
-public static class B
+public static class Build
 {
 	// Finds or makes the object at path under parent (null parent: a new root); UI parents give RectTransforms.
 	public static GameObject Go(GameObject parent, string path, bool active = true)
@@ -80,7 +80,7 @@ public static class B
 		return a;
 	}
 
-	public static Animator Ev(Animator a, string state, float delay, string method, object arg = null)
+	public static Animator ClipEvent(Animator a, string state, float delay, string method, object arg = null)
 	{
 		Host.AddClipEvent(a, state, delay, method, arg);
 		return a;

@@ -36,7 +36,7 @@ public static partial class Prefabs
 		return assets[path] = Host.Prefab(path, build);
 	}
 
-	static float F(string s)
+	static float ParseFloat(string s)
 	{
 		return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
 	}
@@ -67,10 +67,10 @@ public static partial class Prefabs
 		for (int i = 0; i < 6; i++)
 			Make("Prefabs/VFX/bomb" + i, go =>
 			{
-				B.Go(go, "hemi_sphere/Sphere");
-				B.Go(go, "hemi_sphere/Quad");
-				B.Go(go, "SmokeCircle").AddComponent<ParticleSystem>();
-				B.Go(go, "Smoke").AddComponent<ParticleSystem>();
+				Build.Go(go, "hemi_sphere/Sphere");
+				Build.Go(go, "hemi_sphere/Quad");
+				Build.Go(go, "SmokeCircle").AddComponent<ParticleSystem>();
+				Build.Go(go, "Smoke").AddComponent<ParticleSystem>();
 				go.AddComponent<VFX_Explosion>();
 				go.AddComponent<unTimeScaledParticle>();
 			});
@@ -83,14 +83,14 @@ public static partial class Prefabs
 			Make("Prefabs/MainCharacter/" + cat, go =>
 			{
 				go.transform.position = new Vector3(0f, 0f, -58f);
-				B.Go(go, "model/whitecat").AddComponent<MeshRenderer>().sharedMaterial = new Material();
-				GameObject soul = B.Go(go, "VFX_GetSoul", false);
+				Build.Go(go, "model/whitecat").AddComponent<MeshRenderer>().sharedMaterial = new Material();
+				GameObject soul = Build.Go(go, "VFX_GetSoul", false);
 				soul.AddComponent<ParticleSystem>();
 				Animator a = go.AddComponent<Animator>();
 				a.Play("Entry");
-				B.Ev(a, "Entry", 0.3f, "DoorOpen");
-				B.Ev(a, "Entry", 0.9f, "HitBall", 0.5f);
-				B.Ev(a, "Entry", 1f, "BallAnimationStart");
+				Build.ClipEvent(a, "Entry", 0.3f, "DoorOpen");
+				Build.ClipEvent(a, "Entry", 0.9f, "HitBall", 0.5f);
+				Build.ClipEvent(a, "Entry", 1f, "BallAnimationStart");
 				go.AddComponent<PlayerAnimationEventReceiver>();
 				go.AddComponent<WhiteCatCtrl>().VFXGetSoul = soul;
 			});
@@ -102,23 +102,23 @@ public static partial class Prefabs
 		{
 			go.layer = IgnoreRaycast;
 			go.transform.position = new Vector3(0f, 5.4f, -46f);
-			B.Go(go, "ball").AddComponent<MeshRenderer>();
+			Build.Go(go, "ball").AddComponent<MeshRenderer>();
 			foreach (string t in new[] { "tail", "speedTail", "attackTail" })
-				B.Go(go, t).AddComponent<TrailRenderer>().enabled = t == "tail";
-			B.Go(go, "BallAura").AddComponent<ParticleSystem>();
-			B.Go(go, "VFX_SkillCharge", false).AddComponent<ParticleSystem>();
-			GameObject release = B.Go(go, "VFX_SkillRelease");
+				Build.Go(go, t).AddComponent<TrailRenderer>().enabled = t == "tail";
+			Build.Go(go, "BallAura").AddComponent<ParticleSystem>();
+			Build.Go(go, "VFX_SkillCharge", false).AddComponent<ParticleSystem>();
+			GameObject release = Build.Go(go, "VFX_SkillRelease");
 			release.AddComponent<ParticleSystem>();
 			release.AddComponent<unTimeScaledParticle>();
-			GameObject strike = B.Go(go, "VFX_StrikeBall");
+			GameObject strike = Build.Go(go, "VFX_StrikeBall");
 			strike.AddComponent<ParticleSystem>();
 			strike.AddComponent<VFXBallStrike>();
-			B.Go(go, "VFX_SpeedUp").AddComponent<ParticleSystem>();
-			B.Go(go, "VFX_SpeedUp/SpeedUpAura").AddComponent<ParticleSystem>();
-			B.Go(go, "shadow", false);
+			Build.Go(go, "VFX_SpeedUp").AddComponent<ParticleSystem>();
+			Build.Go(go, "VFX_SpeedUp/SpeedUpAura").AddComponent<ParticleSystem>();
+			Build.Go(go, "shadow", false);
 			go.AddComponent<SphereCollider>().radius = 3f;
 			go.AddComponent<Rigidbody>();
-			B.Anim(go).Play("Init");
+			Build.Anim(go).Play("Init");
 			go.AddComponent<BallFXControl>().isPaused = true;
 			BallCtrl b = (BallCtrl)go.AddComponent(ctrl);
 			b.ballId = id;
@@ -143,7 +143,7 @@ public static partial class Prefabs
 		{
 			float[] r = new float[n];
 			for (int i = 0; i < n; i++)
-				r[i] = F(rows[i].skill[k]);
+				r[i] = ParseFloat(rows[i].skill[k]);
 			return r;
 		}
 		if (b is BombBallCtrl bomb)
@@ -170,10 +170,10 @@ public static partial class Prefabs
 		{
 			fighter.SP_SKILL_LASTING_TIME = Col(0);
 			go.transform.Find("ball").localScale = Vector3.one * 1.5f;
-			GameObject inner = B.Go(go, "ball/ball");
-			B.Anim(inner).Play("Init");
-			B.Go(inner, "hand_L/flame").AddComponent<ParticleSystem>();
-			B.Go(inner, "hand_R/flame").AddComponent<ParticleSystem>();
+			GameObject inner = Build.Go(go, "ball/ball");
+			Build.Anim(inner).Play("Init");
+			Build.Go(inner, "hand_L/flame").AddComponent<ParticleSystem>();
+			Build.Go(inner, "hand_R/flame").AddComponent<ParticleSystem>();
 		}
 		else if (b is FairyBallCtrl fairy)
 		{
@@ -183,7 +183,7 @@ public static partial class Prefabs
 			fairy.skillParticle = new GameObject[3];
 			for (int i = 0; i < 3; i++)
 				fairy.skillParticle[i] = Get("Prefabs/VFX/fairySkill" + i);
-			B.Anim(B.Go(go, "VFXSkill/anim"), "Trigger_Skill>Skill");
+			Build.Anim(Build.Go(go, "VFXSkill/anim"), "Trigger_Skill>Skill");
 		}
 	}
 
@@ -201,7 +201,7 @@ public static partial class Prefabs
 	static void Share()
 	{
 		foreach (string n in new[] { "Ball", "BombBall", "SlowBall", "DrillBall", "RocketBall", "FairyBall", "MagnetBall", "FighterBall" })
-			Make("Prefabs/Ball/powerup/" + n, go => B.Go(go, "ball").AddComponent<MeshRenderer>());
+			Make("Prefabs/Ball/powerup/" + n, go => Build.Go(go, "ball").AddComponent<MeshRenderer>());
 		foreach (string n in new[] { "TankEnemyControl", "RobotEnemyControl", "UFOEnemyControl", "BlackCatEnemyControl", "BossUFOEnemyControl" })
 			for (int i = 1; i <= 2; i++)
 				Host.RegisterResource("ShareAnimation/" + n + i, new RuntimeAnimatorController(n + i));
@@ -214,8 +214,8 @@ public static partial class Prefabs
 		foreach (string n in new[] { "UI/EnemyIndicator", "UI/BossIndicator" })
 			Make(n, go =>
 			{
-				B.Img(go, "HP");
-				B.Img(go, "SP");
+				Build.Img(go, "HP");
+				Build.Img(go, "SP");
 				go.AddComponent<EnemyIndicator>().follow = n == "UI/EnemyIndicator";
 			});
 		Get("UI/BossIndicator").transform.localPosition = new Vector3(0f, 480f, 0f);

@@ -9,30 +9,30 @@ public static partial class Prefabs
 	public static GameObject[] ItemPrefabs;
 
 	// The shooters' animator: charge, attack (its clip fires the bullet), back to idle.
-	static Animator Std(GameObject go, params string[] extra)
+	static Animator ShooterAnimator(GameObject go, params string[] extra)
 	{
-		Animator a = B.Anim(go, "AttackTrigger>AttackCharge01", "AttackCharge01End>Attack01", "InterruptTrigger>Idle");
-		B.Anim(go, extra);
+		Animator a = Build.Anim(go, "AttackTrigger>AttackCharge01", "AttackCharge01End>Attack01", "InterruptTrigger>Idle");
+		Build.Anim(go, extra);
 		a.Play("Idle");
-		B.Ev(a, "Attack01", 0.3f, "GenerateAttackBullet", 0);
+		Build.ClipEvent(a, "Attack01", 0.3f, "GenerateAttackBullet", 0);
 		Host.AddExit(a, "Attack01", 1f, "Idle");
 		return a;
 	}
 
-	static Animator Cat(GameObject go)
+	static Animator BlackCatAnimator(GameObject go)
 	{
-		Animator a = Std(go, "ClonePrepareTrigger>PrepareClone", "UseSkill01>UseSkill01", "Skill01End>Roar");
-		B.Ev(a, "Roar", 0.2f, "RoarToClear");
+		Animator a = ShooterAnimator(go, "ClonePrepareTrigger>PrepareClone", "UseSkill01>UseSkill01", "Skill01End>Roar");
+		Build.ClipEvent(a, "Roar", 0.2f, "RoarToClear");
 		Host.AddExit(a, "Roar", 1f, "Idle");
-		B.Go(go, "model/hip/spine/chest");
+		Build.Go(go, "model/hip/spine/chest");
 		return a;
 	}
 
 	static void Charge(GameObject go)
 	{
-		GameObject c = B.Go(go, "chargeVFX");
+		GameObject c = Build.Go(go, "chargeVFX");
 		c.AddComponent<VFXControl>();
-		B.Go(c, "p").AddComponent<ParticleSystem>();
+		Build.Go(c, "p").AddComponent<ParticleSystem>();
 	}
 
 	static GameObject Enemy(string name, Type cls, Action<GameObject> parts, Action<EnemyBase> set = null, Type ai = null, float skillRate = 0f)
@@ -40,8 +40,8 @@ public static partial class Prefabs
 		return Make("Prefabs/enemy/" + name, go =>
 		{
 			go.layer = IgnoreRaycast;
-			B.Go(go, "model").AddComponent<Animator>();
-			B.Go(go, "model/body").AddComponent<MeshRenderer>();
+			Build.Go(go, "model").AddComponent<Animator>();
+			Build.Go(go, "model/body").AddComponent<MeshRenderer>();
 			parts(go);
 			CapsuleCollider c = go.AddComponent<CapsuleCollider>();
 			c.radius = 4f;
@@ -61,7 +61,7 @@ public static partial class Prefabs
 		Make("Prefabs/bullet/" + name, go =>
 		{
 			go.layer = IgnoreRaycast;
-			B.Go(go, "model").AddComponent<MeshRenderer>();
+			Build.Go(go, "model").AddComponent<MeshRenderer>();
 			EnemyBulletBase b = go.AddComponent<EnemyBulletBase>();
 			set?.Invoke(b);
 		});
@@ -75,15 +75,15 @@ public static partial class Prefabs
 		Bullet("enemyBulletPoison", b => { b.poisonTime = 3f; b.poisonScale = 0.5f; });
 		Bullet("enemyBulletWeak", b => { b.weakBuffTime = 3f; b.weakBuffScale = 0.5f; });
 		GameObject bullet = Get("Prefabs/bullet/enemyBullet"), roar = Get("Prefabs/VFX/roar"), roar2 = Get("Prefabs/VFX/roar2");
-		Make("Prefabs/VFX/tankFunnel", go => B.Go(go, "model").AddComponent<MeshRenderer>());
+		Make("Prefabs/VFX/tankFunnel", go => Build.Go(go, "model").AddComponent<MeshRenderer>());
 
 		foreach (bool steel in new[] { false, true })
 		{
 			Enemy(steel ? "enemySteelRobot" : "enemyRobot", steel ? typeof(EnemySteelRobot) : typeof(EnemyRobot), go =>
 			{
 				Charge(go);
-				B.Go(go, "model/blackcatwalkTank:root/blackcatwalkTank:Pelvis/blackcatwalkTank:Waist/blackcatwalkTank:Machine_gun", new Vector3(0f, 8f, 3f));
-				Std(go);
+				Build.Go(go, "model/blackcatwalkTank:root/blackcatwalkTank:Pelvis/blackcatwalkTank:Waist/blackcatwalkTank:Machine_gun", new Vector3(0f, 8f, 3f));
+				ShooterAnimator(go);
 			}, e =>
 			{
 				EnemyRobot r = (EnemyRobot)e;
@@ -94,11 +94,11 @@ public static partial class Prefabs
 			Enemy(steel ? "enemySteelBattleArmor" : "enemyBattleArmor", steel ? typeof(EnemySteelBattleArmor) : typeof(EnemyBattleArmor), go =>
 			{
 				Charge(go);
-				B.Go(go, "model/blackcatTank:drill1");
-				B.Go(go, "model/blackcatTank:root/blackcatTank:body/blackcatTank:drill 1", new Vector3(0f, 6f, 4f));
-				B.Go(go, "model/blackcatTank:root/blackcatTank:body/blackcatTank:catapult", new Vector3(0f, 9f, 0f));
-				Animator a = Std(go, "SkillTrigger>Skill");
-				B.Ev(a, "Skill", 0.5f, "UseSkill", 0);
+				Build.Go(go, "model/blackcatTank:drill1");
+				Build.Go(go, "model/blackcatTank:root/blackcatTank:body/blackcatTank:drill 1", new Vector3(0f, 6f, 4f));
+				Build.Go(go, "model/blackcatTank:root/blackcatTank:body/blackcatTank:catapult", new Vector3(0f, 9f, 0f));
+				Animator a = ShooterAnimator(go, "SkillTrigger>Skill");
+				Build.ClipEvent(a, "Skill", 0.5f, "UseSkill", 0);
 				Host.AddExit(a, "Skill", 1f, "Idle");
 			}, e =>
 			{
@@ -115,7 +115,7 @@ public static partial class Prefabs
 			Charge(go);
 			go.AddComponent<LineRenderer>();
 			go.AddComponent<VFXBeam>();
-			Std(go);
+			ShooterAnimator(go);
 		}, e =>
 		{
 			EnemyBeamLittleUFO u = (EnemyBeamLittleUFO)e;
@@ -125,8 +125,8 @@ public static partial class Prefabs
 		Enemy("enemyRecoverLittleUFO", typeof(EnemyRecoverLittleUFO), go =>
 		{
 			Charge(go);
-			B.Go(go, "VFX_Recover/p").AddComponent<ParticleSystem>();
-			Std(go);
+			Build.Go(go, "VFX_Recover/p").AddComponent<ParticleSystem>();
+			ShooterAnimator(go);
 		}, e =>
 		{
 			((EnemyRecoverLittleUFO)e).bullet01Prefab = bullet;
@@ -136,7 +136,7 @@ public static partial class Prefabs
 			Enemy(n, typeof(EnemyLittleUFO), go =>
 			{
 				Charge(go);
-				Std(go);
+				ShooterAnimator(go);
 			}, e => ((EnemyLittleUFO)e).bullet01Prefab = Get("Prefabs/bullet/enemyBulletPoison"));
 
 		GameObject weak = Get("Prefabs/bullet/enemyBulletWeak"), clone = Get("Prefabs/VFX/cloneSkill");
@@ -153,7 +153,7 @@ public static partial class Prefabs
 		Action<GameObject> catParts = go =>
 		{
 			Charge(go);
-			Cat(go);
+			BlackCatAnimator(go);
 		};
 		Enemy("enemyBlackCat", typeof(EnemyBlackCat), catParts, cat, null, 0.3f);
 		Enemy("enemyBlackCatClone", typeof(EnemyBlackCatClone), catParts, cat, typeof(EnemyAIBlackCatClone), 0.3f);
@@ -164,8 +164,8 @@ public static partial class Prefabs
 		{
 			go.layer = IgnoreRaycast;
 			Charge(go);
-			B.Go(go, "model/shadowsprite", false).AddComponent<SpriteRenderer>();
-			Animator a = B.Anim(go, "TriggerCharge>Charge", "TriggerHurt>Hurt");
+			Build.Go(go, "model/shadowsprite", false).AddComponent<SpriteRenderer>();
+			Animator a = Build.Anim(go, "TriggerCharge>Charge", "TriggerHurt>Hurt");
 			a.Play("Charge");
 			Host.AddExit(a, "Hurt", 0.5f, "Closed");
 			go.AddComponent<CapsuleCollider>().radius = 4f;
@@ -193,25 +193,25 @@ public static partial class Prefabs
 		Make("Prefabs/enemy/" + name, go =>
 		{
 			go.layer = IgnoreRaycast;
-			B.Go(go, "BeamCharge/Core").AddComponent<ParticleSystem>();
-			B.Go(go, "BeamCharge/Absorption").AddComponent<ParticleSystem>();
-			GameObject model = B.Go(go, "model");
+			Build.Go(go, "BeamCharge/Core").AddComponent<ParticleSystem>();
+			Build.Go(go, "BeamCharge/Absorption").AddComponent<ParticleSystem>();
+			GameObject model = Build.Go(go, "model");
 			model.AddComponent<Animator>();
-			B.Go(model, "shadowsprite").AddComponent<SpriteRenderer>();
-			B.Go(model, "leftHand", new Vector3(-8f, 6f, 4f));
-			B.Go(model, "rightHand", new Vector3(8f, 6f, 4f));
+			Build.Go(model, "shadowsprite").AddComponent<SpriteRenderer>();
+			Build.Go(model, "leftHand", new Vector3(-8f, 6f, 4f));
+			Build.Go(model, "rightHand", new Vector3(8f, 6f, 4f));
 			foreach (string d in new[] { "LA", "LB", "RA", "RB" })
-				B.Go(model, "ufoBoss:root/ufoBoss:device_" + d, new Vector3(d[0] == 'L' ? -10f : 10f, 7.2f, d[1] == 'A' ? -5f : 5f));
-			GameObject cover = B.Go(model, "ufoBoss:ufoBoss/ufoBoss:cover/Marker", new Vector3(0f, 5.4f, 16f));
+				Build.Go(model, "ufoBoss:root/ufoBoss:device_" + d, new Vector3(d[0] == 'L' ? -10f : 10f, 7.2f, d[1] == 'A' ? -5f : 5f));
+			GameObject cover = Build.Go(model, "ufoBoss:ufoBoss/ufoBoss:cover/Marker", new Vector3(0f, 5.4f, 16f));
 			cover.AddComponent<CapsuleCollider>().radius = 3f;
-			GameObject ring = B.Go(model, "ufoBoss:ufoBoss/ufoBoss:aOnlyGrp");
+			GameObject ring = Build.Go(model, "ufoBoss:ufoBoss/ufoBoss:aOnlyGrp");
 			for (int i = 0; i < 4; i++)
 			{
 				float a = i * 90f * Mathf.Deg2Rad, s = a + 45f * Mathf.Deg2Rad;
-				B.Go(ring, "ufoBoss:ringJointGrp/slot" + (i + 1), new Vector3(Mathf.Sin(s) * 20f, 0f, Mathf.Cos(s) * 20f));
-				GameObject b = B.Go(ring, "ufoBoss:bumpeArGrp/Bumper" + (i + 1), new Vector3(Mathf.Sin(a) * 20f, 0f, Mathf.Cos(a) * 20f));
+				Build.Go(ring, "ufoBoss:ringJointGrp/slot" + (i + 1), new Vector3(Mathf.Sin(s) * 20f, 0f, Mathf.Cos(s) * 20f));
+				GameObject b = Build.Go(ring, "ufoBoss:bumpeArGrp/Bumper" + (i + 1), new Vector3(Mathf.Sin(a) * 20f, 0f, Mathf.Cos(a) * 20f));
 				b.AddComponent<MeshRenderer>().sharedMaterial = new Material();
-				GameObject m = B.Go(b, "Marker", new Vector3(0f, 5.4f, 0f));
+				GameObject m = Build.Go(b, "Marker", new Vector3(0f, 5.4f, 0f));
 				m.layer = IgnoreRaycast;
 				m.AddComponent<CapsuleCollider>().radius = 4f;
 				m.AddComponent<EnemyAIBase>().enabled = false;
@@ -221,21 +221,21 @@ public static partial class Prefabs
 			}
 			for (int i = 1; i <= 4; i++)
 			{
-				GameObject e = B.Go(model, "blackcatUfo" + i, new Vector3(0f, 3f, 0f));
+				GameObject e = Build.Go(model, "blackcatUfo" + i, new Vector3(0f, 3f, 0f));
 				Charge(e);
-				Std(e);
+				ShooterAnimator(e);
 				e.AddComponent<EnemyAIBase>();
 				e.AddComponent<EnemyLittleUFO>().bullet01Prefab = Get("Prefabs/bullet/enemyBulletPoison");
 			}
-			Animator an = B.Anim(go, "TriggerAttack2>Attack2", "TriggerDie1>Idle2", "TriggerDie2>Transform3", "TriggerAttack3>Attack3");
+			Animator an = Build.Anim(go, "TriggerAttack2>Attack2", "TriggerDie1>Idle2", "TriggerDie2>Transform3", "TriggerAttack3>Attack3");
 			an.Play("Idle1");
-			B.Ev(an, "Attack2", 0.5f, "GenerateAttackBullet", 0);
+			Build.ClipEvent(an, "Attack2", 0.5f, "GenerateAttackBullet", 0);
 			Host.AddExit(an, "Attack2", 1.5f);
-			B.Ev(an, "Transform3", 1f, "TakeoverFunnel");
+			Build.ClipEvent(an, "Transform3", 1f, "TakeoverFunnel");
 			Host.AddExit(an, "Transform3", 2f, "Idle3");
-			B.Ev(an, "Attack3", 1f, "LaunchHugeAttack");
+			Build.ClipEvent(an, "Attack3", 1f, "LaunchHugeAttack");
 			Host.AddExit(an, "Attack3", 2.5f, "Idle3");
-			B.Ev(an, "Die", 2f, "Died");
+			Build.ClipEvent(an, "Die", 2f, "Died");
 			go.AddComponent<LineRenderer>();
 			go.AddComponent<VFXBeam>();
 			CapsuleCollider c = go.AddComponent<CapsuleCollider>();
@@ -274,12 +274,12 @@ public static partial class Prefabs
 			Type kind = kinds[i];
 			ItemPrefabs[i] = Make("Prefabs/item/" + kind.Name, go =>
 			{
-				B.Go(go, "shadowsprite").AddComponent<SpriteRenderer>();
-				GameObject body = B.Go(go, "body");
-				B.Go(body, "VFX_Item", false).AddComponent<ParticleSystem>();
-				Animator a = B.Anim(body, "Trigger_Get>Get");
+				Build.Go(go, "shadowsprite").AddComponent<SpriteRenderer>();
+				GameObject body = Build.Go(go, "body");
+				Build.Go(body, "VFX_Item", false).AddComponent<ParticleSystem>();
+				Animator a = Build.Anim(body, "Trigger_Get>Get");
 				a.Play("Idle");
-				B.Ev(a, "Get", 0.5f, "SpawnItemVFX");
+				Build.ClipEvent(a, "Get", 0.5f, "SpawnItemVFX");
 				body.AddComponent<ItemAnimationReceiver>();
 				go.AddComponent(kind);
 			});
@@ -287,12 +287,12 @@ public static partial class Prefabs
 		Make("Prefabs/Soul/motion", go =>
 		{
 			go.AddComponent<ParticleSystem>();
-			B.Go(go, "p").AddComponent<ParticleSystem>();
+			Build.Go(go, "p").AddComponent<ParticleSystem>();
 			go.AddComponent<SoulMotion>();
 		});
 		Make("Prefabs/Soul/ghost", go =>
 		{
-			B.Go(go, "model").AddComponent<MeshRenderer>();
+			Build.Go(go, "model").AddComponent<MeshRenderer>();
 			go.AddComponent<GhostAnimation>();
 		});
 	}

@@ -36,14 +36,14 @@ public static class Program
 		return 0;
 	}
 
-	static float F(string s)
+	static float ParseFloat(string s)
 	{
 		return float.Parse(s, CultureInfo.InvariantCulture);
 	}
 
-	static Vector2 P(string[] a, int i)
+	static Vector2 Point(string[] words, int at)
 	{
-		return new Vector2(F(a[i]), F(a[i + 1]));
+		return new Vector2(ParseFloat(words[at]), ParseFloat(words[at + 1]));
 	}
 
 	// Loads a scene; the staff roll is entered as the settings' staff button does (ConfigScript.TransitToStaffRoll).
@@ -57,20 +57,20 @@ public static class Program
 		Host.LoadScene(scene);
 	}
 
-	public static void Run(string[] a)
+	public static void Run(string[] words)
 	{
-		switch (a[0])
+		switch (words[0])
 		{
-			case "down": Host.PointerDown(P(a, 1)); break;
-			case "move": Host.PointerMove(P(a, 1)); break;
-			case "up": Host.PointerUp(P(a, 1)); break;
+			case "down": Host.PointerDown(Point(words, 1)); break;
+			case "move": Host.PointerMove(Point(words, 1)); break;
+			case "up": Host.PointerUp(Point(words, 1)); break;
 			case "tap":
-				Host.PointerDown(P(a, 1));
+				Host.PointerDown(Point(words, 1));
 				Host.RunFrames(1);
-				Host.PointerUp(P(a, 1));
+				Host.PointerUp(Point(words, 1));
 				break;
 			case "swipe":
-				Vector2 from = P(a, 1), to = P(a, 3);
+				Vector2 from = Point(words, 1), to = Point(words, 3);
 				Host.PointerDown(from);
 				int steps = Mathf.Max(5, (int)((to - from).magnitude / 20f));
 				for (int i = 1; i <= steps; i++)
@@ -82,20 +82,20 @@ public static class Program
 				Host.PointerUp(to);
 				break;
 			case "click":
-				if (!Host.Click(a[1]))
-					Console.WriteLine("error: cannot click " + a[1]);
+				if (!Host.Click(words[1]))
+					Console.WriteLine("error: cannot click " + words[1]);
 				break;
 			case "scroll":
-				if (!Host.Scroll(a[1], P(a, 2)))
-					Console.WriteLine("error: cannot scroll " + a[1]);
+				if (!Host.Scroll(words[1], Point(words, 2)))
+					Console.WriteLine("error: cannot scroll " + words[1]);
 				break;
-			case "press": Host.Press(a[1]); break;
-			case "release": Host.Release(a[1]); break;
-			case "wait": Host.RunSeconds(F(a[1])); break;
-			case "frames": Host.RunFrames(Math.Max(0, int.Parse(a[1]) - 1)); break;
-			case "scene": Load(a[1]); break;
+			case "press": Host.Press(words[1]); break;
+			case "release": Host.Release(words[1]); break;
+			case "wait": Host.RunSeconds(ParseFloat(words[1])); break;
+			case "frames": Host.RunFrames(Math.Max(0, int.Parse(words[1]) - 1)); break;
+			case "scene": Load(words[1]); break;
 			case "print": Print(); break;
-			default: Console.WriteLine("error: unknown command " + a[0]); return;
+			default: Console.WriteLine("error: unknown command " + words[0]); return;
 		}
 		Host.RunFrames(1);
 	}

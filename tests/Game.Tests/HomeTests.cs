@@ -10,8 +10,8 @@ using static TestHost;
 
 public class HomeTests
 {
-	const string H = "Canvas/Panels/Home/", C = "Canvas/Panels/Config/", S = "Canvas/Panels/Panel_catshop/", F = "Canvas/Footer/";
-	const string P = "Canvas/Panels/Panel_ball/", U = "Canvas/Panels/PanelUpgradeConfirm/Content/", TR = "Canvas/Panels/Panel_transport/", R = "Canvas/Panels/Resume/";
+	const string HomePanel = "Canvas/Panels/Home/", ConfigPanel = "Canvas/Panels/Config/", ShopPanel = "Canvas/Panels/Panel_catshop/", Footer = "Canvas/Footer/";
+	const string BallPanel = "Canvas/Panels/Panel_ball/", UpgradeContent = "Canvas/Panels/PanelUpgradeConfirm/Content/", TransportPanel = "Canvas/Panels/Panel_transport/", ResumePanel = "Canvas/Panels/Resume/";
 	static PlayerData Home(Action<PlayerData> edit = null) => Open("StageSelectScene", edit: edit);
 
 	// Clicks a button the code keeps hidden, as if it were shown.
@@ -21,10 +21,10 @@ public class HomeTests
 		Click(path + button);
 	}
 
-	static string L(string key) => LocalizationManager.dictionary[key];
+	static string Localized(string key) => LocalizationManager.dictionary[key];
 
 	static void In(string scene) => Assert.Equal(scene, Application.loadedLevelName);
-	static Sprite Spr(string path) => Host.Find(path).GetComponent<Image>().sprite;
+	static Sprite SpriteAt(string path) => Host.Find(path).GetComponent<Image>().sprite;
 
 	static string Printed(Action a, float seconds = 0f)
 	{
@@ -41,24 +41,24 @@ public class HomeTests
 	{
 		U8Controller.Instance.Login();
 		PlayerData pd = Home();
-		Click(H + "ConfigButton");
-		Click(C + "SettingBtnPush");
+		Click(HomePanel + "ConfigButton");
+		Click(ConfigPanel + "SettingBtnPush");
 		Assert.False(pd.settingPushOn);
 		int pushes = LocalPush.registrations;
-		Click(C + "SettingBtnPush");
+		Click(ConfigPanel + "SettingBtnPush");
 		Assert.Equal(pushes + 1, LocalPush.registrations);
-		Click(C + "SettingBtnSFX");
+		Click(ConfigPanel + "SettingBtnSFX");
 		Assert.Contains("sfx=True", AudioManager.Instance.ChannelSummary());
-		Click(C + "SettingBtnTutorial");
-		Assert.True(On(C + "SettingBtnTutorial/Text"));
-		Assert.False(Host.Click(C + "SettingBtnTutorial"));
-		Assert.Equal(L("logout"), Text(C + "ExitBtn/Label"));
+		Click(ConfigPanel + "SettingBtnTutorial");
+		Assert.True(On(ConfigPanel + "SettingBtnTutorial/Text"));
+		Assert.False(Host.Click(ConfigPanel + "SettingBtnTutorial"));
+		Assert.Equal(Localized("logout"), Text(ConfigPanel + "ExitBtn/Label"));
 		Assert.False(On("Canvas/Processing"));
-		Click(C + "ExitBtn");
-		Assert.Equal(L("processing"), Text("Canvas/Processing/Text"));
+		Click(ConfigPanel + "ExitBtn");
+		Assert.Equal(Localized("processing"), Text("Canvas/Processing/Text"));
 		Assert.True(On("Canvas/Processing") && !U8Controller.hasLogined);
-		Click(C + "CloseBtn");
-		Assert.False(On(C));
+		Click(ConfigPanel + "CloseBtn");
+		Assert.False(On(ConfigPanel));
 		Assert.Empty(Host.Errors);
 		pd = Restart();
 		Assert.False(pd.settingSfxOn);
@@ -70,22 +70,22 @@ public class HomeTests
 	public void Settings_LanguageWrapsRelabelsOpenPanels_SupportAndLinks()
 	{
 		PlayerData pd = Home();
-		Click(H + "ConfigButton");
-		Click(F + "BallTab");
-		string ball = Text(P + "Detail/Name");
-		ClickHidden(C + "LanguageSelector", "/Left");
+		Click(HomePanel + "ConfigButton");
+		Click(Footer + "BallTab");
+		string ball = Text(BallPanel + "Detail/Name");
+		ClickHidden(ConfigPanel + "LanguageSelector", "/Left");
 		Assert.Equal("ZH_T", pd.settingLanguage);
-		Assert.Equal(L("config_menu_name"), Text(C + "Base/MenuName"));
-		Assert.NotEqual(ball, Text(P + "Detail/Name"));
-		Assert.Contains("weibo.com", Printed(() => ClickHidden(C + "WeiboBtn")));
-		ClickHidden(C + "LanguageSelector", "/Right");
+		Assert.Equal(Localized("config_menu_name"), Text(ConfigPanel + "Base/MenuName"));
+		Assert.NotEqual(ball, Text(BallPanel + "Detail/Name"));
+		Assert.Contains("weibo.com", Printed(() => ClickHidden(ConfigPanel + "WeiboBtn")));
+		ClickHidden(ConfigPanel + "LanguageSelector", "/Right");
 		Assert.Equal("EN", pd.settingLanguage);
-		Assert.Equal(ball, Text(P + "Detail/Name"));
-		ClickHidden(C + "SupportBtn");
-		Assert.Equal(L("config_support_menu_name"), Text(C + "Base/MenuName"));
-		Assert.Contains("OpenURL: https://www.facebook.com/", Printed(() => Click(C + "SupportDetail/FacebookBtn")));
-		Click(C + "CloseBtn");
-		Assert.False(On(C + "SupportDetail"));
+		Assert.Equal(ball, Text(BallPanel + "Detail/Name"));
+		ClickHidden(ConfigPanel + "SupportBtn");
+		Assert.Equal(Localized("config_support_menu_name"), Text(ConfigPanel + "Base/MenuName"));
+		Assert.Contains("OpenURL: https://www.facebook.com/", Printed(() => Click(ConfigPanel + "SupportDetail/FacebookBtn")));
+		Click(ConfigPanel + "CloseBtn");
+		Assert.False(On(ConfigPanel + "SupportDetail"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -93,18 +93,18 @@ public class HomeTests
 	public void Settings_LeaderboardDialog_StaffRollOnlyWhenUnlocked()
 	{
 		PlayerData pd = Home(p => p.stageCleared[0] = 29);
-		Click(H + "ConfigButton");
-		Click(H + "LeaderboardButton");
+		Click(HomePanel + "ConfigButton");
+		Click(HomePanel + "LeaderboardButton");
 		Assert.False(On("Canvas/Dialog/Panel"));
-		Click(C + "StaffBtn", 30);
+		Click(ConfigPanel + "StaffBtn", 30);
 		In("StageSelectScene");
-		Click(C + "CloseBtn");
-		Click(H + "LeaderboardButton");
+		Click(ConfigPanel + "CloseBtn");
+		Click(HomePanel + "LeaderboardButton");
 		Assert.Equal("制作中...", Text("Canvas/Dialog/Panel/Message"));
 		Click("Canvas/Dialog/Panel/Ok");
 		pd.stageCleared[0] = 30;
-		Click(H + "ConfigButton");
-		Click(C + "StaffBtn", 30);
+		Click(HomePanel + "ConfigButton");
+		Click(ConfigPanel + "StaffBtn", 30);
 		In("StaffRoll");
 		Assert.Equal(StageAccessor.STAFF_STAGE_ID, Game.instance.ActiveStageId);
 		Assert.Empty(Host.Errors);
@@ -116,29 +116,29 @@ public class HomeTests
 		string[] secret = Config.Instance.secretCats;
 		PlayerData pd = Home();
 		Config.Instance.secretCats = new[] { "punk", "robot", "dog" };
-		Click(H + "CatButton");
+		Click(HomePanel + "CatButton");
 		Config.Instance.secretCats = secret;
-		Assert.False(On(S));
+		Assert.False(On(ShopPanel));
 		pd.avatarUnlocked[1] = true;
-		Click(H + "CatButton");
-		Assert.Equal(L("avatar_name_normal"), Text(S + "Frame/UnlockSpecial"));
-		Action<string> turn = dir => { Click(S + dir); Host.RunSeconds(0.4f); };
-		Click(S + "Right");
+		Click(HomePanel + "CatButton");
+		Assert.Equal(Localized("avatar_name_normal"), Text(ShopPanel + "Frame/UnlockSpecial"));
+		Action<string> turn = dir => { Click(ShopPanel + dir); Host.RunSeconds(0.4f); };
+		Click(ShopPanel + "Right");
 		turn("Right");
-		Assert.Equal("???", Text(S + "Frame/UnlockSpecial"));
-		Assert.Equal(Color.black, Host.Find(S + "Base/Horizon/Icon3").GetComponent<Image>().color);
+		Assert.Equal("???", Text(ShopPanel + "Frame/UnlockSpecial"));
+		Assert.Equal(Color.black, Host.Find(ShopPanel + "Base/Horizon/Icon3").GetComponent<Image>().color);
 		turn("Left");
 		turn("Left");
-		Assert.Equal(L("avatar_name_punk"), Text(S + "Frame/UnlockSpecial"));
+		Assert.Equal(Localized("avatar_name_punk"), Text(ShopPanel + "Frame/UnlockSpecial"));
 		turn("Left");
-		Assert.Equal(LocalizationManager.GetReplacableString("unlock_condition", "5"), Text(S + "Frame/UnlockSpecial"));
-		Assert.True(On(S + "Base/Horizon/Icon3/Lock"));
-		Assert.False(Host.Click(S + "Frame/ButtonOK"));
+		Assert.Equal(LocalizationManager.GetReplacableString("unlock_condition", "5"), Text(ShopPanel + "Frame/UnlockSpecial"));
+		Assert.True(On(ShopPanel + "Base/Horizon/Icon3/Lock"));
+		Assert.False(Host.Click(ShopPanel + "Frame/ButtonOK"));
 		turn("Right");
-		Click(S + "Frame/ButtonOK");
-		Assert.False(On(S));
-		Assert.Equal(L("avatar_name_punk"), Text(H + "HomeCat/Name"));
-		Assert.Equal(AtlasManager.dictSprites["punk"], Spr(H + "HomeCat"));
+		Click(ShopPanel + "Frame/ButtonOK");
+		Assert.False(On(ShopPanel));
+		Assert.Equal(Localized("avatar_name_punk"), Text(HomePanel + "HomeCat/Name"));
+		Assert.Equal(AtlasManager.dictSprites["punk"], SpriteAt(HomePanel + "HomeCat"));
 		Assert.Empty(Host.Errors);
 		Assert.Equal(1, Restart().catId);
 	}
@@ -147,25 +147,25 @@ public class HomeTests
 	public void UpgradePopup_PreviewCommitSpendsAndRaisesLevel_RefusedWhenShort()
 	{
 		PlayerData pd = Home(p => { p.coin = 1500; p.fragment[1] = 25; });
-		Click(F + "BallTab");
-		Click(P + "Balls/Ball1");
-		Click(P + "UpgradeBtn");
-		Assert.Equal(L("upgrade_ball"), Text(U + "Title"));
-		Assert.Equal("1000", Text(U + "Coin"));
-		Assert.Equal("20", Text(U + "Fragment"));
-		Assert.True(On(U + "Stars/Star1") && !On(U + "Stars/Star2"));
-		Click(U + "Ok");
+		Click(Footer + "BallTab");
+		Click(BallPanel + "Balls/Ball1");
+		Click(BallPanel + "UpgradeBtn");
+		Assert.Equal(Localized("upgrade_ball"), Text(UpgradeContent + "Title"));
+		Assert.Equal("1000", Text(UpgradeContent + "Coin"));
+		Assert.Equal("20", Text(UpgradeContent + "Fragment"));
+		Assert.True(On(UpgradeContent + "Stars/Star1") && !On(UpgradeContent + "Stars/Star2"));
+		Click(UpgradeContent + "Ok");
 		Assert.Equal(500, pd.coin);
 		Assert.Equal(5, pd.fragment[1]);
-		Assert.Equal("Lv2", Text(P + "Balls/Ball1/Level"));
-		Click(P + "UpgradeBtn");
-		Assert.Equal(Config.COLOR_RED, Host.Find(U + "Coin").GetComponent<UnityEngine.UI.Text>().color);
-		Click(U + "Ok");
+		Assert.Equal("Lv2", Text(BallPanel + "Balls/Ball1/Level"));
+		Click(BallPanel + "UpgradeBtn");
+		Assert.Equal(Config.COLOR_RED, Host.Find(UpgradeContent + "Coin").GetComponent<UnityEngine.UI.Text>().color);
+		Click(UpgradeContent + "Ok");
 		Assert.Equal(500, pd.coin);
 		// A ball not unlocked yet shows its unlock condition in place of its skill.
-		Click(P + "Balls/Ball5");
-		Click(P + "UpgradeBtn");
-		Assert.Equal(LocalizationManager.GetReplacableString("ball_unlock_desc", Config.BALL_UNLOCK_CON[5].ToString()), Text(U + "Skill"));
+		Click(BallPanel + "Balls/Ball5");
+		Click(BallPanel + "UpgradeBtn");
+		Assert.Equal(LocalizationManager.GetReplacableString("ball_unlock_desc", Config.BALL_UNLOCK_CON[5].ToString()), Text(UpgradeContent + "Skill"));
 		Assert.Empty(Host.Errors);
 		Assert.Equal(Config.Instance.ballSkillExp[1], Restart().ball[1].skillExp);
 	}
@@ -175,22 +175,22 @@ public class HomeTests
 	{
 		PlayerData pd = Home(p => { p.stageCleared[0] = 25; p.coin = 500; p.tutorialDone[0] = p.settingTutorialOn = true; });
 		int stamina = pd.stamina;
-		Click(F + "Play");
-		Assert.Equal("21", Text(TR + "WaveText"));
-		Assert.Equal("0600", Text(TR + "CoinText"));
-		Assert.False(Host.Click(TR + "Ok"));
-		Click(TR + "Plus");
-		Assert.Equal("21", Text(TR + "WaveText"));
-		Click(TR + "Minus");
-		Assert.Equal("11", Text(TR + "WaveText"));
-		Click(TR + "Ok", 80);
+		Click(Footer + "Play");
+		Assert.Equal("21", Text(TransportPanel + "WaveText"));
+		Assert.Equal("0600", Text(TransportPanel + "CoinText"));
+		Assert.False(Host.Click(TransportPanel + "Ok"));
+		Click(TransportPanel + "Plus");
+		Assert.Equal("21", Text(TransportPanel + "WaveText"));
+		Click(TransportPanel + "Minus");
+		Assert.Equal("11", Text(TransportPanel + "WaveText"));
+		Click(TransportPanel + "Ok", 80);
 		In("GameScene");
 		Assert.False(pd.tutorialDone[0] || pd.settingTutorialOn);
 		Assert.Equal(200, pd.coin);
 		Assert.Equal(11, StageManager.Instance.waveCnt);
 		Load("StageSelectScene");
-		Click(F + "Play");
-		Click(TR + "Skip", 60);
+		Click(Footer + "Play");
+		Click(TransportPanel + "Skip", 60);
 		In("GameScene");
 		Assert.Equal(200, pd.coin);
 		Assert.Equal(stamina - 2, pd.stamina);
@@ -212,18 +212,18 @@ public class HomeTests
 	{
 		Home(p => p.stageCleared[0] = 12);
 		SaveRun();
-		Click(F + "Play");
-		Assert.Equal("9", Text(R + "Score/Current"));
-		Assert.Equal("12", Text(R + "Score/Best"));
-		Assert.Equal(AtlasManager.dictSprites["BombBall"], Spr(R + "FirstBall"));
-		Click(R + "DeleteBtn");
-		Assert.False(PlayerPrefs.HasKey("StageSaveData") || On(R + "Score"));
-		Click(F + "Play");
-		Assert.True(On(TR));
-		Click(TR + "Close", 80);
+		Click(Footer + "Play");
+		Assert.Equal("9", Text(ResumePanel + "Score/Current"));
+		Assert.Equal("12", Text(ResumePanel + "Score/Best"));
+		Assert.Equal(AtlasManager.dictSprites["BombBall"], SpriteAt(ResumePanel + "FirstBall"));
+		Click(ResumePanel + "DeleteBtn");
+		Assert.False(PlayerPrefs.HasKey("StageSaveData") || On(ResumePanel + "Score"));
+		Click(Footer + "Play");
+		Assert.True(On(TransportPanel));
+		Click(TransportPanel + "Close", 80);
 		SaveRun();
-		Click(F + "Play");
-		Click(R + "ResumeBtn", 20);
+		Click(Footer + "Play");
+		Click(ResumePanel + "ResumeBtn", 20);
 		In("GameScene");
 		Host.RunFrames(3);
 		Assert.Equal(9, StageManager.Instance.waveCnt);
@@ -231,7 +231,7 @@ public class HomeTests
 		Assert.Empty(Host.Errors);
 	}
 
-	const string W = "ScreenUI_Canvas/WaveBonus/";
+	const string WaveBonusPanel = "ScreenUI_Canvas/WaveBonus/";
 
 	// A run at wave 5 (edit changes the save first), its wave cleared: the bonus panel is up.
 	static PlayerData WaveBonus(Action<PlayerData> edit = null)
@@ -244,7 +244,7 @@ public class HomeTests
 		foreach (EnemyBase e in StageManager.Instance.enemyList.Cast<GameObject>().Select(o => o.GetComponent<EnemyBase>()).ToArray())
 			e.TakeDamage(e.HP, false, e.transform.position, e.transform.position);
 		Host.RunSeconds(3f, Dt);
-		Assert.True(On(W + "Ok"));
+		Assert.True(On(WaveBonusPanel + "Ok"));
 		return pd;
 	}
 
@@ -254,23 +254,23 @@ public class HomeTests
 		PlayerData pd = WaveBonus();
 		Assert.Equal(1, Game.instance.endlessInGameAbilityLevel.Sum());
 		// The ball under the slider (id 2) is not owned, so no swap is offered before a slide.
-		Assert.False(Host.Click(W + "Button1/Button"));
+		Assert.False(Host.Click(WaveBonusPanel + "Button1/Button"));
 		Assert.Equal(0, pd.firstBallId);
 		// Owned, it is offered once the slider moves over it again.
 		pd.ball[2] = new BallData(0, 0);
-		Program.Run(new[] { "scroll", W + "BallSwitcher/Panel", "0", "130" });
-		Assert.False(Host.Find(W + "Button1/Button").GetComponent<Button>().interactable);
-		Program.Run(new[] { "scroll", W + "BallSwitcher/Panel", "0", "-130" });
-		Click(W + "Button1/Button", 60);
+		Program.Run(new[] { "scroll", WaveBonusPanel + "BallSwitcher/Panel", "0", "130" });
+		Assert.False(Host.Find(WaveBonusPanel + "Button1/Button").GetComponent<Button>().interactable);
+		Program.Run(new[] { "scroll", WaveBonusPanel + "BallSwitcher/Panel", "0", "-130" });
+		Click(WaveBonusPanel + "Button1/Button", 60);
 		Assert.Equal(2, pd.firstBallId);
-		Assert.Equal(AtlasManager.dictSprites["ChaosBall"], Spr(W + "BallSwitcher/Ball1"));
-		Assert.Equal(AtlasManager.dictSprites["Ball"], Spr(W + "BallSwitcher/Panel/Content/NewBall1"));
+		Assert.Equal(AtlasManager.dictSprites["ChaosBall"], SpriteAt(WaveBonusPanel + "BallSwitcher/Ball1"));
+		Assert.Equal(AtlasManager.dictSprites["Ball"], SpriteAt(WaveBonusPanel + "BallSwitcher/Panel/Content/NewBall1"));
 		// The other button then swaps in the ball just swapped out, which the slider now shows.
-		Click(W + "Button2/Button", 60);
+		Click(WaveBonusPanel + "Button2/Button", 60);
 		Assert.Equal(2, pd.firstBallId);
 		Assert.Equal(0, pd.secondBallId);
-		Click(W + "Ok", 30);
-		Assert.False(On(W + "Ok"));
+		Click(WaveBonusPanel + "Ok", 30);
+		Assert.False(On(WaveBonusPanel + "Ok"));
 		Assert.StartsWith("ChaosBall", PlayerCtrl.Instance.balls[0].name);
 		Assert.Equal(6, StageManager.Instance.waveCnt);
 		Assert.Empty(Host.Errors);
@@ -280,12 +280,12 @@ public class HomeTests
 	public void WaveBonus_AOneBallRunShowsOneBallAndCanFillTheSecondSlot()
 	{
 		PlayerData pd = WaveBonus(p => { p.secondBallId = -1; p.ball[2] = new BallData(0, 0); });
-		Assert.False(On(W + "BallSwitcher/Ball2"));
-		Program.Run(new[] { "scroll", W + "BallSwitcher/Panel", "0", "130" });
-		Click(W + "Button2/Button", 60);
+		Assert.False(On(WaveBonusPanel + "BallSwitcher/Ball2"));
+		Program.Run(new[] { "scroll", WaveBonusPanel + "BallSwitcher/Panel", "0", "130" });
+		Click(WaveBonusPanel + "Button2/Button", 60);
 		Assert.Equal(2, pd.secondBallId);
-		Assert.True(On(W + "BallSwitcher/Ball2"));
-		Assert.Equal(AtlasManager.dictSprites["ChaosBall"], Spr(W + "BallSwitcher/Ball2"));
+		Assert.True(On(WaveBonusPanel + "BallSwitcher/Ball2"));
+		Assert.Equal(AtlasManager.dictSprites["ChaosBall"], SpriteAt(WaveBonusPanel + "BallSwitcher/Ball2"));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -322,7 +322,7 @@ public class HomeTests
 		string r = "Canvas/Panels/Rate/";
 		Host.LoadScene("StageSelectScene");
 		Host.RunSeconds(1.2f);
-		Assert.Equal(L("rate_description"), Text(r + "Desc"));
+		Assert.Equal(Localized("rate_description"), Text(r + "Desc"));
 		Assert.Contains("OpenURL: itms-apps://", Printed(() => Click(r + "Yes"), 0.5f));
 		PlayerData pd = Restart();
 		Assert.Equal(1, pd.rateFlag);
@@ -341,15 +341,15 @@ public class HomeTests
 	public void Replay_RecordsBlinkingThenStops()
 	{
 		Home();
-		Click(H + "Replay");
+		Click(HomePanel + "Replay");
 		Assert.True(Replayer.IsRecording());
 		int rec = 0;
 		for (int i = 0; i < 60; i++, Host.RunFrames(1))
-			rec += On(H + "Replay/RecordingImage") ? 1 : 0;
+			rec += On(HomePanel + "Replay/RecordingImage") ? 1 : 0;
 		Assert.InRange(rec, 20, 40);
-		Click(H + "Replay");
+		Click(HomePanel + "Replay");
 		Assert.False(Replayer.IsRecording());
-		Assert.True(On(H + "Replay/StartImage") && !On(H + "Replay/RecordingImage"));
+		Assert.True(On(HomePanel + "Replay/StartImage") && !On(HomePanel + "Replay/RecordingImage"));
 	}
 
 	[Fact]

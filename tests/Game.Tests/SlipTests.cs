@@ -27,9 +27,9 @@ public class SlipTests
 	public void AttackUpStatusPlaysTheBuffPopup()
 	{
 		Open("GameScene");
-		GameObject label = B.Go(Host.Find("ScreenUI_Canvas"), "StatusLabel");
-		Animator a = B.Anim(label, "Trigger_BuffPopUp>BuffPopUp", "Trigger_DebuffPopUp>DebuffPopUp");
-		B.Img(label, "Icon");
+		GameObject label = Build.Go(Host.Find("ScreenUI_Canvas"), "StatusLabel");
+		Animator a = Build.Anim(label, "Trigger_BuffPopUp>BuffPopUp", "Trigger_DebuffPopUp>DebuffPopUp");
+		Build.Img(label, "Icon");
 		StatusLabelControl c = label.AddComponent<StatusLabelControl>();
 		Host.RunFrames(1);
 		c.SetStatus(((GameObject)StageManager.Instance.enemyList[0]).GetComponent<EnemyBase>(), EnemyStatus.AttackUp);
@@ -38,13 +38,13 @@ public class SlipTests
 		Assert.Empty(Host.Errors);
 	}
 
-	const string P = "Canvas/Panels/Panel_ball/", U = "Canvas/Panels/PanelUpgradeConfirm/Content/";
+	const string BallPanel = "Canvas/Panels/Panel_ball/", UpgradeContent = "Canvas/Panels/PanelUpgradeConfirm/Content/";
 
 	static string Popup(int ballId)
 	{
-		Click(P + "Balls/Ball" + ballId, 2);
-		Click(P + "UpgradeBtn", 2);
-		return Text(U + "Coin");
+		Click(BallPanel + "Balls/Ball" + ballId, 2);
+		Click(BallPanel + "UpgradeBtn", 2);
+		return Text(UpgradeContent + "Coin");
 	}
 
 	// The rocket ball (id 7) at level 1 is free while the store holds no "rocket_ball", and OK takes no coins.
@@ -54,9 +54,9 @@ public class SlipTests
 		PlayerData pd = Open("StageSelectScene", edit: p => { p.ball[7] = new BallData(0, 0); p.fragment[7] = 60; p.stageCleared[0] = 31; });
 		Click("Canvas/Footer/BallTab", 2);
 		Assert.Equal("FREE", Popup(7));
-		Click(U + "Ok", 2);
+		Click(UpgradeContent + "Ok", 2);
 		Assert.Equal(300, pd.coin);
-		Assert.Equal("Lv2", Text(P + "Balls/Ball7/Level"));
+		Assert.Equal("Lv2", Text(BallPanel + "Balls/Ball7/Level"));
 		Assert.Equal(Config.Instance._catballCosts["ball_normal"][1].coin.ToString(), Popup(0));
 		Assert.Empty(Host.Errors);
 	}
