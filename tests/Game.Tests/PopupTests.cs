@@ -4,7 +4,7 @@ using UnityHost;
 using Xunit;
 using static TestHost;
 
-public class SlipTests
+public class PopupTests
 {
 	[Fact]
 	public void CatThreeHealItemHealsTwiceTheBaseAmountAsTheLabelShows()
