@@ -101,7 +101,7 @@ public static partial class Prefabs
 		return Make(path, go =>
 		{
 			go.layer = IgnoreRaycast;
-			go.transform.position = new Vector3(0f, 5.4f, -46f);
+			go.transform.position = new Vector3(0f, Common.BALL_HEIGHT, -46f);
 			Build.Go(go, "ball").AddComponent<MeshRenderer>();
 			foreach (string t in new[] { "tail", "speedTail", "attackTail" })
 				Build.Go(go, t).AddComponent<TrailRenderer>().enabled = t == "tail";

@@ -202,7 +202,7 @@ public static partial class Prefabs
 			Build.Go(model, "rightHand", new Vector3(8f, 6f, 4f));
 			foreach (string d in new[] { "LA", "LB", "RA", "RB" })
 				Build.Go(model, "ufoBoss:root/ufoBoss:device_" + d, new Vector3(d[0] == 'L' ? -10f : 10f, 7.2f, d[1] == 'A' ? -5f : 5f));
-			GameObject cover = Build.Go(model, "ufoBoss:ufoBoss/ufoBoss:cover/Marker", new Vector3(0f, 5.4f, 16f));
+			GameObject cover = Build.Go(model, "ufoBoss:ufoBoss/ufoBoss:cover/Marker", new Vector3(0f, Common.BALL_HEIGHT, 16f));
 			cover.AddComponent<CapsuleCollider>().radius = 3f;
 			GameObject ring = Build.Go(model, "ufoBoss:ufoBoss/ufoBoss:aOnlyGrp");
 			for (int i = 0; i < 4; i++)
@@ -211,7 +211,7 @@ public static partial class Prefabs
 				Build.Go(ring, "ufoBoss:ringJointGrp/slot" + (i + 1), new Vector3(Mathf.Sin(s) * 20f, 0f, Mathf.Cos(s) * 20f));
 				GameObject b = Build.Go(ring, "ufoBoss:bumpeArGrp/Bumper" + (i + 1), new Vector3(Mathf.Sin(a) * 20f, 0f, Mathf.Cos(a) * 20f));
 				b.AddComponent<MeshRenderer>().sharedMaterial = new Material();
-				GameObject m = Build.Go(b, "Marker", new Vector3(0f, 5.4f, 0f));
+				GameObject m = Build.Go(b, "Marker", new Vector3(0f, Common.BALL_HEIGHT, 0f));
 				m.layer = IgnoreRaycast;
 				m.AddComponent<CapsuleCollider>().radius = 4f;
 				m.AddComponent<EnemyAIBase>().enabled = false;

@@ -25,9 +25,9 @@ public static partial class Scenes
 
 		GameObject field = new GameObject("Field");
 		Build.Go(field, "Ground", new Vector3(0f, -1f, 0f)).AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 200f);
-		GameObject wall = Build.Go(field, "RightWall", new Vector3(40f, 5.4f, -150f));
+		GameObject wall = Build.Go(field, "RightWall", new Vector3(40f, Common.BALL_HEIGHT, -150f));
 		wall.transform.localScale = new Vector3(1f, 1f, 150f);
-		GameObject zone = Build.Go(field, "BattingZone", new Vector3(0f, 5.4f, -30f));
+		GameObject zone = Build.Go(field, "BattingZone", new Vector3(0f, Common.BALL_HEIGHT, -30f));
 		Build.Go(zone, "Zone", false);
 		Build.Go(zone, "SpecialWall", false);
 		Build.Go(zone, "BuffIcons/SpeedUp", false);
@@ -40,11 +40,11 @@ public static partial class Scenes
 		{
 			m.mainCamera = camera;
 			m.tranRightWall = wall.transform;
-			m.tranReference = Build.Go(field, "Reference", new Vector3(0f, 5.4f, -30f)).transform;
-			m.tranBackWall = Build.Go(field, "BackWall", new Vector3(0f, 5.4f, 75f)).transform;
-			m.tranAvailableRegion = Build.Go(field, "AvailableRegion", new Vector3(0f, 5.4f, 0f)).transform;
-			m.transStartPos = Build.Go(field, "StartPos", new Vector3(0f, 5.4f, -46f)).transform;
-			m.transOutOfBoundPos = Build.Go(field, "OutOfBoundPos", new Vector3(0f, 5.4f, -90f)).transform;
+			m.tranReference = Build.Go(field, "Reference", new Vector3(0f, Common.BALL_HEIGHT, -30f)).transform;
+			m.tranBackWall = Build.Go(field, "BackWall", new Vector3(0f, Common.BALL_HEIGHT, 75f)).transform;
+			m.tranAvailableRegion = Build.Go(field, "AvailableRegion", new Vector3(0f, Common.BALL_HEIGHT, 0f)).transform;
+			m.transStartPos = Build.Go(field, "StartPos", new Vector3(0f, Common.BALL_HEIGHT, -46f)).transform;
+			m.transOutOfBoundPos = Build.Go(field, "OutOfBoundPos", new Vector3(0f, Common.BALL_HEIGHT, -90f)).transform;
 			m.transEnemyRegionTopPos = Build.Go(field, "EnemyRegionTop", new Vector3(0f, 0f, 70f)).transform;
 			m.transEnemyRegionBottomPos = Build.Go(field, "EnemyRegionBottom", new Vector3(0f, 0f, 0f)).transform;
 			m.whiteGroundWidth = 40f;
