@@ -68,7 +68,7 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, KeyValuePair<char, string>> store = new Dictionary<string, KeyValuePair<char, string>>();
 		static string file;
-		static Dictionary<string, KeyValuePair<char, string>> keys { get { if (file == null) Open(UnityHost.Host.PlayerPrefsPath); return store; } }
+		static Dictionary<string, KeyValuePair<char, string>> entries { get { if (file == null) Open(UnityHost.Host.PlayerPrefsPath); return store; } }
 		static readonly CultureInfo inv = CultureInfo.InvariantCulture;
 
 		internal static void Open(string path)
@@ -95,20 +95,20 @@ namespace UnityEngine
 			return b.ToString();
 		}
 
-		static void Put(string key, char type, string value) { keys[key] = new KeyValuePair<char, string>(type, value); Save(); }
-		static string Get(string key, char type) => keys.TryGetValue(key, out KeyValuePair<char, string> v) && v.Key == type ? v.Value : null;
+		static void Put(string key, char type, string value) { entries[key] = new KeyValuePair<char, string>(type, value); Save(); }
+		static string Get(string key, char type) => entries.TryGetValue(key, out KeyValuePair<char, string> v) && v.Key == type ? v.Value : null;
 
 		public static void SetInt(string key, int value) => Put(key, 'i', value.ToString(inv));
 		public static void SetString(string key, string value) => Put(key, 's', value ?? "");
 		public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, 'i'); return v != null ? int.Parse(v, inv) : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
-		public static bool HasKey(string key) => keys.ContainsKey(key);
-		public static void DeleteKey(string key) { if (keys.Remove(key)) Save(); }
-		public static void DeleteAll() { keys.Clear(); Save(); }
+		public static bool HasKey(string key) => entries.ContainsKey(key);
+		public static void DeleteKey(string key) { if (entries.Remove(key)) Save(); }
+		public static void DeleteAll() { entries.Clear(); Save(); }
 		public static void Save()
 		{
 			StringBuilder b = new StringBuilder();
-			foreach (KeyValuePair<string, KeyValuePair<char, string>> kv in keys)
+			foreach (KeyValuePair<string, KeyValuePair<char, string>> kv in entries)
 				b.Append(Escape(kv.Key)).Append('\t').Append(kv.Value.Key).Append('\t').Append(Escape(kv.Value.Value)).Append('\n');
 			File.WriteAllText(file, b.ToString());
 		}

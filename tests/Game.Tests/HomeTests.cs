@@ -401,7 +401,7 @@ public class HomeTests
 		Assert.Empty(Host.Errors);
 	}
 
-	static string Img()
+	static string NewImageUrl()
 	{
 		string f = Path.GetTempFileName();
 		File.WriteAllBytes(f, new byte[8]);
@@ -416,9 +416,9 @@ public class HomeTests
 		WWWImage[] w = new WWWImage[3];
 		for (int i = 0; i < 3; i++)
 			w[i] = (img[i] = new GameObject("I" + i).AddComponent<Image>()).gameObject.AddComponent<WWWImage>();
-		string a = Img();
+		string a = NewImageUrl();
 		w[0].SetImage(a);
-		w[1].SetImage(Img());
+		w[1].SetImage(NewImageUrl());
 		for (DateTime end = DateTime.Now.AddSeconds(10); w[1].IsLoading && DateTime.Now < end; System.Threading.Thread.Sleep(1))
 		{
 			Assert.True(img[1].sprite == null || img[0].sprite != null);
@@ -431,9 +431,9 @@ public class HomeTests
 
 		// A download cut off by deactivation lets the others load, and starts again on activation.
 		Sprite old = img[0].sprite;
-		w[0].SetImage(Img());
+		w[0].SetImage(NewImageUrl());
 		img[0].gameObject.SetActive(false);
-		w[1].SetImage(Img());
+		w[1].SetImage(NewImageUrl());
 		Loaded(w[1]);
 		img[0].gameObject.SetActive(true);
 		Loaded(w[0]);
