@@ -308,7 +308,7 @@ public class StagePlayData {
 		CoinIndicator.Instance.Reset();
 		// For stage id 65534 only the counters and indicators are reset, and no saved run is
 		// loaded.
-		if (Game.instance.ActiveStageId == StageAccessor.STAFF_STAGE_ID) {
+		if (Game.instance.IsStaffActiveStage()) {
 			return;
 		}
 

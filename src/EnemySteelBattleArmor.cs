@@ -20,7 +20,7 @@ public class EnemySteelBattleArmor : EnemyBattleArmor {
 		PlayerCtrl.Instance.AddComboAndSkillPoint(isAddSP);
 		
 		// On stage 65534, hits show the enemy's name instead of a damage number.
-		if (Game.instance.ActiveStageId == StageAccessor.STAFF_STAGE_ID) {
+		if (Game.instance.IsStaffActiveStage()) {
 			FieldUIManager.Instance.AddStaffLabel (this.transform.position, enemyName);
 		} else if (isSkill) {
 			FieldUIManager.Instance.AddDamageLabel (labelPos, d, DamageType.skill);

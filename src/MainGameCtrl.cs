@@ -448,7 +448,7 @@ public class MainGameCtrl : MonoBehaviour {
 			// its tutorial is done or the third wave is reached.
 			if (startPoint != pos) {
 				_state = GAME_STATE.PLAYING;
-				if (Game.instance.ActiveStageId == StageAccessor.STAFF_STAGE_ID || Game.instance.playerData.tutorialDone [1] || StageManager.Instance.waveCnt > 2) {
+				if (Game.instance.IsStaffActiveStage() || Game.instance.playerData.tutorialDone [1] || StageManager.Instance.waveCnt > 2) {
 					BallSwitchIndicator.Instance.StartCountDown ();
 				}
 			}
@@ -518,7 +518,7 @@ public class MainGameCtrl : MonoBehaviour {
 	/// flag is set.
 	/// </summary>
 	private bool NeedDisableTapForTutoiral(){
-		if (Game.instance.ActiveStageId == StageAccessor.STAFF_STAGE_ID) {
+		if (Game.instance.IsStaffActiveStage()) {
 			return false;
 		}
 
@@ -598,7 +598,7 @@ public class MainGameCtrl : MonoBehaviour {
 	/// is a multiple of 5 into the next one; for example 10.98 to 11.01 saves.
 	/// </summary>
 	void TryToSaveTempData() {
-		if (Game.instance.ActiveStageId == StageAccessor.STAFF_STAGE_ID) {
+		if (Game.instance.IsStaffActiveStage()) {
 			return;
 		}
 		if(state != MainGameCtrl.GAME_STATE.PLAYING)

@@ -334,7 +334,7 @@ public class PlayerCtrl : MonoBehaviour
         FieldUIManager.Instance.PlayerIndicator.setSkillParameters();
 
         // debug info
-        if (Game.instance.ActiveStageId == StageAccessor.ENDLESS_STAGE_ID || Game.instance.ActiveStageId == StageAccessor.STAFF_STAGE_ID)
+        if (Game.instance.ActiveStageId == StageAccessor.ENDLESS_STAGE_ID || Game.instance.IsStaffActiveStage())
         {
             int debugStatLevel = Game.instance.getBallLv(ballId, Game.instance.playerData.ball[ballId].exp) - 1;
             if (debugStatLevel > 5)
@@ -850,7 +850,7 @@ public class PlayerCtrl : MonoBehaviour
 
         Vector3 pos = new Vector3(tr.position.x, tr.position.y, tr.position.z + 10);
         Vector2 pos2d = Camera.main.WorldToScreenPoint(pos);
-        if (Game.instance.ActiveStageId != StageAccessor.STAFF_STAGE_ID)
+        if (!Game.instance.IsStaffActiveStage())
             TutorialManager.Instance.ShowTutorialType2(pos2d, 4);
     }
 
